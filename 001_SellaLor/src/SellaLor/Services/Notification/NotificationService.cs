@@ -1,0 +1,47 @@
+using SellaLor.Models;
+using SellaLor.Util;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+
+namespace SellaLor.Services.Notification
+{
+    class NotificationService : INotificationService
+    {
+        private IRequestProviderService _RequestProvider;
+        JObject att_req_json;
+        public NotificationService()
+        {
+            _RequestProvider = DependencyService.Get<IRequestProviderService>();
+        }
+
+        public async Task<List<NotificationModel>> GetNotificationList(JObject par)
+        {
+            List<NotificationModel> ret_object = null;
+            try
+            {
+                JObject _par = par;
+
+                string result = _RequestProvider.HttpPostMobileApi(_par, "mobileapi/CustomerNotification/GetCustomerNotificatonList","").Result;
+                att_req_json = JObject.Parse(result);
+                if (att_req_json["data"]["status"].ToString() == "success")
+                {
+                    ret_object = JsonConvert.DeserializeObject<List<NotificationModel>>(att_req_json["data"]["list"].ToString());
+
+                }
+                else
+                {
+                    ret_object = JsonConvert.DeserializeObject<List<NotificationModel>>(att_req_json["data"]["message"].ToString());
+                }
+            }
+            catch (Exception e)
+            {
+
+            }
+            return ret_object;
+        }
+    }
+}

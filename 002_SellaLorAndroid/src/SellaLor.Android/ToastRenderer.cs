@@ -1,0 +1,12 @@
+using Android.App;
+using Android.Widget;
+namespace SellaLor.Droid
+{
+    public class ToastRenderer : Toast
+    {
+        public void Show(string Message)
+        {
+            Android.Widget.Toast.MakeText(Application.Context, Message, ToastLength.Short).Show();
+        }
+    }
+}
