@@ -167,12 +167,12 @@ namespace SellaLor.DataBase
                     item = new SettingModel();
                     item.SettingName = keynname;
                     item.SettingValue = value;
-                    database.InsertAsync(item);
+                    database.InsertAsync(item).Wait();
                 }
                 else
                 {
                     item.SettingValue = value;
-                    database.UpdateAsync(item);
+                    database.UpdateAsync(item).Wait();
                 }
 
             }
