@@ -57,61 +57,7 @@ namespace SellaLor.Pages.User
         }
         #endregion
 
-        #region Event Handlers
-        async void btnNext_Clicked(object sender, System.EventArgs e)
-        {
-            AllowToDOB();
-            var data = this.BindingContext as UserBasicInformationVM;
-            string validMessage = data.IsValidLatestUser();
-            if (!string.IsNullOrEmpty(validMessage))
-            {
-                await DisplayAlert("Validation Issue", validMessage, "OK");
-                return;
-
-            }
-
-            if (lblNext.IsEnabled)
-            {
-                if (Xamarin.Essentials.Connectivity.NetworkAccess == Xamarin.Essentials.NetworkAccess.Internet)
-                {
-                    lblNext.IsEnabled = false;
-                    Loanding.IsVisible = true;
-                    data.IsBusy = true;
-
-                    App.farmer.FarmerName = txtUserName.Text;
-                    App.farmer.FatherName = txtFatherName.Text;
-                    App.farmer.Email = txtEmail.Text;
-                    App.farmer.MHHFullAdress = txtAddress.Text;
-                    App.farmer.MHHMaritalStatus = pickerMaritalStatus.SelectedItem == null ? null : pickerMaritalStatus.SelectedItem.ToString();
-                    App.farmer.SpouseName = txtSpouseName.Text;
-                    App.farmer.MHHEducation = pickerHighestEducation.SelectedItem == null ? null : pickerHighestEducation.SelectedItem.ToString();
-                    App.farmer.Registered_State_Division = pickerState.SelectedItem == null ? null : pickerState.SelectedItem.ToString();
-                    App.farmer.Registered_Township = pickerTownship.SelectedItem == null ? null : pickerTownship.SelectedItem.ToString();
-                    await App.farmerRepo.RegisterNewFarmer(App.farmer);
-                    await new HomeWorkServices().PostRegisterUser(App.farmer);
-                    data.IsBusy = false;
-                    Loanding.IsVisible = false;
-                    lblNext.IsEnabled = true;
-                    await Navigation.PushAsync(new UserHouseHoldDetail(data));
-                }
-                else
-                {
-
-                    await DisplayAlert("Info", "Userame already exist!", "Okay");
-                }
-
-            }
-        }
-        #endregion
-
         #region Methods
-        protected override void OnAppearing()
-        {
-            lblHouseholdList.SetLocalized();
-            var data = this.BindingContext as UserBasicInformationVM;
-            data.GetLatestDataFromMHH();
-        }
-
         private static Style FindStyle(string key)
         {
             return (Style)Application.Current.Resources[key];
