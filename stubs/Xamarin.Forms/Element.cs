@@ -1,0 +1,410 @@
+// Stand-in for Xamarin.Forms Element, VisualElement, View, resources and styles: the in-memory element tree.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+
+namespace Xamarin.Forms
+{
+    public abstract class Element : BindableObject
+    {
+        Element parent;
+        internal Dictionary<string, object> NameScope;
+
+        public Element Parent
+        {
+            get => parent;
+            set
+            {
+                if (parent == value)
+                    return;
+                OnPropertyChanging(nameof(Parent));
+                parent = value;
+                if (value != null)
+                    SetInheritedBindingContext(this, value.BindingContext);
+                OnParentSet();
+                OnPropertyChanged(nameof(Parent));
+                RefreshResources();
+            }
+        }
+
+        public string StyleId { get; set; }
+        public string ClassId { get; set; }
+        public string AutomationId { get; set; }
+
+        // Children that inherit BindingContext and resources.
+        public virtual IEnumerable<Element> LogicalChildren => Enumerable.Empty<Element>();
+
+        protected virtual void OnParentSet() { }
+
+        protected virtual void OnChildAdded(Element child) { }
+
+        protected override void OnBindingContextChanged()
+        {
+            foreach (var c in LogicalChildren.ToList())
+                if (c != null)
+                    SetInheritedBindingContext(c, BindingContext);
+            base.OnBindingContextChanged();
+        }
+
+        internal void Adopt(Element child)
+        {
+            if (child == null)
+                return;
+            child.Parent = this;
+            OnChildAdded(child);
+        }
+
+        internal void RefreshResources()
+        {
+            ApplyDynamicResources();
+            if (this is VisualElement ve)
+                ve.ApplyImplicitStyle();
+            foreach (var c in LogicalChildren.ToList())
+                c?.RefreshResources();
+        }
+
+        public object FindByName(string name)
+        {
+            for (Element e = this; e != null; e = e.Parent)
+                if (e.NameScope != null && e.NameScope.TryGetValue(name, out var v))
+                    return v;
+            return null;
+        }
+
+        public T FindByName<T>(string name) => (T)FindByName(name);
+    }
+
+    public class ResourceDictionary : IDictionary<string, object>
+    {
+        readonly Dictionary<string, object> items = new Dictionary<string, object>();
+        public ICollection<ResourceDictionary> MergedDictionaries { get; } = new List<ResourceDictionary>();
+        public Type MergedWith { get; set; }
+
+        public object this[string key]
+        {
+            get
+            {
+                if (TryGetValue(key, out var v))
+                    return v;
+                throw new KeyNotFoundException("The resource '" + key + "' is not present in the dictionary.");
+            }
+            set
+            {
+                items[key] = value;
+                ResourceLookup.Changed(key);
+            }
+        }
+
+        public bool TryGetValue(string key, out object value)
+        {
+            if (items.TryGetValue(key, out value))
+                return true;
+            foreach (var m in MergedDictionaries.Reverse())
+                if (m.TryGetValue(key, out value))
+                    return true;
+            return false;
+        }
+
+        public void Add(string key, object value) { items.Add(key, value); ResourceLookup.Changed(key); }
+        public void Add(Style style) => this[style.Class != null ? "Xamarin.Forms.StyleClass." + style.Class : style.TargetType.FullName] = style;
+        public void Add(ResourceDictionary merged) => MergedDictionaries.Add(merged);
+        public bool ContainsKey(string key) => TryGetValue(key, out _);
+        public bool Remove(string key) => items.Remove(key);
+        public ICollection<string> Keys => items.Keys;
+        public ICollection<object> Values => items.Values;
+        public int Count => items.Count;
+        public bool IsReadOnly => false;
+        public void Add(KeyValuePair<string, object> item) => Add(item.Key, item.Value);
+        public void Clear() => items.Clear();
+        public bool Contains(KeyValuePair<string, object> item) => ((ICollection<KeyValuePair<string, object>>)items).Contains(item);
+        public void CopyTo(KeyValuePair<string, object>[] array, int arrayIndex) => ((ICollection<KeyValuePair<string, object>>)items).CopyTo(array, arrayIndex);
+        public bool Remove(KeyValuePair<string, object> item) => items.Remove(item.Key);
+        public IEnumerator<KeyValuePair<string, object>> GetEnumerator() => items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
+    }
+
+    // Finds a resource from an element up its parents to Application.Current, and re-applies dynamic resources when one changes.
+    static class ResourceLookup
+    {
+        static readonly List<WeakReference<BindableObject>> tracked = new List<WeakReference<BindableObject>>();
+
+        public static bool TryFind(Element from, string key, out object value)
+        {
+            for (var e = from; e != null; e = e.Parent)
+            {
+                var rd = e is VisualElement ve ? ve.ResourcesIfAny : e is Application a ? a.ResourcesIfAny : null;
+                if (rd != null && rd.TryGetValue(key, out value))
+                    return true;
+            }
+            value = null;
+            var app = Application.Current;
+            return app?.ResourcesIfAny != null && app.ResourcesIfAny.TryGetValue(key, out value);
+        }
+
+        public static void Track(BindableObject o)
+        {
+            lock (tracked)
+                if (!tracked.Any(w => w.TryGetTarget(out var t) && t == o))
+                    tracked.Add(new WeakReference<BindableObject>(o));
+        }
+
+        public static void Changed(string key)
+        {
+            List<BindableObject> live;
+            lock (tracked)
+            {
+                tracked.RemoveAll(w => !w.TryGetTarget(out _));
+                live = tracked.Select(w => w.TryGetTarget(out var t) ? t : null).Where(t => t != null).ToList();
+            }
+            foreach (var o in live)
+                o.ApplyDynamicResources(key);
+        }
+    }
+
+    public sealed class Setter
+    {
+        public BindableProperty Property { get; set; }
+        public object Value { get; set; }
+    }
+
+    public sealed class Style
+    {
+        public Style(Type targetType) { TargetType = targetType; }
+        public Type TargetType { get; }
+        public IList<Setter> Setters { get; } = new List<Setter>();
+        public Style BasedOn { get; set; }
+        public string BaseResourceKey { get; set; }
+        public bool ApplyToDerivedTypes { get; set; }
+        public bool CanCascade { get; set; }
+        public string Class { get; set; }
+
+        internal void Apply(BindableObject target)
+        {
+            BasedOn?.Apply(target);
+            if (BaseResourceKey != null && ResourceLookup.TryFind(target as Element, BaseResourceKey, out var b) && b is Style bs)
+                bs.Apply(target);
+            foreach (var s in Setters)
+            {
+                if (s.Property == null)
+                    continue;
+                if (s.Value is DynamicResourceValue dr)
+                    target.SetDynamicResource(s.Property, dr.Key);
+                else
+                    target.SetValue(s.Property, s.Value);
+            }
+        }
+    }
+
+    // A Setter value written as {DynamicResource key}.
+    public sealed class DynamicResourceValue
+    {
+        public DynamicResourceValue(string key) { Key = key; }
+        public string Key { get; }
+    }
+
+    public interface INavigation
+    {
+        IReadOnlyList<Page> NavigationStack { get; }
+        IReadOnlyList<Page> ModalStack { get; }
+        Task PushAsync(Page page);
+        Task PushAsync(Page page, bool animated);
+        Task<Page> PopAsync();
+        Task<Page> PopAsync(bool animated);
+        Task PopToRootAsync();
+        Task PopToRootAsync(bool animated);
+        Task PushModalAsync(Page page);
+        Task PushModalAsync(Page page, bool animated);
+        Task<Page> PopModalAsync();
+        Task<Page> PopModalAsync(bool animated);
+        void RemovePage(Page page);
+        void InsertPageBefore(Page page, Page before);
+    }
+
+    public abstract class NavigableElement : Element
+    {
+        INavigation navigation;
+        public INavigation Navigation
+        {
+            get => navigation ?? (navigation = new NavigationProxy(this));
+            internal set => navigation = value;
+        }
+    }
+
+    public class VisualElement : NavigableElement
+    {
+        ResourceDictionary resources;
+        Style implicitStyle;
+
+        public static readonly BindableProperty IsVisibleProperty = BindableProperty.Create("IsVisible", typeof(bool), typeof(VisualElement), true);
+        public static readonly BindableProperty IsEnabledProperty = BindableProperty.Create("IsEnabled", typeof(bool), typeof(VisualElement), true);
+        public static readonly BindableProperty OpacityProperty = BindableProperty.Create("Opacity", typeof(double), typeof(VisualElement), 1.0);
+        public static readonly BindableProperty BackgroundColorProperty = BindableProperty.Create("BackgroundColor", typeof(Color), typeof(VisualElement), Color.Default);
+        public static readonly BindableProperty WidthRequestProperty = BindableProperty.Create("WidthRequest", typeof(double), typeof(VisualElement), -1.0);
+        public static readonly BindableProperty HeightRequestProperty = BindableProperty.Create("HeightRequest", typeof(double), typeof(VisualElement), -1.0);
+        public static readonly BindableProperty MinimumHeightRequestProperty = BindableProperty.Create("MinimumHeightRequest", typeof(double), typeof(VisualElement), -1.0);
+        public static readonly BindableProperty MinimumWidthRequestProperty = BindableProperty.Create("MinimumWidthRequest", typeof(double), typeof(VisualElement), -1.0);
+        public static readonly BindableProperty ScaleProperty = BindableProperty.Create("Scale", typeof(double), typeof(VisualElement), 1.0);
+        public static readonly BindableProperty StyleProperty = BindableProperty.Create("Style", typeof(Style), typeof(VisualElement), null,
+            propertyChanged: (b, o, n) => ((Style)n)?.Apply(b));
+
+        public bool IsVisible { get => (bool)GetValue(IsVisibleProperty); set => SetValue(IsVisibleProperty, value); }
+        public bool IsEnabled { get => (bool)GetValue(IsEnabledProperty); set => SetValue(IsEnabledProperty, value); }
+        public double Opacity { get => (double)GetValue(OpacityProperty); set => SetValue(OpacityProperty, value); }
+        public Color BackgroundColor { get => (Color)GetValue(BackgroundColorProperty); set => SetValue(BackgroundColorProperty, value); }
+        public double WidthRequest { get => (double)GetValue(WidthRequestProperty); set => SetValue(WidthRequestProperty, value); }
+        public double HeightRequest { get => (double)GetValue(HeightRequestProperty); set => SetValue(HeightRequestProperty, value); }
+        public double MinimumHeightRequest { get => (double)GetValue(MinimumHeightRequestProperty); set => SetValue(MinimumHeightRequestProperty, value); }
+        public double MinimumWidthRequest { get => (double)GetValue(MinimumWidthRequestProperty); set => SetValue(MinimumWidthRequestProperty, value); }
+        public double Scale { get => (double)GetValue(ScaleProperty); set => SetValue(ScaleProperty, value); }
+        public Style Style { get => (Style)GetValue(StyleProperty); set => SetValue(StyleProperty, value); }
+        public double TranslationX { get => Get<double>(); set => Set(value); }
+        public double TranslationY { get => Get<double>(); set => Set(value); }
+        public double Rotation { get => Get<double>(); set => Set(value); }
+        public IList<string> StyleClass { get; set; }
+        public bool InputTransparent { get => Get<bool>(); set => Set(value); }
+        public IList<Behavior> Behaviors { get; }
+
+        public VisualElement()
+        {
+            var b = new ObservableCollection<Behavior>();
+            b.CollectionChanged += (s, e) =>
+            {
+                foreach (var x in e.OldItems?.OfType<Behavior>() ?? Enumerable.Empty<Behavior>())
+                    x.OnDetachingFrom(this);
+                foreach (var x in e.NewItems?.OfType<Behavior>() ?? Enumerable.Empty<Behavior>())
+                    x.OnAttachedTo(this);
+            };
+            Behaviors = b;
+        }
+        public IList<TriggerBase> Triggers { get; } = new List<TriggerBase>();
+
+        // No layout pass: sizes are the requested ones.
+        public double Width => WidthRequest;
+        public double Height => HeightRequest;
+        public double X => 0;
+        public double Y => 0;
+
+        public ResourceDictionary Resources
+        {
+            get => resources ?? (resources = new ResourceDictionary());
+            set { resources = value; RefreshResources(); }
+        }
+
+        internal ResourceDictionary ResourcesIfAny => resources;
+
+        public bool IsFocused { get; private set; }
+        public event EventHandler<FocusEventArgs> Focused;
+        public event EventHandler<FocusEventArgs> Unfocused;
+        public event EventHandler SizeChanged;
+
+        public bool Focus()
+        {
+            if (IsFocused)
+                return true;
+            IsFocused = true;
+            OnPropertyChanged(nameof(IsFocused));
+            Focused?.Invoke(this, new FocusEventArgs(this, true));
+            return true;
+        }
+
+        public void Unfocus()
+        {
+            if (!IsFocused)
+                return;
+            IsFocused = false;
+            OnPropertyChanged(nameof(IsFocused));
+            Unfocused?.Invoke(this, new FocusEventArgs(this, false));
+        }
+
+        protected virtual void OnSizeAllocated(double width, double height) { }
+        protected virtual void InvalidateMeasure() { }
+        public void ForceLayout() => SizeChanged?.Invoke(this, EventArgs.Empty);
+
+        internal void ApplyImplicitStyle()
+        {
+            if (IsSet(StyleProperty) && Style != implicitStyle)
+                return;
+            for (var t = GetType(); t != null && t != typeof(BindableObject); t = t.BaseType)
+                if (ResourceLookup.TryFind(this, t.FullName, out var s) && s is Style st && (t == GetType() || st.ApplyToDerivedTypes))
+                {
+                    if (st != implicitStyle)
+                    {
+                        implicitStyle = st;
+                        st.Apply(this);
+                    }
+                    return;
+                }
+        }
+    }
+
+    public class FocusEventArgs : EventArgs
+    {
+        public FocusEventArgs(VisualElement visualElement, bool isFocused) { VisualElement = visualElement; IsFocused = isFocused; }
+        public VisualElement VisualElement { get; }
+        public bool IsFocused { get; }
+    }
+
+    public abstract class Behavior : BindableObject
+    {
+        internal protected virtual void OnAttachedTo(BindableObject bindable) { }
+        internal protected virtual void OnDetachingFrom(BindableObject bindable) { }
+    }
+
+    public abstract class Behavior<T> : Behavior where T : BindableObject
+    {
+        protected virtual void OnAttachedTo(T bindable) { }
+        protected virtual void OnDetachingFrom(T bindable) { }
+        internal protected override void OnAttachedTo(BindableObject bindable) => OnAttachedTo((T)bindable);
+        internal protected override void OnDetachingFrom(BindableObject bindable) => OnDetachingFrom((T)bindable);
+    }
+
+    public abstract class TriggerBase : BindableObject { }
+
+    public class View : VisualElement
+    {
+        public static readonly BindableProperty VerticalOptionsProperty = BindableProperty.Create("VerticalOptions", typeof(LayoutOptions), typeof(View), LayoutOptions.Fill);
+        public static readonly BindableProperty HorizontalOptionsProperty = BindableProperty.Create("HorizontalOptions", typeof(LayoutOptions), typeof(View), LayoutOptions.Fill);
+        public static readonly BindableProperty MarginProperty = BindableProperty.Create("Margin", typeof(Thickness), typeof(View), default(Thickness));
+
+        public View()
+        {
+            var g = new ObservableCollection<IGestureRecognizer>();
+            g.CollectionChanged += (s, e) =>
+            {
+                foreach (var r in e.NewItems?.OfType<Element>() ?? Enumerable.Empty<Element>())
+                    Adopt(r);
+            };
+            GestureRecognizers = g;
+        }
+
+        public LayoutOptions VerticalOptions { get => (LayoutOptions)GetValue(VerticalOptionsProperty); set => SetValue(VerticalOptionsProperty, value); }
+        public LayoutOptions HorizontalOptions { get => (LayoutOptions)GetValue(HorizontalOptionsProperty); set => SetValue(HorizontalOptionsProperty, value); }
+        public Thickness Margin { get => (Thickness)GetValue(MarginProperty); set => SetValue(MarginProperty, value); }
+        public IList<IGestureRecognizer> GestureRecognizers { get; }
+
+        public override IEnumerable<Element> LogicalChildren => GestureRecognizers.OfType<Element>();
+    }
+
+    // View animation helpers: no rendering, so they set the end value and complete at once.
+    public static class ViewExtensions
+    {
+        public static Task<bool> FadeTo(this VisualElement view, double opacity, uint length = 250, Easing easing = null) { view.Opacity = opacity; return Task.FromResult(true); }
+        public static Task<bool> ScaleTo(this VisualElement view, double scale, uint length = 250, Easing easing = null) { view.Scale = scale; return Task.FromResult(true); }
+        public static Task<bool> TranslateTo(this VisualElement view, double x, double y, uint length = 250, Easing easing = null) { view.TranslationX = x; view.TranslationY = y; return Task.FromResult(true); }
+        public static Task<bool> RotateTo(this VisualElement view, double rotation, uint length = 250, Easing easing = null) { view.Rotation = rotation; return Task.FromResult(true); }
+    }
+
+    public class Easing
+    {
+        public static readonly Easing Linear = new Easing();
+        public static readonly Easing SinIn = new Easing();
+        public static readonly Easing SinOut = new Easing();
+        public static readonly Easing CubicIn = new Easing();
+        public static readonly Easing CubicOut = new Easing();
+    }
+}

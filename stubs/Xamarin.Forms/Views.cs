@@ -1,0 +1,638 @@
+// Stand-in for Xamarin.Forms layouts and views (no rendering): properties, events, and calls that act as the user.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Input;
+
+namespace Xamarin.Forms
+{
+    public abstract class Layout : View
+    {
+        public Thickness Padding { get => Get<Thickness>(); set => Set(value); }
+        public bool IsClippedToBounds { get => Get<bool>(); set => Set(value); }
+        public void RaiseChild(View view) { }
+        public void LowerChild(View view) { }
+        protected void UpdateChildrenLayout() { }
+    }
+
+    [ContentProperty("Children")]
+    public abstract class Layout<T> : Layout where T : View
+    {
+        protected Layout()
+        {
+            var c = new ElementCollection<T>(this);
+            Children = c;
+        }
+
+        public IList<T> Children { get; protected set; }
+        public override IEnumerable<Element> LogicalChildren => base.LogicalChildren.Concat(Children);
+    }
+
+    // A child list that parents what is added to it.
+    public class ElementCollection<T> : ObservableCollection<T> where T : Element
+    {
+        readonly Element owner;
+        public ElementCollection(Element owner) { this.owner = owner; }
+
+        protected override void InsertItem(int index, T item)
+        {
+            base.InsertItem(index, item);
+            owner.Adopt(item);
+        }
+
+        protected override void SetItem(int index, T item)
+        {
+            this[index].Parent = null;
+            base.SetItem(index, item);
+            owner.Adopt(item);
+        }
+
+        protected override void RemoveItem(int index)
+        {
+            var item = this[index];
+            base.RemoveItem(index);
+            if (item.Parent == owner)
+                item.Parent = null;
+        }
+
+        protected override void ClearItems()
+        {
+            foreach (var i in this.ToList())
+                if (i.Parent == owner)
+                    i.Parent = null;
+            base.ClearItems();
+        }
+    }
+
+    public class StackLayout : Layout<View>
+    {
+        public StackOrientation Orientation { get => Get<StackOrientation>(); set => Set(value); }
+        public double Spacing { get => Get(6.0); set => Set(value); }
+    }
+
+    public sealed class ColumnDefinition : BindableObject
+    {
+        public GridLength Width { get => Get(GridLength.Star); set => Set(value); }
+    }
+
+    public sealed class RowDefinition : BindableObject
+    {
+        public GridLength Height { get => Get(GridLength.Star); set => Set(value); }
+    }
+
+    public sealed class ColumnDefinitionCollection : List<ColumnDefinition>
+    {
+        public ColumnDefinitionCollection() { }
+        public ColumnDefinitionCollection(IEnumerable<ColumnDefinition> items) : base(items) { }
+    }
+
+    public sealed class RowDefinitionCollection : List<RowDefinition>
+    {
+        public RowDefinitionCollection() { }
+        public RowDefinitionCollection(IEnumerable<RowDefinition> items) : base(items) { }
+    }
+
+    public class Grid : Layout<View>
+    {
+        public static readonly BindableProperty RowProperty = BindableProperty.CreateAttached("Row", typeof(int), typeof(Grid), 0);
+        public static readonly BindableProperty ColumnProperty = BindableProperty.CreateAttached("Column", typeof(int), typeof(Grid), 0);
+        public static readonly BindableProperty RowSpanProperty = BindableProperty.CreateAttached("RowSpan", typeof(int), typeof(Grid), 1);
+        public static readonly BindableProperty ColumnSpanProperty = BindableProperty.CreateAttached("ColumnSpan", typeof(int), typeof(Grid), 1);
+
+        public Grid() { Children = new GridChildren(this); }
+
+        public ColumnDefinitionCollection ColumnDefinitions { get => Get<ColumnDefinitionCollection>() ?? (ColumnDefinitions = new ColumnDefinitionCollection()); set => Set(value); }
+        public RowDefinitionCollection RowDefinitions { get => Get<RowDefinitionCollection>() ?? (RowDefinitions = new RowDefinitionCollection()); set => Set(value); }
+        public double RowSpacing { get => Get(6.0); set => Set(value); }
+        public double ColumnSpacing { get => Get(6.0); set => Set(value); }
+        public new IGridList<View> Children { get => (IGridList<View>)base.Children; private set => base.Children = value; }
+
+        public static int GetRow(BindableObject b) => (int)b.GetValue(RowProperty);
+        public static void SetRow(BindableObject b, int value) => b.SetValue(RowProperty, value);
+        public static int GetColumn(BindableObject b) => (int)b.GetValue(ColumnProperty);
+        public static void SetColumn(BindableObject b, int value) => b.SetValue(ColumnProperty, value);
+        public static int GetRowSpan(BindableObject b) => (int)b.GetValue(RowSpanProperty);
+        public static void SetRowSpan(BindableObject b, int value) => b.SetValue(RowSpanProperty, value);
+        public static int GetColumnSpan(BindableObject b) => (int)b.GetValue(ColumnSpanProperty);
+        public static void SetColumnSpan(BindableObject b, int value) => b.SetValue(ColumnSpanProperty, value);
+
+        public interface IGridList<T> : IList<T> where T : View
+        {
+            void Add(View view, int left, int top);
+            void Add(View view, int left, int right, int top, int bottom);
+            void AddHorizontal(View view);
+            void AddVertical(View view);
+        }
+
+        sealed class GridChildren : ElementCollection<View>, IGridList<View>
+        {
+            public GridChildren(Element owner) : base(owner) { }
+
+            public void Add(View view, int left, int top)
+            {
+                SetColumn(view, left);
+                SetRow(view, top);
+                Add(view);
+            }
+
+            public void Add(View view, int left, int right, int top, int bottom)
+            {
+                SetColumn(view, left);
+                SetRow(view, top);
+                SetColumnSpan(view, right - left);
+                SetRowSpan(view, bottom - top);
+                Add(view);
+            }
+
+            public void AddHorizontal(View view) => Add(view, this.Count == 0 ? 0 : this.Max(v => GetColumn(v) + GetColumnSpan(v)), 0);
+            public void AddVertical(View view) => Add(view, 0, this.Count == 0 ? 0 : this.Max(v => GetRow(v) + GetRowSpan(v)));
+        }
+    }
+
+    public class AbsoluteLayout : Layout<View>
+    {
+        public static readonly BindableProperty LayoutBoundsProperty = BindableProperty.CreateAttached("LayoutBounds", typeof(Rectangle), typeof(AbsoluteLayout), new Rectangle(0, 0, -1, -1));
+        public static readonly BindableProperty LayoutFlagsProperty = BindableProperty.CreateAttached("LayoutFlags", typeof(AbsoluteLayoutFlags), typeof(AbsoluteLayout), AbsoluteLayoutFlags.None);
+
+        public AbsoluteLayout() { Children = new AbsoluteChildren(this); }
+
+        public new IAbsoluteList<View> Children { get => (IAbsoluteList<View>)base.Children; private set => base.Children = value; }
+
+        public static Rectangle GetLayoutBounds(BindableObject b) => (Rectangle)b.GetValue(LayoutBoundsProperty);
+        public static void SetLayoutBounds(BindableObject b, Rectangle bounds) => b.SetValue(LayoutBoundsProperty, bounds);
+        public static AbsoluteLayoutFlags GetLayoutFlags(BindableObject b) => (AbsoluteLayoutFlags)b.GetValue(LayoutFlagsProperty);
+        public static void SetLayoutFlags(BindableObject b, AbsoluteLayoutFlags flags) => b.SetValue(LayoutFlagsProperty, flags);
+
+        public interface IAbsoluteList<T> : IList<T> where T : View
+        {
+            void Add(View view, Rectangle bounds, AbsoluteLayoutFlags flags = AbsoluteLayoutFlags.None);
+            void Add(View view, Point position);
+        }
+
+        sealed class AbsoluteChildren : ElementCollection<View>, IAbsoluteList<View>
+        {
+            public AbsoluteChildren(Element owner) : base(owner) { }
+
+            public void Add(View view, Rectangle bounds, AbsoluteLayoutFlags flags = AbsoluteLayoutFlags.None)
+            {
+                SetLayoutBounds(view, bounds);
+                SetLayoutFlags(view, flags);
+                Add(view);
+            }
+
+            public void Add(View view, Point position) => Add(view, new Rectangle(position.X, position.Y, -1, -1));
+        }
+    }
+
+    [ContentProperty("Content")]
+    public class ContentView : Layout
+    {
+        public static readonly BindableProperty ContentProperty = BindableProperty.Create("Content", typeof(View), typeof(ContentView), null,
+            propertyChanged: (b, o, n) => ((Element)b).Adopt((Element)n));
+        public View Content { get => (View)GetValue(ContentProperty); set => SetValue(ContentProperty, value); }
+        public override IEnumerable<Element> LogicalChildren => base.LogicalChildren.Concat(new Element[] { Content }.Where(c => c != null));
+    }
+
+    public class Frame : ContentView
+    {
+        public static readonly BindableProperty BorderColorProperty = BindableProperty.Create("BorderColor", typeof(Color), typeof(Frame), Color.Default);
+        public Frame() { Padding = 20; }
+        public Color BorderColor { get => (Color)GetValue(BorderColorProperty); set => SetValue(BorderColorProperty, value); }
+        public Color OutlineColor { get => BorderColor; set => BorderColor = value; }
+        public float CornerRadius { get => Get(-1f); set => Set(value); }
+        public bool HasShadow { get => Get(true); set => Set(value); }
+    }
+
+    [ContentProperty("Content")]
+    public class ScrollView : Layout
+    {
+        public static readonly BindableProperty ContentProperty = BindableProperty.Create("Content", typeof(View), typeof(ScrollView), null,
+            propertyChanged: (b, o, n) => ((Element)b).Adopt((Element)n));
+        public View Content { get => (View)GetValue(ContentProperty); set => SetValue(ContentProperty, value); }
+        public ScrollOrientation Orientation { get => Get<ScrollOrientation>(); set => Set(value); }
+        public ScrollBarVisibility HorizontalScrollBarVisibility { get => Get<ScrollBarVisibility>(); set => Set(value); }
+        public ScrollBarVisibility VerticalScrollBarVisibility { get => Get<ScrollBarVisibility>(); set => Set(value); }
+        public double ScrollX { get; private set; }
+        public double ScrollY { get; private set; }
+        public event EventHandler<ScrolledEventArgs> Scrolled;
+        public override IEnumerable<Element> LogicalChildren => base.LogicalChildren.Concat(new Element[] { Content }.Where(c => c != null));
+
+        public Task ScrollToAsync(double x, double y, bool animated)
+        {
+            ScrollX = x;
+            ScrollY = y;
+            Scrolled?.Invoke(this, new ScrolledEventArgs(x, y));
+            return Task.CompletedTask;
+        }
+
+        public Task ScrollToAsync(Element element, ScrollToPosition position, bool animated) => Task.CompletedTask;
+    }
+
+    public enum ScrollToPosition { MakeVisible, Start, Center, End }
+
+    public class ScrolledEventArgs : EventArgs
+    {
+        public ScrolledEventArgs(double x, double y) { ScrollX = x; ScrollY = y; }
+        public double ScrollX { get; }
+        public double ScrollY { get; }
+    }
+
+    public class Label : View
+    {
+        public static readonly BindableProperty TextProperty = BindableProperty.Create("Text", typeof(string), typeof(Label));
+        public static readonly BindableProperty TextColorProperty = BindableProperty.Create("TextColor", typeof(Color), typeof(Label), Color.Default);
+        public static readonly BindableProperty FontSizeProperty = BindableProperty.Create("FontSize", typeof(double), typeof(Label), 14.0);
+        public static readonly BindableProperty FormattedTextProperty = BindableProperty.Create("FormattedText", typeof(FormattedString), typeof(Label));
+
+        public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
+        public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
+        public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
+        public FormattedString FormattedText { get => (FormattedString)GetValue(FormattedTextProperty); set => SetValue(FormattedTextProperty, value); }
+        public FontAttributes FontAttributes { get => Get<FontAttributes>(); set => Set(value); }
+        public string FontFamily { get => Get<string>(); set => Set(value); }
+        public Font Font { get => Get<Font>(); set { Set(value); FontSize = value.FontSize; FontAttributes = value.FontAttributes; if (value.FontFamily != null) FontFamily = value.FontFamily; } }
+        public TextAlignment HorizontalTextAlignment { get => Get<TextAlignment>(); set => Set(value); }
+        public TextAlignment VerticalTextAlignment { get => Get<TextAlignment>(); set => Set(value); }
+        public TextAlignment XAlign { get => HorizontalTextAlignment; set => HorizontalTextAlignment = value; }
+        public TextAlignment YAlign { get => VerticalTextAlignment; set => VerticalTextAlignment = value; }
+        public LineBreakMode LineBreakMode { get => Get(LineBreakMode.WordWrap); set => Set(value); }
+        public int MaxLines { get => Get(-1); set => Set(value); }
+        public TextDecorations TextDecorations { get => Get<TextDecorations>(); set => Set(value); }
+    }
+
+    [Flags] public enum TextDecorations { None = 0, Underline = 1, Strikethrough = 2 }
+
+    [ContentProperty("Spans")]
+    public class FormattedString : Element
+    {
+        public IList<Span> Spans { get; } = new List<Span>();
+        public override string ToString() => string.Concat(Spans.Select(s => s.Text));
+        public static implicit operator FormattedString(string text) => new FormattedString { Spans = { new Span { Text = text } } };
+    }
+
+    public class Span : Element
+    {
+        public string Text { get => Get<string>(); set => Set(value); }
+        public Color TextColor { get => Get<Color>(); set => Set(value); }
+        public Color ForegroundColor { get => TextColor; set => TextColor = value; }
+        public FontAttributes FontAttributes { get => Get<FontAttributes>(); set => Set(value); }
+        public double FontSize { get => Get(14.0); set => Set(value); }
+    }
+
+    public class Button : View
+    {
+        public static readonly BindableProperty TextProperty = BindableProperty.Create("Text", typeof(string), typeof(Button));
+        public static readonly BindableProperty TextColorProperty = BindableProperty.Create("TextColor", typeof(Color), typeof(Button), Color.Default);
+        public static readonly BindableProperty BorderColorProperty = BindableProperty.Create("BorderColor", typeof(Color), typeof(Button), Color.Default);
+        public static readonly BindableProperty BorderWidthProperty = BindableProperty.Create("BorderWidth", typeof(double), typeof(Button), -1.0);
+        public static readonly BindableProperty CommandProperty = BindableProperty.Create("Command", typeof(ICommand), typeof(Button));
+        public static readonly BindableProperty CommandParameterProperty = BindableProperty.Create("CommandParameter", typeof(object), typeof(Button));
+
+        public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
+        public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
+        public Color BorderColor { get => (Color)GetValue(BorderColorProperty); set => SetValue(BorderColorProperty, value); }
+        public double BorderWidth { get => (double)GetValue(BorderWidthProperty); set => SetValue(BorderWidthProperty, value); }
+        public ICommand Command { get => (ICommand)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
+        public object CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
+        public int CornerRadius { get => Get(-1); set => Set(value); }
+        public int BorderRadius { get => CornerRadius; set => CornerRadius = value; }
+        public double FontSize { get => Get(14.0); set => Set(value); }
+        public string FontFamily { get => Get<string>(); set => Set(value); }
+        public FontAttributes FontAttributes { get => Get<FontAttributes>(); set => Set(value); }
+        public Font Font { get => Get<Font>(); set { Set(value); FontSize = value.FontSize; FontAttributes = value.FontAttributes; } }
+        public ImageSource ImageSource { get => Get<ImageSource>(); set => Set(value); }
+        public FileImageSource Image { get => ImageSource as FileImageSource; set => ImageSource = value; }
+        public ButtonContentLayout ContentLayout { get => Get<ButtonContentLayout>(); set => Set(value); }
+        public Thickness Padding { get => Get<Thickness>(); set => Set(value); }
+
+        public event EventHandler Clicked;
+        public event EventHandler Pressed;
+        public event EventHandler Released;
+
+        // The user taps the button.
+        public void SendClicked()
+        {
+            if (!IsEnabled)
+                return;
+            Pressed?.Invoke(this, EventArgs.Empty);
+            Released?.Invoke(this, EventArgs.Empty);
+            Clicked?.Invoke(this, EventArgs.Empty);
+            if (Command != null && Command.CanExecute(CommandParameter))
+                Command.Execute(CommandParameter);
+        }
+
+        public sealed class ButtonContentLayout
+        {
+            public enum ImagePosition { Left, Top, Right, Bottom }
+            public ButtonContentLayout(ImagePosition position, double spacing) { Position = position; Spacing = spacing; }
+            public ImagePosition Position { get; }
+            public double Spacing { get; }
+
+            public static ButtonContentLayout Parse(string s)
+            {
+                var p = s.Split(',');
+                return new ButtonContentLayout((ImagePosition)Enum.Parse(typeof(ImagePosition), p[0].Trim(), true), p.Length > 1 ? double.Parse(p[1], System.Globalization.CultureInfo.InvariantCulture) : 10);
+            }
+        }
+    }
+
+    public class ImageButton : Button { }
+
+    public class TextChangedEventArgs : EventArgs
+    {
+        public TextChangedEventArgs(string oldTextValue, string newTextValue) { OldTextValue = oldTextValue; NewTextValue = newTextValue; }
+        public string OldTextValue { get; }
+        public string NewTextValue { get; }
+    }
+
+    // Entry and Editor: setting Text (from code or the user) raises TextChanged.
+    public abstract class InputView : View
+    {
+        public static readonly BindableProperty TextProperty = BindableProperty.Create("Text", typeof(string), typeof(InputView), null, BindingMode.TwoWay,
+            propertyChanged: (b, o, n) => ((InputView)b).TextChanged?.Invoke(b, new TextChangedEventArgs((string)o, (string)n)));
+        public static readonly BindableProperty TextColorProperty = BindableProperty.Create("TextColor", typeof(Color), typeof(InputView), Color.Default);
+        public static readonly BindableProperty PlaceholderProperty = BindableProperty.Create("Placeholder", typeof(string), typeof(InputView));
+
+        public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
+        public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
+        public string Placeholder { get => (string)GetValue(PlaceholderProperty); set => SetValue(PlaceholderProperty, value); }
+        public Color PlaceholderColor { get => Get<Color>(); set => Set(value); }
+        public Keyboard Keyboard { get => Get(Keyboard.Default); set => Set(value); }
+        public int MaxLength { get => Get(int.MaxValue); set => Set(value); }
+        public bool IsReadOnly { get => Get<bool>(); set => Set(value); }
+        public bool IsSpellCheckEnabled { get => Get(true); set => Set(value); }
+        public double FontSize { get => Get(14.0); set => Set(value); }
+        public string FontFamily { get => Get<string>(); set => Set(value); }
+        public FontAttributes FontAttributes { get => Get<FontAttributes>(); set => Set(value); }
+        public event EventHandler<TextChangedEventArgs> TextChanged;
+        public event EventHandler Completed;
+
+        // The user presses the keyboard's done/return key.
+        public void SendCompleted() => Completed?.Invoke(this, EventArgs.Empty);
+    }
+
+    public class Entry : InputView
+    {
+        public new static readonly BindableProperty TextProperty = InputView.TextProperty;
+        public new static readonly BindableProperty TextColorProperty = InputView.TextColorProperty;
+        public bool IsPassword { get => Get<bool>(); set => Set(value); }
+        public TextAlignment HorizontalTextAlignment { get => Get<TextAlignment>(); set => Set(value); }
+        public ReturnType ReturnType { get => Get<ReturnType>(); set => Set(value); }
+    }
+
+    public enum ReturnType { Default, Done, Go, Next, Search, Send }
+
+    public class Editor : InputView
+    {
+        public new static readonly BindableProperty TextProperty = InputView.TextProperty;
+        public new static readonly BindableProperty TextColorProperty = InputView.TextColorProperty;
+        public EditorAutoSizeOption AutoSize { get => Get<EditorAutoSizeOption>(); set => Set(value); }
+    }
+
+    public enum EditorAutoSizeOption { Disabled, TextChanges }
+
+    public class SearchBar : InputView
+    {
+        public ICommand SearchCommand { get => Get<ICommand>(); set => Set(value); }
+        public object SearchCommandParameter { get => Get<object>(); set => Set(value); }
+        public Color CancelButtonColor { get => Get<Color>(); set => Set(value); }
+        public event EventHandler SearchButtonPressed;
+
+        // The user presses the search key.
+        public void OnSearchButtonPressed()
+        {
+            SearchButtonPressed?.Invoke(this, EventArgs.Empty);
+            if (SearchCommand != null && SearchCommand.CanExecute(SearchCommandParameter))
+                SearchCommand.Execute(SearchCommandParameter);
+        }
+    }
+
+    public class Image : View
+    {
+        public static readonly BindableProperty SourceProperty = BindableProperty.Create("Source", typeof(ImageSource), typeof(Image), null,
+            propertyChanged: (b, o, n) => ((Element)b).Adopt((Element)n));
+        public ImageSource Source { get => (ImageSource)GetValue(SourceProperty); set => SetValue(SourceProperty, value); }
+        public Aspect Aspect { get => Get<Aspect>(); set => Set(value); }
+        public bool IsOpaque { get => Get<bool>(); set => Set(value); }
+        public bool IsLoading => false;
+    }
+
+    public class BoxView : View
+    {
+        public static readonly BindableProperty ColorProperty = BindableProperty.Create("Color", typeof(Color), typeof(BoxView), Color.Default);
+        public Color Color { get => (Color)GetValue(ColorProperty); set => SetValue(ColorProperty, value); }
+        public CornerRadius CornerRadius { get => Get<CornerRadius>(); set => Set(value); }
+    }
+
+    public struct CornerRadius
+    {
+        public CornerRadius(double uniformRadius) { TopLeft = TopRight = BottomLeft = BottomRight = uniformRadius; }
+        public double TopLeft { get; }
+        public double TopRight { get; }
+        public double BottomLeft { get; }
+        public double BottomRight { get; }
+        public static implicit operator CornerRadius(double uniformRadius) => new CornerRadius(uniformRadius);
+        public static CornerRadius Parse(string s) => new CornerRadius(double.Parse(s.Split(',')[0], System.Globalization.CultureInfo.InvariantCulture));
+    }
+
+    public class ActivityIndicator : View
+    {
+        public static readonly BindableProperty ColorProperty = BindableProperty.Create("Color", typeof(Color), typeof(ActivityIndicator), Color.Default);
+        public static readonly BindableProperty IsRunningProperty = BindableProperty.Create("IsRunning", typeof(bool), typeof(ActivityIndicator), false);
+        public Color Color { get => (Color)GetValue(ColorProperty); set => SetValue(ColorProperty, value); }
+        public bool IsRunning { get => (bool)GetValue(IsRunningProperty); set => SetValue(IsRunningProperty, value); }
+    }
+
+    public class ToggledEventArgs : EventArgs
+    {
+        public ToggledEventArgs(bool value) { Value = value; }
+        public bool Value { get; }
+    }
+
+    // Setting IsToggled (as the user does) raises Toggled.
+    public class Switch : View
+    {
+        public static readonly BindableProperty IsToggledProperty = BindableProperty.Create("IsToggled", typeof(bool), typeof(Switch), false, BindingMode.TwoWay,
+            propertyChanged: (b, o, n) => ((Switch)b).Toggled?.Invoke(b, new ToggledEventArgs((bool)n)));
+        public bool IsToggled { get => (bool)GetValue(IsToggledProperty); set => SetValue(IsToggledProperty, value); }
+        public Color OnColor { get => Get<Color>(); set => Set(value); }
+        public Color ThumbColor { get => Get<Color>(); set => Set(value); }
+        public event EventHandler<ToggledEventArgs> Toggled;
+    }
+
+    public class CheckedChangedEventArgs : EventArgs
+    {
+        public CheckedChangedEventArgs(bool value) { Value = value; }
+        public bool Value { get; }
+    }
+
+    public class CheckBox : View
+    {
+        public static readonly BindableProperty IsCheckedProperty = BindableProperty.Create("IsChecked", typeof(bool), typeof(CheckBox), false, BindingMode.TwoWay,
+            propertyChanged: (b, o, n) => ((CheckBox)b).CheckedChanged?.Invoke(b, new CheckedChangedEventArgs((bool)n)));
+        public bool IsChecked { get => (bool)GetValue(IsCheckedProperty); set => SetValue(IsCheckedProperty, value); }
+        public Color Color { get => Get<Color>(); set => Set(value); }
+        public event EventHandler<CheckedChangedEventArgs> CheckedChanged;
+    }
+
+    // Setting SelectedIndex (as the user does) updates SelectedItem and raises SelectedIndexChanged.
+    public class Picker : View
+    {
+        public static readonly BindableProperty SelectedIndexProperty = BindableProperty.Create("SelectedIndex", typeof(int), typeof(Picker), -1, BindingMode.TwoWay,
+            propertyChanged: (b, o, n) => ((Picker)b).IndexChanged());
+        public static readonly BindableProperty SelectedItemProperty = BindableProperty.Create("SelectedItem", typeof(object), typeof(Picker), null, BindingMode.TwoWay,
+            propertyChanged: (b, o, n) => ((Picker)b).ItemChanged(n));
+        public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create("ItemsSource", typeof(IList), typeof(Picker), null,
+            propertyChanged: (b, o, n) => ((Picker)b).SourceChanged((IList)o, (IList)n));
+        public static readonly BindableProperty TitleProperty = BindableProperty.Create("Title", typeof(string), typeof(Picker));
+        public static readonly BindableProperty TextColorProperty = BindableProperty.Create("TextColor", typeof(Color), typeof(Picker), Color.Default);
+
+        public Picker()
+        {
+            var items = new ObservableCollection<string>();
+            items.CollectionChanged += (s, e) => { if (ItemsSource == null) ClampIndex(); };
+            Items = items;
+        }
+
+        public IList<string> Items { get; }
+        public IList ItemsSource { get => (IList)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
+        public int SelectedIndex { get => (int)GetValue(SelectedIndexProperty); set => SetValue(SelectedIndexProperty, value); }
+        public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
+        public string Title { get => (string)GetValue(TitleProperty); set => SetValue(TitleProperty, value); }
+        public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
+        public Color TitleColor { get => Get<Color>(); set => Set(value); }
+        public double FontSize { get => Get(14.0); set => Set(value); }
+        public string FontFamily { get => Get<string>(); set => Set(value); }
+        public FontAttributes FontAttributes { get => Get<FontAttributes>(); set => Set(value); }
+        public BindingBase ItemDisplayBinding { get; set; }
+        public event EventHandler SelectedIndexChanged;
+
+        // The texts shown in the list.
+        public IList<string> DisplayedItems => ItemsSource == null ? Items.ToList() : ItemsSource.Cast<object>().Select(Display).ToList();
+
+        string Display(object item)
+        {
+            if (item == null)
+                return "";
+            if (ItemDisplayBinding is Binding b && !string.IsNullOrEmpty(b.Path) && b.Path != ".")
+            {
+                var probe = new Label { BindingContext = item };
+                probe.SetBinding(Label.TextProperty, new Binding(b.Path, BindingMode.OneWay, b.Converter, b.ConverterParameter, b.StringFormat));
+                return probe.Text;
+            }
+            return item.ToString();
+        }
+
+        int Count => ItemsSource?.Count ?? Items.Count;
+
+        void ClampIndex()
+        {
+            if (SelectedIndex >= Count)
+                SelectedIndex = Count - 1;
+        }
+
+        void IndexChanged()
+        {
+            int i = SelectedIndex;
+            var item = i < 0 || i >= Count ? null : ItemsSource != null ? ItemsSource[i] : Items[i];
+            SetValue(SelectedItemProperty, item);
+            SelectedIndexChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        void ItemChanged(object item)
+        {
+            int i = ItemsSource != null ? ItemsSource.IndexOf(item) : item == null ? -1 : Items.IndexOf(item.ToString());
+            if (i != SelectedIndex)
+                SelectedIndex = i;
+        }
+
+        void SourceChanged(IList old, IList now)
+        {
+            if (old is INotifyCollectionChanged o)
+                o.CollectionChanged -= OnSourceCollectionChanged;
+            if (now is INotifyCollectionChanged n)
+                n.CollectionChanged += OnSourceCollectionChanged;
+            SelectedIndex = -1;
+            if (SelectedItem != null && now != null && now.Contains(SelectedItem))
+                ItemChanged(SelectedItem);
+        }
+
+        void OnSourceCollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => ClampIndex();
+    }
+
+    public class DateChangedEventArgs : EventArgs
+    {
+        public DateChangedEventArgs(DateTime oldDate, DateTime newDate) { OldDate = oldDate; NewDate = newDate; }
+        public DateTime OldDate { get; }
+        public DateTime NewDate { get; }
+    }
+
+    // Setting Date (as the user does) raises DateSelected.
+    public class DatePicker : View
+    {
+        public static readonly BindableProperty DateProperty = BindableProperty.Create("Date", typeof(DateTime), typeof(DatePicker), DateTime.Today, BindingMode.TwoWay,
+            propertyChanged: (b, o, n) => ((DatePicker)b).DateSelected?.Invoke(b, new DateChangedEventArgs((DateTime)o, (DateTime)n)),
+            coerceValue: (b, v) => ((DateTime)v).Date);
+        public DateTime Date { get => (DateTime)GetValue(DateProperty); set => SetValue(DateProperty, value); }
+        public DateTime MinimumDate { get => Get(new DateTime(1900, 1, 1)); set => Set(value); }
+        public DateTime MaximumDate { get => Get(new DateTime(2100, 12, 31)); set => Set(value); }
+        public string Format { get => Get("d"); set => Set(value); }
+        public Color TextColor { get => Get<Color>(); set => Set(value); }
+        public double FontSize { get => Get(14.0); set => Set(value); }
+        public string FontFamily { get => Get<string>(); set => Set(value); }
+        public event EventHandler<DateChangedEventArgs> DateSelected;
+    }
+
+    public class TimePicker : View
+    {
+        public TimeSpan Time { get => Get<TimeSpan>(); set => Set(value); }
+        public string Format { get => Get("t"); set => Set(value); }
+    }
+
+    public class ProgressBar : View
+    {
+        public double Progress { get => Get<double>(); set => Set(value); }
+        public Color ProgressColor { get => Get<Color>(); set => Set(value); }
+    }
+
+    public abstract class WebViewSource : BindableObject
+    {
+        public static implicit operator WebViewSource(string url) => new UrlWebViewSource { Url = url };
+        public static implicit operator WebViewSource(Uri url) => new UrlWebViewSource { Url = url?.AbsoluteUri };
+    }
+
+    public class UrlWebViewSource : WebViewSource
+    {
+        public string Url { get => Get<string>(); set => Set(value); }
+    }
+
+    public class HtmlWebViewSource : WebViewSource
+    {
+        public string Html { get => Get<string>(); set => Set(value); }
+        public string BaseUrl { get => Get<string>(); set => Set(value); }
+    }
+
+    public class WebView : View
+    {
+        public WebViewSource Source { get => Get<WebViewSource>(); set => Set(value); }
+        public bool CanGoBack => false;
+        public void GoBack() { }
+        public event EventHandler<WebNavigatingEventArgs> Navigating;
+        public event EventHandler<WebNavigatedEventArgs> Navigated;
+    }
+
+    public class WebNavigatingEventArgs : EventArgs
+    {
+        public string Url { get; set; }
+        public bool Cancel { get; set; }
+    }
+
+    public class WebNavigatedEventArgs : EventArgs
+    {
+        public string Url { get; set; }
+    }
+}
