@@ -1,4 +1,3 @@
-using SellaLor.Interfaces;
 using SellaLor.Models;
 using SellaLor.Util;
 using Newtonsoft.Json.Linq;
@@ -8,6 +7,7 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Newtonsoft.Json;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SellaLor.Services.GroupLoan.GroupLoanService))]
 namespace SellaLor.Services.GroupLoan
 {
     internal class GroupLoanService : IGroupLoanService

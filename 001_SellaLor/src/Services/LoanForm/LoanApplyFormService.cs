@@ -1,4 +1,3 @@
-using SellaLor.Interfaces;
 using SellaLor.Models;
 using SellaLor.Util;
 using Newtonsoft.Json;
@@ -8,6 +7,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SellaLor.Services.LoanForm.LoanApplyFormService))]
 namespace SellaLor.Services.LoanForm
 {
     internal class LoanApplyFormService : ILoanApplyFormService

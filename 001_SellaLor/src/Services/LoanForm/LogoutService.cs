@@ -1,10 +1,10 @@
-using SellaLor.Interfaces;
 using SellaLor.Util;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SellaLor.Services.LoanForm.LogoutService))]
 namespace SellaLor.Services.LoanForm
 {
     internal class LogoutService : ILogoutService

@@ -1,4 +1,3 @@
-using SellaLor.Interfaces;
 using SellaLor.Models;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -7,6 +6,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SellaLor.Services.LoanForm.SearchLoanPlanListService))]
 namespace SellaLor.Services.LoanForm
 {
     internal class SearchLoanPlanListService : ISearchLoanPlanListService

@@ -1,5 +1,3 @@
-using SellaLor.Interface;
-using SellaLor.Interface.LoanForm;
 using SellaLor.Models;
 using SellaLor.Services.Login;
 using SellaLor.Util;
@@ -14,9 +12,10 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SellaLor.Services.LoanForm.LoanApplyConfirmService))]
 namespace SellaLor.Services.LoanForm
 {
-    class LoanApplyConfirmService : ILoanApplyConfirmService, IDataService<LoanApplyModel>
+    class LoanApplyConfirmService : ILoanApplyConfirmService
     {
         JObject att_req_json;
         private IRequestProviderService _RequestProvider;

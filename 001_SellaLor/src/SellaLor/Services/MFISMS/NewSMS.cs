@@ -8,6 +8,7 @@ using System;
 using System.Linq;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SellaLor.Services.MFISMS.NewSMS))]
 namespace SellaLor.Services.MFISMS
 {
     public class NewSMS : INewSMS

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SellaLor.Services.MockData.MockOTP))]
 namespace SellaLor.Services.MockData
 {
     public class MockOTP : IMockOTP

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SellaLor.Services.Notification.NotificationService))]
 namespace SellaLor.Services.Notification
 {
     class NotificationService : INotificationService

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SellaLor.Services.Repayment.RepaymentService))]
 namespace SellaLor.Services.Repayment
 {
     public class RepaymentService : IRepaymentService

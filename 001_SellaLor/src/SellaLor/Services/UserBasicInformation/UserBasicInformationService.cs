@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 
 
+[assembly: Xamarin.Forms.Dependency(typeof(SellaLor.Services.UserBasicInformation.UserBasicInformationService))]
 namespace SellaLor.Services.UserBasicInformation
 {
     class UserBasicInformationService : IUserBasicInformationService

@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using SellaLor.Localization;
 using static Xamarin.Essentials.Permissions;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SellaLor.Services.MFISMS.SMSservice))]
 namespace SellaLor.Services.MFISMS
 {
     public class SMSservice : ISMSservice

@@ -8,6 +8,7 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SellaLor.Services.ZALMENIXOne_Time_Password.ZALMENIXOne_Time_PasswordService))]
 namespace SellaLor.Services.ZALMENIXOne_Time_Password
 {
     public class ZALMENIXOne_Time_PasswordService : IMFIOne_Time_PasswordService

@@ -8,6 +8,7 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SellaLor.Services.ZALMENIXPendingList.ZALMENIXPendingListService))]
 namespace SellaLor.Services.ZALMENIXPendingList
 {
     public class ZALMENIXPendingListService : IMFIPendingListService

@@ -1,0 +1,9 @@
+using SellaLor.Models;
+
+namespace SellaLor.Services.MFISMS
+{
+    public interface INewSMS
+    {
+        string SMSChecker(MFIotp OTP);
+    }
+}
