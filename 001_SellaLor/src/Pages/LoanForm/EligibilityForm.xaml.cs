@@ -1,7 +1,6 @@
 using SellaLor.Converters;
 using SellaLor.Localization;
 using SellaLor.Models;
-using SellaLor.Themes;
 using SellaLor.Util;
 using SellaLor.ViewModels.Pages;
 using Newtonsoft.Json.Linq;

@@ -1,8 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using SellaLor.Classes.Loan;
-using SellaLor.Model;
-using SellaLor.Statics.Loan;
 using SellaLor.Util;
 using Telerik.XamarinForms.DataControls.ListView;
 using Xamarin.Essentials;

@@ -1,4 +1,3 @@
-using SellaLor.Interface;
 using SellaLor.Models;
 using SellaLor.Util;
 using System.Collections.Generic;

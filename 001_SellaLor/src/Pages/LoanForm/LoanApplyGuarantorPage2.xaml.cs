@@ -5,7 +5,6 @@ using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 using SellaLor.Models;
 using Newtonsoft.Json;
-using SellaLor.RestFulAPI;
 using Xamarin.Essentials;
 using Rg.Plugins.Popup.Pages;
 using System.Net.Http;

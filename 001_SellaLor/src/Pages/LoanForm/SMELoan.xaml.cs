@@ -1,4 +1,3 @@
-using SellaLor.Database;
 using SellaLor.Models;
 using SellaLor.Statics;
 using SellaLor.Util;

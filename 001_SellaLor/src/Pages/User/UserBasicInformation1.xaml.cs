@@ -1,13 +1,10 @@
 using System.Collections.Generic;
 using Xamarin.Forms;
 using SellaLor.Util;
-using SellaLor.Constants;
 using SellaLor.Models;
-using SellaLor.Pages.Customer;
 using Xamarin.Essentials;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
-using SellaLor.Pages.SyncData;
 using Device = Xamarin.Forms.Device;
 using Plugin.LatestVersion;
 

@@ -1,8 +1,3 @@
-using SellaLor.LocalModel;
-using SellaLor.Pages.UserManagement;
-using SellaLor.Pages.Util;
-using SellaLor.ServiceHelper;
-using SellaLor.StreamFiles;
 using Newtonsoft.Json;
 using Plugin.Media;
 using Plugin.Media.Abstractions;

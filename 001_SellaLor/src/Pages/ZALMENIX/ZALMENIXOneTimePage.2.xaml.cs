@@ -1,6 +1,5 @@
 using SellaLor.Converters;
 using SellaLor.Localization;
-using SellaLor.Services.Pages;
 using SellaLor.ViewModels.Pages;
 using Newtonsoft.Json.Linq;
 using System;

@@ -14,7 +14,6 @@ using Xamarin.Forms.Xaml;
 using SellaLor.Pages.RequestPassword;
 using SellaLor.ViewModels.Pages;
 using Plugin.LatestVersion;
-using SellaLor.Pages.Client;
 using Plugin.Messaging;
 
 namespace SellaLor.Pages.ZALMENIX

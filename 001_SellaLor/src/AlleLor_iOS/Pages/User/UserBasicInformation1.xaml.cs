@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using SellaLor.Constants;
-using SellaLor.ApiContants;
 using SellaLor.Models;
-using SellaLor.Models.MasterTableModels;
-using SellaLor.Models.PostModels;
 using SellaLor.Util;
 using Newtonsoft.Json;
 using Plugin.Media;

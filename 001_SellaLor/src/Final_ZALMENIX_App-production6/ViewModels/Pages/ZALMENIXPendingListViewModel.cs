@@ -2,7 +2,6 @@ using SellaLor.Converters;
 using SellaLor.Models;
 using SellaLor.Util;
 using SellaLor.ViewModels.Base;
-using SellaLor.Views;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;

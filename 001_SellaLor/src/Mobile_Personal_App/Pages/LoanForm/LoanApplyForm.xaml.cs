@@ -1,6 +1,5 @@
 using SellaLor.Converters;
 using SellaLor.Models;
-using SellaLor.Pages.ECommerce;
 using SellaLor.Util;
 using SellaLor.ViewModels.Pages;
 using Newtonsoft.Json;

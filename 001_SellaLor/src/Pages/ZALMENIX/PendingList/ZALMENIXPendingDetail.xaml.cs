@@ -1,8 +1,6 @@
 using SellaLor.Converters;
 using SellaLor.Localization;
 using SellaLor.Models;
-using SellaLor.NotificationModels;
-using SellaLor.Pages.Loan;
 using SellaLor.Util;
 using SellaLor.ViewModels.Pages;
 using Newtonsoft.Json;

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using SellaLor.Converters;
 using SellaLor.Localization;
-using SellaLor.Pages.Template;
 using SellaLor.Util;
 using SellaLor.ViewModels.Pages;
 using Newtonsoft.Json.Linq;

@@ -4,7 +4,6 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using SellaLor.Localization;
 using SellaLor.Models;
-using SellaLor.Services.ZALMENIXService;
 using SellaLor.ViewModels.Pages;
 using System.Linq;
 using SellaLor.Converters;

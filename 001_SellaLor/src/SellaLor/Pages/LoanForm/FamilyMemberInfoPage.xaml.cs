@@ -1,5 +1,4 @@
 using SellaLor.Models;
-using SellaLor.Resources;
 using SellaLor.Util;
 using System.Collections.Generic;
 using Telerik.XamarinForms.DataControls;

@@ -7,8 +7,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Plugin.LatestVersion;
 using Plugin.Messaging;
-using SellaLor.APIServices;
-using SellaLor.Data;
 using SellaLor.Localization;
 using Newtonsoft.Json;
 using System.Net.Http.Headers;

@@ -1,5 +1,4 @@
 using SellaLor.Models;
-using SellaLor.Services.Login;
 using SellaLor.Util;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -11,7 +11,6 @@ using SellaLor.Localization;
 using SellaLor.ViewModels.Pages;
 using SellaLor.Pages.ZALMENIX.PendingList;
 using SellaLor.Services.ZALMENIXPendingList;
-using SellaLor.Pages.ZALMENIX.RepaymentHistory;
 
 using Telerik.XamarinForms.DataControls.ListView;
 using Newtonsoft.Json.Linq;

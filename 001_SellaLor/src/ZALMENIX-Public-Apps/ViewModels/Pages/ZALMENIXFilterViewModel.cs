@@ -1,6 +1,5 @@
 using SellaLor.Models;
 using SellaLor.Services;
-using SellaLor.Views;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

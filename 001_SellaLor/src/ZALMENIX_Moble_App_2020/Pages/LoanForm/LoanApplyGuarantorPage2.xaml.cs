@@ -1,7 +1,5 @@
 using SellaLor.Converters;
 using SellaLor.Localization;
-using SellaLor.Models.Profile;
-using SellaLor.Pages.Profile;
 using SellaLor.Util;
 using Newtonsoft.Json.Linq;
 using System;

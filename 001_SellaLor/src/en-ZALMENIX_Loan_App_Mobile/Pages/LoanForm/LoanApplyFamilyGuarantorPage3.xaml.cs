@@ -1,10 +1,5 @@
-using SellaLor.Constant;
-using SellaLor.Dialog;
-using SellaLor.ExceptionHandler;
-using SellaLor.Interface;
 using SellaLor.Models;
 using SellaLor.Util;
-using SellaLor.Webservice;
 using Rg.Plugins.Popup.Extensions;
 using System.Collections.Generic;
 using Xamarin.Essentials;

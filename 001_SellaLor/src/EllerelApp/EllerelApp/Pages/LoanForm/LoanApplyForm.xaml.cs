@@ -7,7 +7,6 @@ using dotMorten.Xamarin.Forms;
 using SellaLor.Converters;
 using SellaLor.Localization;
 using SellaLor.Models;
-using SellaLor.Pages.Loan;
 using SellaLor.Services;
 using SellaLor.Util;
 using SellaLor.ViewModels.Pages;

@@ -3,11 +3,8 @@ using SellaLor.ViewModels.Pages;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using SellaLor.ViewModels.Common;
 using SellaLor.Models;
-using SellaLor.Messages;
 using Xamarin.Forms.Maps;
-using SellaLor.Controls;
 
 namespace SellaLor.Pages.ZALMENIX.PendingList
 {

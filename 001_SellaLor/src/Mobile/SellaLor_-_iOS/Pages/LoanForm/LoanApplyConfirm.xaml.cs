@@ -1,8 +1,4 @@
-using SellaLor.Abstraction;
-using SellaLor.Controllers;
-using SellaLor.Model;
 using SellaLor.Pages.LoanForm;
-using SellaLor.Service;
 using SellaLor.Util;
 using Newtonsoft.Json;
 using System;

@@ -1,7 +1,5 @@
 using System;
-using SellaLor.Pages.DispatchPending;
 using SellaLor.Pages.ZALMENIX.PendingList;
-using SellaLor.Payloads;
 using SellaLor.Statics;
 using SellaLor.Util;
 using Rg.Plugins.Popup.Services;

@@ -1,5 +1,3 @@
-using SellaLor.Models.ZALMENIX.RepaymentList;
-using SellaLor.Pages.Common;
 using SellaLor.Models;
 using System;
 using Telerik.XamarinForms.Common;

@@ -12,7 +12,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using SellaLor.Util;
-using SellaLor.Models.GroupLoan;
 using SellaLor.Localization;
 using SellaLor.Converters;
 using System.Runtime.CompilerServices;

@@ -12,8 +12,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using SellaLor.Models;
-using SellaLor.Services.Factory;
-using SellaLor.Pages.Detail;
 
 
 namespace SellaLor.Pages.ZALMENIX

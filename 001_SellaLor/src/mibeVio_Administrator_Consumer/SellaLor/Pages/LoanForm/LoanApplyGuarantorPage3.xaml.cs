@@ -1,8 +1,5 @@
 using SellaLor.Converters;
 using SellaLor.Localization;
-using SellaLor.Models.LoanForm;
-using SellaLor.Pages.MainMenu;
-using SellaLor.RestAPIs.LoanForm;
 using SellaLor.Util;
 using Newtonsoft.Json.Linq;
 using System;

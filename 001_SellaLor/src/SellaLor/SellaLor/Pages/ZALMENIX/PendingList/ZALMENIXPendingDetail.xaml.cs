@@ -1,5 +1,3 @@
-using SellaLor.Setting.HttpClientHelper;
-using SellaLor.ViewModel;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

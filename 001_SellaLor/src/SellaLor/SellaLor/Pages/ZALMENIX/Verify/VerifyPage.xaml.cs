@@ -7,7 +7,6 @@ using SellaLor.Models;
 using System.Collections.ObjectModel;
 using SellaLor.Converters;
 using SellaLor.Localization;
-using SellaLor.Dialogs;
 using SellaLor.Util;
 
 namespace SellaLor.Pages.ZALMENIX.Verify

@@ -1,8 +1,3 @@
-using SellaLor.Model;
-using SellaLor.Utility.API;
-using SellaLor.Utility.Common;
-using SellaLor.Utility.ModelHelper;
-using SellaLor.Utility.SQLite;
 using Telerik.XamarinForms.DataControls;
 using Telerik.XamarinForms.DataControls.Primitives;
 using Xamarin.Forms;
@@ -11,12 +6,8 @@ using Xamarin.Forms.Xaml;
 using Xamarin.Forms.Shapes;
 using System.Runtime.CompilerServices;
 using System.Collections.ObjectModel;
-using SellaLor.Utility.CustomView;
-using SellaLor.Pages.PopupPages;
 using ZXing.Net.Mobile.Core;
-using SellaLor.Utility.Helper;
 using Newtonsoft.Json;
-using SellaLor.Pages.Common;
 using Xamarin.Essentials;
 
 namespace SellaLor.Pages.GroupLoan

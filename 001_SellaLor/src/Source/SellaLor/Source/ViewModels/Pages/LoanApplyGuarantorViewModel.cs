@@ -1,7 +1,6 @@
 using SellaLor.Models;
 using SellaLor.Services;
 using SellaLor.Util;
-using SellaLor.Views.PopUpPages;
 using Newtonsoft.Json.Linq;
 using Rg.Plugins.Popup.Services;
 using System;

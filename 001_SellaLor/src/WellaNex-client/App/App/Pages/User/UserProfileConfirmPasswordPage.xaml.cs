@@ -1,7 +1,6 @@
 using SellaLor.Converters;
 using SellaLor.Localization;
 using SellaLor.Services.ZALMENIXOne_Time_Password;
-using SellaLor.Services.SMS;
 using SellaLor.Util;
 using SellaLor.ViewModels.Pages;
 using System;

@@ -1,4 +1,3 @@
-using SellaLor.Library;
 using SellaLor.Statics;
 using SellaLor.Util;
 using Newtonsoft.Json;

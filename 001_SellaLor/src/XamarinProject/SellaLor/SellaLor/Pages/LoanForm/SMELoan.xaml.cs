@@ -1,6 +1,3 @@
-using SellaLor.Constants;
-using SellaLor.LocalData.Repositories;
-using SellaLor.Models.Response.Customer;
 using SellaLor.Statics;
 using SellaLor.Util;
 using SellaLor.Models;

@@ -1,9 +1,7 @@
 using FFImageLoading;
 using FFImageLoading.Forms;
 using SellaLor.Converters;
-using SellaLor.HttpRequest;
 using SellaLor.Models;
-using SellaLor.MySingleton;
 using SellaLor.Pages.ZALMENIX;
 using SellaLor.Util;
 using SellaLor.ViewModels.Pages;
