@@ -1,0 +1,468 @@
+// Stand-in for Telerik UI for Xamarin (RadListView, RadBorder, RadButton, RadCheckBox, autocomplete pieces, data annotations): plain views, rows made from the templates.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Telerik.XamarinForms.DataControls.ListView;
+using Xamarin.Forms;
+
+namespace Telerik.XamarinForms.DataControls
+{
+    public class RadListView : View
+    {
+        public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable), typeof(RadListView), null,
+            propertyChanged: (bindable, oldValue, newValue) => ((RadListView)bindable).OnItemsSourceChanged(oldValue as INotifyCollectionChanged, newValue as INotifyCollectionChanged));
+        public static readonly BindableProperty ItemTemplateProperty = BindableProperty.Create(nameof(ItemTemplate), typeof(DataTemplate), typeof(RadListView), null,
+            propertyChanged: (bindable, oldValue, newValue) => ((RadListView)bindable).Refill());
+        public static readonly BindableProperty GroupHeaderTemplateProperty = BindableProperty.Create(nameof(GroupHeaderTemplate), typeof(DataTemplate), typeof(RadListView), null,
+            propertyChanged: (bindable, oldValue, newValue) => ((RadListView)bindable).Refill());
+        public static readonly BindableProperty ItemSwipeContentTemplateProperty = BindableProperty.Create(nameof(ItemSwipeContentTemplate), typeof(DataTemplate), typeof(RadListView));
+        public static readonly BindableProperty SelectedItemProperty = BindableProperty.Create(nameof(SelectedItem), typeof(object), typeof(RadListView), null, BindingMode.TwoWay);
+        public static readonly BindableProperty SelectionModeProperty = BindableProperty.Create(nameof(SelectionMode), typeof(ListView.SelectionMode), typeof(RadListView), ListView.SelectionMode.Single);
+        public static readonly BindableProperty IsPullToRefreshEnabledProperty = BindableProperty.Create(nameof(IsPullToRefreshEnabled), typeof(bool), typeof(RadListView), false);
+        public static readonly BindableProperty IsPullToRefreshActiveProperty = BindableProperty.Create(nameof(IsPullToRefreshActive), typeof(bool), typeof(RadListView), false, BindingMode.TwoWay);
+        public static readonly BindableProperty IsLoadOnDemandEnabledProperty = BindableProperty.Create(nameof(IsLoadOnDemandEnabled), typeof(bool), typeof(RadListView), false);
+        public static readonly BindableProperty LoadOnDemandModeProperty = BindableProperty.Create(nameof(LoadOnDemandMode), typeof(LoadOnDemandMode), typeof(RadListView), ListView.LoadOnDemandMode.Automatic);
+        public static readonly BindableProperty IsItemSwipeEnabledProperty = BindableProperty.Create(nameof(IsItemSwipeEnabled), typeof(bool), typeof(RadListView), false);
+        public static readonly BindableProperty SwipeOffsetProperty = BindableProperty.Create(nameof(SwipeOffset), typeof(Thickness), typeof(RadListView), default(Thickness));
+
+        readonly List<View> rows = new List<View>();
+        readonly List<object> rowItems = new List<object>();
+        View swipeContent;
+
+        public IEnumerable ItemsSource
+        {
+            get => (IEnumerable)GetValue(ItemsSourceProperty);
+            set => SetValue(ItemsSourceProperty, value);
+        }
+
+        public DataTemplate ItemTemplate
+        {
+            get => (DataTemplate)GetValue(ItemTemplateProperty);
+            set => SetValue(ItemTemplateProperty, value);
+        }
+
+        public DataTemplate GroupHeaderTemplate
+        {
+            get => (DataTemplate)GetValue(GroupHeaderTemplateProperty);
+            set => SetValue(GroupHeaderTemplateProperty, value);
+        }
+
+        public DataTemplate ItemSwipeContentTemplate
+        {
+            get => (DataTemplate)GetValue(ItemSwipeContentTemplateProperty);
+            set => SetValue(ItemSwipeContentTemplateProperty, value);
+        }
+
+        public object SelectedItem
+        {
+            get => GetValue(SelectedItemProperty);
+            set => SetValue(SelectedItemProperty, value);
+        }
+
+        public ListView.SelectionMode SelectionMode
+        {
+            get => (ListView.SelectionMode)GetValue(SelectionModeProperty);
+            set => SetValue(SelectionModeProperty, value);
+        }
+
+        public bool IsPullToRefreshEnabled
+        {
+            get => (bool)GetValue(IsPullToRefreshEnabledProperty);
+            set => SetValue(IsPullToRefreshEnabledProperty, value);
+        }
+
+        public bool IsPullToRefreshActive
+        {
+            get => (bool)GetValue(IsPullToRefreshActiveProperty);
+            set => SetValue(IsPullToRefreshActiveProperty, value);
+        }
+
+        public bool IsLoadOnDemandEnabled
+        {
+            get => (bool)GetValue(IsLoadOnDemandEnabledProperty);
+            set => SetValue(IsLoadOnDemandEnabledProperty, value);
+        }
+
+        public LoadOnDemandMode LoadOnDemandMode
+        {
+            get => (LoadOnDemandMode)GetValue(LoadOnDemandModeProperty);
+            set => SetValue(LoadOnDemandModeProperty, value);
+        }
+
+        public bool IsItemSwipeEnabled
+        {
+            get => (bool)GetValue(IsItemSwipeEnabledProperty);
+            set => SetValue(IsItemSwipeEnabledProperty, value);
+        }
+
+        public Thickness SwipeOffset
+        {
+            get => (Thickness)GetValue(SwipeOffsetProperty);
+            set => SetValue(SwipeOffsetProperty, value);
+        }
+
+        public ObservableCollection<PropertyGroupDescriptor> GroupDescriptors { get; } = new ObservableCollection<PropertyGroupDescriptor>();
+
+        public event EventHandler<ItemTapEventArgs> ItemTapped;
+
+        public event EventHandler<PullToRefreshRequestedEventArgs> RefreshRequested;
+
+        /// <summary>The rows as shown: group headers and items made from the templates, the swiped item's swipe content after it.</summary>
+        public IReadOnlyList<View> Rows => rows.ToList();
+
+        /// <summary>The items in the order of their rows.</summary>
+        public IReadOnlyList<object> Items => rowItems.ToList();
+
+        /// <summary>The user taps the item at index (of Items).</summary>
+        public void TapItem(int index)
+        {
+            var item = rowItems[index];
+            if (SelectionMode != ListView.SelectionMode.None)
+            {
+                SelectedItem = item;
+            }
+            ItemTapped?.Invoke(this, new ItemTapEventArgs(item));
+        }
+
+        /// <summary>The user pulls the list down.</summary>
+        public void PullToRefresh()
+        {
+            if (!IsPullToRefreshEnabled)
+            {
+                return;
+            }
+            IsPullToRefreshActive = true;
+            RefreshRequested?.Invoke(this, new PullToRefreshRequestedEventArgs());
+        }
+
+        public void EndRefresh(bool shouldAnimate)
+        {
+            IsPullToRefreshActive = false;
+        }
+
+        /// <summary>The user scrolls to the end (Automatic) or taps "load more" (Manual): a load-on-demand source adds its next items.</summary>
+        public Task LoadMore()
+        {
+            if (IsLoadOnDemandEnabled && ItemsSource is ListViewLoadOnDemandCollection source)
+            {
+                return source.LoadMore();
+            }
+            return Task.CompletedTask;
+        }
+
+        /// <summary>The user swipes the item at index (of Items): its swipe content shows after its row.</summary>
+        public void SwipeItem(int index)
+        {
+            if (!IsItemSwipeEnabled || ItemSwipeContentTemplate == null)
+            {
+                return;
+            }
+            EndItemSwipe(false);
+            swipeContent = Create(ItemSwipeContentTemplate, rowItems[index]);
+            Refill();
+        }
+
+        public void EndItemSwipe(bool isAnimated)
+        {
+            if (swipeContent != null)
+            {
+                swipeContent = null;
+                Refill();
+            }
+        }
+
+        public override IEnumerable<Element> LogicalChildren => Rows;
+
+        void OnItemsSourceChanged(INotifyCollectionChanged oldSource, INotifyCollectionChanged newSource)
+        {
+            if (oldSource != null)
+            {
+                oldSource.CollectionChanged -= OnCollectionChanged;
+            }
+            if (newSource != null)
+            {
+                newSource.CollectionChanged += OnCollectionChanged;
+            }
+            Refill();
+        }
+
+        void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => Refill();
+
+        void Refill()
+        {
+            var swipedItem = swipeContent?.BindingContext;
+            rows.Clear();
+            rowItems.Clear();
+            var items = (ItemsSource ?? new object[0]).Cast<object>().ToList();
+            var descriptor = GroupDescriptors.FirstOrDefault();
+            var groups = descriptor == null
+                ? new[] { items.GroupBy(item => (object)null).FirstOrDefault() }.Where(g => g != null)
+                : items.GroupBy(item => item?.GetType().GetProperty(descriptor.PropertyName)?.GetValue(item));
+            foreach (var group in groups)
+            {
+                if (descriptor != null && GroupHeaderTemplate != null)
+                {
+                    rows.Add(Create(GroupHeaderTemplate, new GroupHeaderContext(group.Key)));
+                }
+                foreach (var item in group)
+                {
+                    rowItems.Add(item);
+                    rows.Add(Create(ItemTemplate, item));
+                    if (swipeContent != null && Equals(item, swipedItem))
+                    {
+                        rows.Add(swipeContent);
+                    }
+                }
+            }
+            OnPropertyChanged(nameof(Rows));
+        }
+
+        View Create(DataTemplate template, object item)
+        {
+            var content = template?.CreateContent();
+            var view = content is ViewCell cell ? cell.View
+                : content is ListViewTemplateCell templateCell ? templateCell.View
+                : content as View ?? new Label { Text = item?.ToString() };
+            view.BindingContext = item;
+            view.Parent = this;
+            return view;
+        }
+    }
+}
+
+namespace Telerik.XamarinForms.DataControls.ListView
+{
+    public enum SelectionMode
+    {
+        None,
+        Single,
+        Multiple
+    }
+
+    public enum LoadOnDemandMode
+    {
+        Automatic,
+        Manual
+    }
+
+    public class ListViewTemplateCell : BindableObject
+    {
+        public View View { get; set; }
+    }
+
+    public class ItemTapEventArgs : EventArgs
+    {
+        public ItemTapEventArgs(object item)
+        {
+            Item = item;
+        }
+
+        public object Item { get; }
+    }
+
+    public class PullToRefreshRequestedEventArgs : EventArgs
+    {
+    }
+
+    public class PropertyGroupDescriptor
+    {
+        public string PropertyName { get; set; }
+    }
+
+    /// <summary>What a group header is bound to.</summary>
+    public class GroupHeaderContext
+    {
+        public GroupHeaderContext(object key)
+        {
+            Key = key;
+        }
+
+        public object Key { get; }
+    }
+
+    /// <summary>Items that fetch their next part themselves when the list asks for more.</summary>
+    public class ListViewLoadOnDemandCollection : ObservableCollection<object>
+    {
+        readonly Func<CancellationToken, IEnumerable> action;
+
+        public ListViewLoadOnDemandCollection(Func<CancellationToken, IEnumerable> action)
+        {
+            this.action = action;
+        }
+
+        internal async Task LoadMore()
+        {
+            var items = await Task.Run(() => action(CancellationToken.None));
+            foreach (var item in items ?? new object[0])
+            {
+                Add(item);
+            }
+        }
+    }
+}
+
+namespace Telerik.XamarinForms.Primitives
+{
+    public class RadBorder : ContentView
+    {
+        public static readonly BindableProperty BorderColorProperty = BindableProperty.Create(nameof(BorderColor), typeof(Color), typeof(RadBorder), Color.Default);
+        public static readonly BindableProperty BorderThicknessProperty = BindableProperty.Create(nameof(BorderThickness), typeof(Thickness), typeof(RadBorder), default(Thickness));
+
+        public Color BorderColor
+        {
+            get => (Color)GetValue(BorderColorProperty);
+            set => SetValue(BorderColorProperty, value);
+        }
+
+        public Thickness BorderThickness
+        {
+            get => (Thickness)GetValue(BorderThicknessProperty);
+            set => SetValue(BorderThicknessProperty, value);
+        }
+    }
+
+    public class RadCheckBox : View
+    {
+        public static readonly BindableProperty IsCheckedProperty = BindableProperty.Create(nameof(IsChecked), typeof(bool?), typeof(RadCheckBox), false, BindingMode.TwoWay,
+            propertyChanged: (bindable, oldValue, newValue) => ((RadCheckBox)bindable).IsCheckedChanged?.Invoke(bindable, new CheckBox.IsCheckedChangedEventArgs((bool?)oldValue, (bool?)newValue)));
+        public static readonly BindableProperty CheckedColorProperty = BindableProperty.Create(nameof(CheckedColor), typeof(Color), typeof(RadCheckBox), Color.Default);
+        public static readonly BindableProperty UncheckedColorProperty = BindableProperty.Create(nameof(UncheckedColor), typeof(Color), typeof(RadCheckBox), Color.Default);
+        public static readonly BindableProperty IndeterminateColorProperty = BindableProperty.Create(nameof(IndeterminateColor), typeof(Color), typeof(RadCheckBox), Color.Default);
+        public static readonly BindableProperty StrokeWidthProperty = BindableProperty.Create(nameof(StrokeWidth), typeof(double), typeof(RadCheckBox), 1.0);
+
+        /// <summary>The user checking or unchecking the box sets it.</summary>
+        public bool? IsChecked
+        {
+            get => (bool?)GetValue(IsCheckedProperty);
+            set => SetValue(IsCheckedProperty, value);
+        }
+
+        public Color CheckedColor
+        {
+            get => (Color)GetValue(CheckedColorProperty);
+            set => SetValue(CheckedColorProperty, value);
+        }
+
+        public Color UncheckedColor
+        {
+            get => (Color)GetValue(UncheckedColorProperty);
+            set => SetValue(UncheckedColorProperty, value);
+        }
+
+        public Color IndeterminateColor
+        {
+            get => (Color)GetValue(IndeterminateColorProperty);
+            set => SetValue(IndeterminateColorProperty, value);
+        }
+
+        public double StrokeWidth
+        {
+            get => (double)GetValue(StrokeWidthProperty);
+            set => SetValue(StrokeWidthProperty, value);
+        }
+
+        public event EventHandler<CheckBox.IsCheckedChangedEventArgs> IsCheckedChanged;
+    }
+}
+
+namespace Telerik.XamarinForms.Primitives.CheckBox
+{
+    public class IsCheckedChangedEventArgs : EventArgs
+    {
+        public IsCheckedChangedEventArgs(bool? oldValue, bool? newValue)
+        {
+            OldValue = oldValue;
+            NewValue = newValue;
+        }
+
+        public bool? OldValue { get; }
+
+        public bool? NewValue { get; }
+    }
+}
+
+namespace Telerik.XamarinForms.Input
+{
+    public class RadButton : Button
+    {
+        public static readonly BindableProperty BorderThicknessProperty = BindableProperty.Create(nameof(BorderThickness), typeof(Thickness), typeof(RadButton), default(Thickness));
+
+        public Thickness BorderThickness
+        {
+            get => (Thickness)GetValue(BorderThicknessProperty);
+            set => SetValue(BorderThicknessProperty, value);
+        }
+    }
+}
+
+namespace Telerik.XamarinForms.Input.AutoComplete
+{
+    public class SuggestionItemSelectedEventArgs : EventArgs
+    {
+        public SuggestionItemSelectedEventArgs(object dataItem)
+        {
+            DataItem = dataItem;
+        }
+
+        public object DataItem { get; }
+    }
+}
+
+namespace Telerik.XamarinForms.Input.AutoCompleteView
+{
+    /// <summary>A suggestion's text (UnformattedText) with the typed part (HighlightText) marked in HighlightTextColor.</summary>
+    public class SuggestionItemLabel : Label
+    {
+        public static readonly BindableProperty UnformattedTextProperty = BindableProperty.Create(nameof(UnformattedText), typeof(string), typeof(SuggestionItemLabel), null,
+            propertyChanged: (bindable, oldValue, newValue) => ((Label)bindable).Text = (string)newValue);
+        public static readonly BindableProperty HighlightTextProperty = BindableProperty.Create(nameof(HighlightText), typeof(string), typeof(SuggestionItemLabel));
+        public static readonly BindableProperty HighlightTextColorProperty = BindableProperty.Create(nameof(HighlightTextColor), typeof(Color), typeof(SuggestionItemLabel), Color.Default);
+
+        public string UnformattedText
+        {
+            get => (string)GetValue(UnformattedTextProperty);
+            set => SetValue(UnformattedTextProperty, value);
+        }
+
+        public string HighlightText
+        {
+            get => (string)GetValue(HighlightTextProperty);
+            set => SetValue(HighlightTextProperty, value);
+        }
+
+        public Color HighlightTextColor
+        {
+            get => (Color)GetValue(HighlightTextColorProperty);
+            set => SetValue(HighlightTextColorProperty, value);
+        }
+    }
+}
+
+namespace Telerik.XamarinForms.Common.DataAnnotations
+{
+    [AttributeUsage(AttributeTargets.Property)]
+    public class DisplayOptionsAttribute : Attribute
+    {
+        public string Group { get; set; }
+        public int Position { get; set; }
+        public int ColumnSpan { get; set; }
+        public string Header { get; set; }
+        public string PlaceholderText { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Property)]
+    public class DataSourceKeyAttribute : Attribute
+    {
+        public DataSourceKeyAttribute(string key)
+        {
+            Key = key;
+        }
+
+        public string Key { get; }
+    }
+}
