@@ -11,67 +11,6 @@ namespace SellaLor.Pages.LoanForm
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FamilyMemberInfoPage : ContentPage
     {
-        public FamilyMemberInfoPage()
-        {
-            UpdateData();
-            InitializeComponent();
-            
-        }
-
-        public void UpdateData()
-        {
-            try
-            {
-                DataLoanFormFamilyMemberList = null;
-                var task = DataLoanFormFamilyMember.DataLoanFormFamilyMemberListAsync();
-                task.Wait();
-
-                if (task.Result.Status.StatusCode.Equals(Constants.Default.ResponseCode.SUCCESS)
-                    && task.Result.Data.Count > 0)
-                {
-                    var tempResult = new ObservableCollection<DataLoanFormFamilyMember>();
-                    foreach (var item in task.Result.Data)
-                    {
-                        tempResult.Add(item);
-                    }
-
-                    DataLoanFormFamilyMemberList = tempResult;
-                }
-                else
-                {
-                    DataLoanFormFamilyMemberList = new ObservableCollection<DataLoanFormFamilyMember>();
-                }
-            }
-            catch (Exception e)
-            {
-                LogUtils.DisplayException(e);
-                DataLoanFormFamilyMemberList = new ObservableCollection<DataLoanFormFamilyMember>();
-            }
-        }
-
-        public void btnRemove_Clicked(object sender, EventArgs e)
-        {
-            try
-            {
-               var content = sender as Frame;
-               if (content != null)
-               {
-                   var temp = content.BindingContext as DataLoanFormFamilyMember;
-
-                   if (temp != null)
-                   {
-                       LogUtils.Print("It is: " + temp.FamilyMemberID);
-                       UpdateData();
-                   }
-                   
-               }
-            }
-            catch (Exception err)
-            {
-                LogUtils.DisplayException(err);
-            }
-        }
-
         private ListViewTemplateCell CreateFamilyMemberCell()
         {
             var smallSize = Device.GetNamedSize(NamedSize.Small, typeof(Label));

@@ -1,7 +1,6 @@
 using Rg.Plugins.Popup.Services;
 using System.Collections.Generic;
 using Xamarin.Forms;
-using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 using SellaLor.Models;
 using Newtonsoft.Json;

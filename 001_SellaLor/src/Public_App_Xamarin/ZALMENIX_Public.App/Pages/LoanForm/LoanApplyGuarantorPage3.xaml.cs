@@ -10,7 +10,6 @@ using SellaLor.ViewModels.Pages;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static SellaLor.Models.AgeModel;
 using static SellaLor.Util.GlobalFunction;
 
 namespace SellaLor.Pages.LoanForm

@@ -16,7 +16,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using UPICKER = SellaLor.Util.GlobalFunction;
 using LC = SellaLor.Localization.TextResources;
-using Xamarin.Forms.Internals;
 
 namespace SellaLor.Pages.LoanForm
 {

@@ -9,7 +9,6 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using static SellaLor.ViewModels.Base.ValidationService;
 
 namespace SellaLor.ViewModels.Pages
 {

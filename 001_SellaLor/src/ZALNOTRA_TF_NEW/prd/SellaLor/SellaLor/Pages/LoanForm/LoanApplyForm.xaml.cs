@@ -14,7 +14,6 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using SellaLor.Pages;
-using static SellaLor.Util.Global;
 using Xamarin.Forms.Maps;
 using Plugin.DeviceInfo;
 using Plugin.Media;
