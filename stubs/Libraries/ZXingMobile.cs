@@ -71,7 +71,7 @@ namespace ZXing.Net.Mobile.Forms
             {
                 return null;
             }
-            using (var image = Image.Load<Rgb24>(path))
+            using (var image = SixLabors.ImageSharp.Image.Load<Rgb24>(path))
             {
                 var pixels = new byte[image.Width * image.Height * 3];
                 image.CopyPixelDataTo(pixels);
