@@ -85,7 +85,7 @@ namespace SellaLor.Converters
             }
         }
 
-        public static string Uni2ZG(this string text)
+        public static string Uni2ZG(string text)
         {
             if (string.IsNullOrEmpty(text))
             {
@@ -99,7 +99,7 @@ namespace SellaLor.Converters
             return Map(text, UniChars);
         }
 
-        public static string ZG2Uni(this string text)
+        public static string ZG2Uni(string text)
         {
             if (string.IsNullOrEmpty(text))
             {
@@ -121,6 +121,20 @@ namespace SellaLor.Converters
                 sb.Append(table.TryGetValue(ch, out string s) ? s : ch.ToString());
             }
             return sb.ToString();
+        }
+    }
+
+    // the same as text.Uni2ZG() / text.ZG2Uni()
+    public static class ConverterExtensions
+    {
+        public static string Uni2ZG(this string text)
+        {
+            return Converter.Uni2ZG(text);
+        }
+
+        public static string ZG2Uni(this string text)
+        {
+            return Converter.ZG2Uni(text);
         }
     }
 }
