@@ -2,7 +2,7 @@
 using System;
 using System.IO;
 using Plugin.Media;
-using SixLabors.ImageSharp;
+using ImageFile = SixLabors.ImageSharp.Image;
 using SixLabors.ImageSharp.PixelFormats;
 using Xamarin.Forms;
 using ZXing.Mobile;
@@ -71,7 +71,7 @@ namespace ZXing.Net.Mobile.Forms
             {
                 return null;
             }
-            using (var image = Image.Load<Rgb24>(path))
+            using (var image = ImageFile.Load<Rgb24>(path))
             {
                 var pixels = new byte[image.Width * image.Height * 3];
                 image.CopyPixelDataTo(pixels);

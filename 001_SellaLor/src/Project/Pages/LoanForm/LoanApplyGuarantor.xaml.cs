@@ -13,7 +13,6 @@ using ZXing.Net.Mobile.Forms;
 using ZXing.QrCode;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Rg.Plugins.Popup.Extensions;
 using SellaLor.Models;
 
 namespace SellaLor.Pages.LoanForm

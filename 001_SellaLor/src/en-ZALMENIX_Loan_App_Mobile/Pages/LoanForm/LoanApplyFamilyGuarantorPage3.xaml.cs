@@ -1,6 +1,5 @@
 using SellaLor.Models;
 using SellaLor.Util;
-using Rg.Plugins.Popup.Extensions;
 using System.Collections.Generic;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -1,12 +1,10 @@
 using Telerik.XamarinForms.DataControls;
-using Telerik.XamarinForms.DataControls.Primitives;
 using Xamarin.Forms;
 
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.Shapes;
 using System.Runtime.CompilerServices;
 using System.Collections.ObjectModel;
-using ZXing.Net.Mobile.Core;
 using Newtonsoft.Json;
 using Xamarin.Essentials;
 

@@ -10,7 +10,6 @@ using SellaLor.Statics;
 using SellaLor.Util;
 using SellaLor.ViewModels.Pages;
 using Newtonsoft.Json.Linq;
-using Rg.Plugins.Popup.Extensions;
 using Telerik.XamarinForms.DataControls.ListView;
 using Xamarin.Essentials;
 using Xamarin.Forms;
