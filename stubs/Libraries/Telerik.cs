@@ -34,6 +34,11 @@ namespace Telerik.XamarinForms.DataControls
         readonly List<object> rowItems = new List<object>();
         View swipeContent;
 
+        public RadListView()
+        {
+            GroupDescriptors.CollectionChanged += (s, e) => Refill();
+        }
+
         public IEnumerable ItemsSource
         {
             get => (IEnumerable)GetValue(ItemsSourceProperty);
