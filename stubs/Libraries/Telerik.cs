@@ -124,7 +124,7 @@ namespace Telerik.XamarinForms.DataControls
         public IReadOnlyList<object> Items => rowItems.ToList();
 
         /// <summary>The user taps the item at index (of Items).</summary>
-        public void TapItem(int index)
+        public void SendItemTapped(int index)
         {
             var item = rowItems[index];
             if (SelectionMode != ListView.SelectionMode.None)
@@ -135,7 +135,7 @@ namespace Telerik.XamarinForms.DataControls
         }
 
         /// <summary>The user pulls the list down.</summary>
-        public void PullToRefresh()
+        public void BeginRefresh()
         {
             if (!IsPullToRefreshEnabled)
             {
