@@ -15,7 +15,7 @@ namespace WaLoanServer
         public static async Task<Req> Read(HttpContext ctx, Store store)
         {
             var r = new Req { Ctx = ctx };
-            if (ctx.Request.HasFormContentType)
+            if (ctx.Request.ContentType?.StartsWith("multipart/", StringComparison.OrdinalIgnoreCase) == true)
             {
                 var form = await ctx.Request.ReadFormAsync();
                 r.File = form.Files.FirstOrDefault();
