@@ -88,7 +88,7 @@ Post(OTPP + "Login", r =>
 Post(OTPP + "GetStatus", r =>
 {
     var c = S.ByPhone(r.S("phone"));
-    return J(("data", c != null && c.Registered ? "Registered" : "Unregistered"));
+    return J(("data", c != null && c.Registered ? "Registered" : "UnRegistered"));
 });
 
 JObject StartRegister(Req r, bool withOtp)
@@ -321,12 +321,13 @@ Post("mobileapi/Customer/SaveCustomer", r =>
     return D(1, ("message", "Saved"));
 });
 
+// The photo as a data URI: the app splits it on ';' and ',' to decode it.
 Post("mobileapi/Customer/GetUserInformation", r =>
 {
     var c = r.Me;
-    var photo = CustomerOut(c)["UserProfilePhoto"];
+    var photo = (string)CustomerOut(c)["UserProfilePhoto"];
     return D(1, ("list", new JArray(J(("Name", c.Name), ("NRC", c.Nrc), ("PhoneNo", c.Phone),
-        ("UserProfilePhotoName", c.PhotoFile != 0 ? S.Files[c.PhotoFile].Name : ""), ("UserProfilePhoto", photo)))));
+        ("UserProfilePhotoName", photo == null ? "" : "data:image/jpeg;base64," + photo)))));
 });
 
 Post("mobileapi/Customer/SaveUserPhoto/{id}", r =>
