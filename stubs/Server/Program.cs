@@ -451,8 +451,13 @@ Post("publicapi/LoanPlan/GetPageList", r =>
 IEnumerable<JObject> MfisOfType(int type) => S.Institutions.Where(m => type < 0
     || S.Plans.Any(p => (long)p["zalmenix_id"] == (long)m["zalmenix_id"] && (int)p["loan_type"] == type));
 
+// LoanType here is the caller's isGLoan: 1 institutions with group loans, 0 with individual loans, absent all.
 Post("publicapi/zalmenix/GetZALMENIXList", r =>
-    D(1, ("list", Page(MfisOfType(r.Has("LoanType") ? r.I("LoanType") : -1).OrderBy(m => (int)m["order"]).Select(S.Mfi), r))));
+{
+    int[] types = !r.Has("LoanType") ? null : r.I("LoanType") == 1 ? new[] { 1, 3 } : new[] { 0, 2, 4, 7 };
+    return D(1, ("list", Page(S.Institutions.Where(m => types == null || types.Any(t => MfisOfType(t).Contains(m)))
+        .OrderBy(m => (int)m["order"]).Select(S.Mfi), r)));
+});
 
 Post("publicapi/zalmenix/GetGroupLoanZALMENIXList", r => D(1, ("list", new JArray(MfisOfType(r.Has("GroupType") ? r.I("GroupType") : 1).Select(S.Mfi)))));
 
