@@ -47,7 +47,7 @@ namespace WaLoanServer
             r.Token = h.Split('|').Last().Replace("Bearer", "").Trim();
             lock (store)
             {
-                if (r.Token != "" && store.Sessions.TryGetValue(r.Token, out var id))
+                if (r.Token != "" && store.Sessions.TryGetValue(r.Token, out var id) && store.ById(id).Registered)
                 {
                     r.Me = store.ById(id);
                 }
