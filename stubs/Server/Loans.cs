@@ -144,22 +144,29 @@ namespace WaLoanServer
                 return Mine(g, r) == null ? Msg(0, "Not a member") : D(1, ("list", new JArray(g.Members.Select(m => MemberOut(g, m)))));
             });
 
+            // Kicking (leader, code 2 when locked) and leaving (member, code 3 when locked) take a member out.
+            JObject Remove(Group g, Member m, bool allowed, string deny, int lockedCode, long notify, string note, string done)
+            {
+                if (!allowed || m == null || m.Leader)
+                {
+                    return Msg(0, deny);
+                }
+                if (g.Locked)
+                {
+                    return Msg(lockedCode, "The group is locked");
+                }
+                g.Members.Remove(m);
+                g.Modified = DateTime.Now;
+                S.Notify(notify, notify == g.LeaderId ? 7 : 5, "Group", note);
+                return Msg(1, done);
+            }
+
             Post(G + "KickMember", r =>
             {
                 var g = Find(r);
                 var m = g?.Members.FirstOrDefault(x => x.Id == r.L("group_memberid"));
-                if (!Leads(g, r) || m == null || m.Leader)
-                {
-                    return Msg(0, "Only the leader can remove another member");
-                }
-                if (g.Locked)
-                {
-                    return Msg(2, "The group is locked");
-                }
-                g.Members.Remove(m);
-                g.Modified = DateTime.Now;
-                S.Notify(m.CustomerId, 5, "Group", $"You were removed from the group '{g.Code}' ({g.Name}).");
-                return Msg(1, "Removed");
+                return Remove(g, m, Leads(g, r), "Only the leader can remove another member", 2, m?.CustomerId ?? 0,
+                    $"You were removed from the group '{g?.Code}' ({g?.Name}).", "Removed");
             });
 
             Post(G + "DeleteGroup", r =>
@@ -184,19 +191,8 @@ namespace WaLoanServer
             Post(G + "LeaveGroup", r =>
             {
                 var g = Find(r);
-                var m = Mine(g, r);
-                if (m == null || m.Leader)
-                {
-                    return Msg(0, "Only a member who is not the leader can leave");
-                }
-                if (g.Locked)
-                {
-                    return Msg(3, "The group is locked");
-                }
-                g.Members.Remove(m);
-                g.Modified = DateTime.Now;
-                S.Notify(g.LeaderId, 7, "Group", $"{r.Me.Name} left your group '{g.Code}' ({g.Name}).");
-                return Msg(1, "Left");
+                return Remove(g, Mine(g, r), true, "Only a member who is not the leader can leave", 3, g?.LeaderId ?? 0,
+                    $"{r.Me.Name} left your group '{g?.Code}' ({g?.Name}).", "Left");
             });
 
             Post(G + "SaveGroupPhoto/{id}", r =>
