@@ -349,10 +349,11 @@ namespace WaLoanServer
                         return Fail(7, "Apply through your group, with the plan your leader chose.");
                     }
                 }
+                // GuarantorMemberPage sends the chosen members' customer ids: "5,7,".
                 var guarantors = new List<Member>();
                 foreach (var id in ((string)all["GuarantorMember"]?["GuarantorMemberID"] ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries))
                 {
-                    var m = grp?.Members.FirstOrDefault(x => x.Id.ToString() == id.Trim());
+                    var m = grp?.Members.FirstOrDefault(x => x.CustomerId.ToString() == id.Trim());
                     if (m == null || m.CustomerId == r.Me.Id)
                     {
                         return Fail(7, "Guarantors must be other members of your group.");
