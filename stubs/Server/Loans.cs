@@ -472,8 +472,8 @@ namespace WaLoanServer
                 }
                 foreach (var item in items)
                 {
-                    var fid = item["fileid"]?.ToString();
-                    if (!string.IsNullOrEmpty(fid) && !(long.TryParse(fid, out var f) && S.Files.ContainsKey(f)))
+                    var fid = item["fileid"]?.ToString();   // "0": an item without a photo
+                    if (!string.IsNullOrEmpty(fid) && fid != "0" && !(long.TryParse(fid, out var f) && S.Files.ContainsKey(f)))
                     {
                         return Msg(0, "Uploaded file not found");
                     }
