@@ -329,6 +329,13 @@ namespace WaLoanServer
                 {
                     return Fail(7, $"The amount must not be more than {Money(advMax)} Kyats.");
                 }
+                // A payslip QR names the company by its verification id (-1 when typed by hand).
+                var verification = all["EmployeeInfo"]?["CompanyVerificationID"]?.ToString();
+                if (!string.IsNullOrEmpty(verification) && verification != "-1" && !S.Data["companies"].Any(c =>
+                    (string)c["CompanyVerificationID"] == verification && !(bool)c["BlackListStatus"] && c["mfis"].Values<long>().Contains(mfi)))
+                {
+                    return Fail(3, "The payslip QR code is not valid for this institution");
+                }
                 if (Mostrecent(r.Me.Id, mfi, Store.Current) != null)
                 {
                     return Fail(4, "Already applied");
