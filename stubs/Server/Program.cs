@@ -424,10 +424,11 @@ Post("publicapi/LoanPlan/LoanCalculator", r =>
     {
         return Msg(2, $"The amount must be between {Money(min)} and {Money(max)} Kyats.");
     }
+    // Amounts as the page shows them ("12,500"); rows striped.
     var rows = S.Schedule(p, amount, months);
-    return D(1, ("totalInterest", rows.Sum(x => x.interest)), ("totalRepayment", rows.Sum(x => x.principal + x.interest)),
-        ("list", new JArray(rows.Select(x => J(("Periods", x.no), ("Principle", x.principal), ("InterestForMonth", x.interest),
-            ("Repayment", x.principal + x.interest))))));
+    return D(1, ("totalInterest", Money(rows.Sum(x => x.interest))), ("totalRepayment", Money(rows.Sum(x => x.principal + x.interest))),
+        ("list", new JArray(rows.Select(x => J(("Periods", x.no), ("Principle", Money(x.principal)), ("InterestForMonth", Money(x.interest)),
+            ("Repayment", Money(x.principal + x.interest)), ("BackgroundColor", x.no % 2 == 0 ? "#F2F2F2" : "#FFFFFF"))))));
 });
 
 Post("publicapi/LoanPlan/GetEligibleRuleList", r =>
