@@ -577,4 +577,5 @@ app.MapFallback(async (HttpContext ctx) =>
 });
 
 Console.WriteLine("WaLoan backend stand-in: data from " + Path.Combine(AppContext.BaseDirectory, "data.json") + ", uploads in " + store.UploadDir);
+app.Lifetime.ApplicationStopped.Register(() => Directory.Delete(store.UploadDir, true));
 app.Run();
