@@ -11,25 +11,32 @@ if (string.IsNullOrEmpty(builder.Configuration["urls"]) && string.IsNullOrEmpty(
 }
 builder.Logging.SetMinimumLevel(LogLevel.Warning);
 var app = builder.Build();
-var store = new Store(Path.Combine(AppContext.BaseDirectory, "data.json"));
-var S = store;
+var S = new Store(Path.Combine(AppContext.BaseDirectory, "data.json"));
 
 // ---- plumbing: every path is a POST with a JSON body (or a multipart file); mobileapi/ needs a login token ----
 void Post(string pattern, Func<Req, JToken> handler)
 {
     app.MapPost(pattern, async (HttpContext ctx) =>
     {
-        var req = await Req.Read(ctx, store);
-        if ((pattern.StartsWith("mobileapi/") || pattern.StartsWith("/mobileapi/")) && req.Me == null)
+        var req = await Req.Read(ctx, S);
+        if (pattern.StartsWith("mobileapi/") && req.Me == null)
         {
             Console.WriteLine($"401 {ctx.Request.Path}: no valid login token");
             return Results.Content(J(("status", "fail"), ("statuscode", 401), ("message", "Unauthorized Access")).ToString(Formatting.None),
                 "application/json", null, 401);
         }
         JToken result;
-        lock (store)
+        lock (S)
         {
-            result = handler(req);
+            try
+            {
+                result = handler(req);
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine($"error on {ctx.Request.Path}: {ex.Message}");
+                return Results.Content(J(("status", "fail"), ("message", ex.Message)).ToString(Formatting.None), "application/json", null, 500);
+            }
         }
         return Results.Content(result.ToString(Formatting.None), "application/json");
     });
@@ -576,6 +583,6 @@ app.MapFallback(async (HttpContext ctx) =>
     return Results.Content(J(("status", "fail"), ("message", "Not found")).ToString(Formatting.None), "application/json", null, 404);
 });
 
-Console.WriteLine("WaLoan backend stand-in: data from " + Path.Combine(AppContext.BaseDirectory, "data.json") + ", uploads in " + store.UploadDir);
-app.Lifetime.ApplicationStopped.Register(() => Directory.Delete(store.UploadDir, true));
+Console.WriteLine("WaLoan backend stand-in: data from " + Path.Combine(AppContext.BaseDirectory, "data.json") + ", uploads in " + S.UploadDir);
+app.Lifetime.ApplicationStopped.Register(() => Directory.Delete(S.UploadDir, true));
 app.Run();
