@@ -30,7 +30,12 @@ namespace SellaLor.Pages
                 switch (pageList[pageNo].pageid)
                 {
                     case 1: page = new UserBasicInformation1(allInfo, pageList, pageNo); break;
-                    case 2: page = new LoanApplyForm(allInfo, pageList, pageNo); break;
+                    case 2:
+                        EligibilityForm.objAllInfo = allInfo;
+                        EligibilityForm.PageStatusList = pageList;
+                        EligibilityForm.PageNo = pageNo;
+                        page = new LoanApplyForm(allInfo, pageList, pageNo);
+                        break;
                     case 3: page = new SMELoan(allInfo, pageList, pageNo); break;
                     case 4: page = new LoanAdvance(allInfo, pageList, pageNo); break;
                     case 5: page = new Pinkslip(allInfo, pageList, pageNo); break;

@@ -28,6 +28,9 @@ namespace SellaLor.Pages.LoanForm
         long LoanPlanID;
         public static bool _reLoadEligibleRuleList = false;
         public static CustomerModel Customer = new CustomerModel();
+        public static JObject objAllInfo = new JObject();
+        public static ObservableCollection<LoanPlanPage> PageStatusList = new ObservableCollection<LoanPlanPage>();
+        public static int PageNo;
         private int customerId = Convert.ToInt32(GlobalFunction.ReadAppSetting("CustomerID"));
         string phoneno = GlobalFunction.ReadAppSetting("MyPhone");
         string msg = "";

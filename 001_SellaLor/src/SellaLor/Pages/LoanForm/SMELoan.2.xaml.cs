@@ -88,15 +88,15 @@ namespace SellaLor.Pages.LoanForm
                     foreach (LoanEligibleModel model in LoanApplyFormViewModel.LoanEligibleModel)
                     {
                         JObject fileobj = new JObject();
-                        fileobj.Add(key: "EligibleID", value: model.eligibleid);
-                        fileobj.Add(key: "FilePath", value: "");
+                        fileobj.Add("EligibleID", model.eligibleid);
+                        fileobj.Add("FilePath", "");
                         if (isZawGyi == "unicode")
                         {
-                            fileobj.Add(key: "Message", value: model.message);
+                            fileobj.Add("Message", model.message);
                         }
                         else
                         {
-                            fileobj.Add(key: "Message", value: Converter.Uni2ZG(model.message));
+                            fileobj.Add("Message", Converter.Uni2ZG(model.message));
                         }
                         _eligibleFileListData.Add(fileobj);
                         imgAry[i].ClassId = i.ToString()+"|"+model.eligibleid.ToString();

@@ -103,7 +103,7 @@ namespace SellaLor.Pages.LoanForm
                                         //Show OTP
                                         JObject phone = new JObject();
                                         phone.Add("phone", OldPhone);
-                                        phone.Add("nrc", SellaLor.Pages.EligibilityForm.Customer.NRC);
+                                        phone.Add("nrc", SellaLor.Pages.LoanForm.EligibilityForm.Customer.NRC);
                                         phone.Add("IMEI", imeitoken);
                                         phone.Add("token", token);
                                         await LoanApplyConfirmViewModel.ExecuteOTPCommand(phone);
@@ -140,7 +140,7 @@ namespace SellaLor.Pages.LoanForm
                                     //Show OTP
                                     JObject phone = new JObject();
                                     phone.Add("phone", OldPhone);
-                                    phone.Add("nrc", SellaLor.Pages.EligibilityForm.Customer.NRC);
+                                    phone.Add("nrc", SellaLor.Pages.LoanForm.EligibilityForm.Customer.NRC);
                                     phone.Add("IMEI", imeitoken);
                                     phone.Add("token", token);
                                     await LoanApplyConfirmViewModel.ExecuteOTPCommand(phone);
