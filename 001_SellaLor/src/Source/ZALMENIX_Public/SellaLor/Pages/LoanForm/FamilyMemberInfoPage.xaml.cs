@@ -22,8 +22,8 @@ namespace SellaLor.Pages.LoanForm
         {
             Resources = new ResourceDictionary
             {
-                { "ListViewItemTemplate", new DataTemplate(LoadListViewItemTemplate) },
-                { "ListViewGroupHeaderTemplate", new DataTemplate(LoadListViewGroupHeaderTemplate) }
+                { "ListViewItemTemplate", new DataTemplate(CreateFamilyMemberCell) },
+                { "ListViewGroupHeaderTemplate", new DataTemplate(new GroupHeaderTemplate().LoadDataTemplate) }
             };
             Appearing += ContentPage_Appearing;
 
