@@ -1,13 +1,7 @@
 namespace SellaLor.Pages.ZALMENIX.RepaymentList
 {
-	using SellaLor.Backend;
-	using SellaLor.Entities.Constant;
-	using SellaLor.Entities.Contract;
-	using SellaLor.Entities.ViewModel;
 	using SellaLor.Statics;
 	using SellaLor.Util;
-	using SellaLor.ViewModel;
-	using SellaLor.Views;
 	using Newtonsoft.Json;
 	using Plugin.LatestVersion;
 	using Rg.Plugins.Popup.Services;
