@@ -166,12 +166,14 @@ namespace Xamarin.Forms
         }
     }
 
+    [ContentProperty("Value")]
     public sealed class Setter
     {
         public BindableProperty Property { get; set; }
         public object Value { get; set; }
     }
 
+    [ContentProperty("Setters")]
     public sealed class Style
     {
         public Style(Type targetType) { TargetType = targetType; }

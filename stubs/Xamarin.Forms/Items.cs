@@ -407,6 +407,7 @@ namespace Xamarin.Forms
 
     public interface IItemsLayout { }
 
+    [ContentProperty("Value")]
     public class On
     {
         public IList<string> Platform { get; set; }
@@ -438,6 +439,7 @@ namespace Xamarin.Forms
         public static implicit operator T(OnIdiom<T> onIdiom) => Device.Idiom == TargetIdiom.Tablet ? onIdiom.Tablet : Device.Idiom == TargetIdiom.Desktop ? onIdiom.Desktop : onIdiom.Phone;
     }
 
+    [ContentProperty("Setters")]
     public sealed class VisualState
     {
         public string Name { get; set; }

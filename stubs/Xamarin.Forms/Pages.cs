@@ -137,6 +137,7 @@ namespace Xamarin.Forms
         }
     }
 
+    [ContentProperty("Content")]
     public class ContentPage : TemplatedPage
     {
         public static readonly BindableProperty ContentProperty = BindableProperty.Create("Content", typeof(View), typeof(ContentPage), null,
@@ -338,6 +339,7 @@ namespace Xamarin.Forms
         }
     }
 
+    [ContentProperty("Children")]
     public abstract class MultiPage<T> : Page where T : Page
     {
         T current;

@@ -1,6 +1,7 @@
 // Stand-in for Xamarin.Forms value types (Color, Thickness, LayoutOptions, GridLength, Rectangle, Keyboard, ImageSource, enums) and their string conversions.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -277,6 +278,7 @@ namespace Xamarin.Forms
         public static object FromString(string s, Type type)
         {
             var inv = CultureInfo.InvariantCulture;
+            type = Nullable.GetUnderlyingType(type) ?? type;
             if (type == typeof(string) || type == typeof(object)) return s;
             if (type.IsEnum) return Enum.Parse(type, s.Trim().Replace(type.Name + ".", "").Replace("|", ","), true);
             if (type == typeof(Color)) return Color.Parse(s);
@@ -297,7 +299,7 @@ namespace Xamarin.Forms
                 return Device.GetNamedSize(n, typeof(Label));
             if (type == typeof(bool)) return bool.Parse(s.Trim());
             if (typeof(IConvertible).IsAssignableFrom(type)) return System.Convert.ChangeType(s.Trim(), type, inv);
-            if (type == typeof(IList) || type == typeof(IEnumerable)) return s.Split(',').Select(x => x.Trim()).ToList();
+            if (type.IsAssignableFrom(typeof(List<string>))) return s.Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries).ToList();
             var parse = type.GetMethod("Parse", BindingFlags.Public | BindingFlags.Static, null, new[] { typeof(string) }, null);
             if (parse != null) return parse.Invoke(null, new object[] { s });
             var ctor = type.GetConstructor(new[] { typeof(string) });

@@ -241,6 +241,7 @@ namespace Xamarin.Forms
         public double ScrollY { get; }
     }
 
+    [ContentProperty("Text")]
     public class Label : View
     {
         public static readonly BindableProperty TextProperty = BindableProperty.Create("Text", typeof(string), typeof(Label));
