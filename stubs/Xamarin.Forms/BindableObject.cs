@@ -25,7 +25,7 @@ namespace Xamarin.Forms
         public string PropertyName { get; private set; }
         public Type ReturnType { get; private set; }
         public Type DeclaringType { get; private set; }
-        public object DefaultValue { get; private set; }
+        public object DefaultValue { get; internal set; }
         public BindingMode DefaultBindingMode { get; private set; }
         public bool IsAttached { get; private set; }
         internal BindingPropertyChangedDelegate Changed;
@@ -33,6 +33,7 @@ namespace Xamarin.Forms
         internal CoerceValueDelegate Coerce;
         internal ValidateValueDelegate Validate;
         internal CreateDefaultValueDelegate DefaultCreator;
+        internal bool IsAuto, HasFallback;
 
         public static BindableProperty Create(string propertyName, Type returnType, Type declaringType, object defaultValue = null, BindingMode defaultBindingMode = BindingMode.OneWay,
             ValidateValueDelegate validateValue = null, BindingPropertyChangedDelegate propertyChanged = null, BindingPropertyChangingDelegate propertyChanging = null,
@@ -72,7 +73,7 @@ namespace Xamarin.Forms
             if (clr == null)
                 return null;
             return named.GetOrAdd((clr.DeclaringType, name), k => new BindableProperty { PropertyName = name, ReturnType = clr.PropertyType, DeclaringType = clr.DeclaringType,
-                DefaultValue = clr.PropertyType.IsValueType ? Activator.CreateInstance(clr.PropertyType) : null, DefaultBindingMode = BindingMode.OneWay });
+                DefaultValue = clr.PropertyType.IsValueType ? Activator.CreateInstance(clr.PropertyType) : null, DefaultBindingMode = BindingMode.OneWay, IsAuto = true });
         }
 
         internal object CreateDefault(BindableObject target) => DefaultCreator != null ? DefaultCreator(target) : DefaultValue;
@@ -136,7 +137,12 @@ namespace Xamarin.Forms
         protected T Get<T>(T fallback = default, [CallerMemberName] string name = null)
         {
             var p = Prop(name);
-            return values.TryGetValue(p, out var v) ? (T)v : p.DefaultCreator != null || p.DefaultValue != null ? (T)GetValue(p) : fallback;
+            if (p.IsAuto && !p.HasFallback)
+            {
+                p.DefaultValue = fallback;
+                p.HasFallback = true;
+            }
+            return (T)GetValue(p);
         }
 
         protected void Set<T>(T value, [CallerMemberName] string name = null) => SetValue(Prop(name), value);
