@@ -282,8 +282,15 @@ namespace Xamarin.Forms
                     x.OnAttachedTo(this);
             };
             Behaviors = b;
+            var t = new ObservableCollection<TriggerBase>();
+            t.CollectionChanged += (s, e) =>
+            {
+                foreach (var x in e.NewItems?.OfType<TriggerBase>() ?? Enumerable.Empty<TriggerBase>())
+                    x.Attach(this);
+            };
+            Triggers = t;
         }
-        public IList<TriggerBase> Triggers { get; } = new List<TriggerBase>();
+        public IList<TriggerBase> Triggers { get; }
 
         // No layout pass: sizes are the requested ones.
         public double Width => WidthRequest;
@@ -365,7 +372,55 @@ namespace Xamarin.Forms
         internal protected override void OnDetachingFrom(BindableObject bindable) => OnDetachingFrom((T)bindable);
     }
 
-    public abstract class TriggerBase : BindableObject { }
+    public abstract class TriggerBase : BindableObject
+    {
+        internal abstract void Attach(VisualElement target);
+    }
+
+    // Applies its setters while the binding's value equals Value, and restores the old values after.
+    [ContentProperty("Setters")]
+    public sealed class DataTrigger : TriggerBase
+    {
+        public DataTrigger(Type targetType) { TargetType = targetType; }
+        public Type TargetType { get; }
+        public BindingBase Binding { get; set; }
+        public object Value { get; set; }
+        public IList<Setter> Setters { get; } = new List<Setter>();
+
+        internal override void Attach(VisualElement target)
+        {
+            var watch = new Watcher();
+            Dictionary<BindableProperty, object> saved = null;
+            watch.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName != nameof(Watcher.Current))
+                    return;
+                bool match = string.Equals(Convert.ToString(watch.Current, System.Globalization.CultureInfo.InvariantCulture),
+                    Convert.ToString(Value, System.Globalization.CultureInfo.InvariantCulture), StringComparison.OrdinalIgnoreCase);
+                if (match && saved == null)
+                {
+                    saved = Setters.ToDictionary(x => x.Property, x => target.GetValue(x.Property));
+                    foreach (var x in Setters)
+                        target.SetValue(x.Property, x.Value);
+                }
+                else if (!match && saved != null)
+                {
+                    foreach (var kv in saved)
+                        target.SetValue(kv.Key, kv.Value);
+                    saved = null;
+                }
+            };
+            watch.BindingContext = target.BindingContext;
+            target.BindingContextChanged += (s, e) => watch.BindingContext = target.BindingContext;
+            watch.SetBinding(Watcher.CurrentProperty, Binding);
+        }
+
+        sealed class Watcher : BindableObject
+        {
+            public static readonly BindableProperty CurrentProperty = BindableProperty.Create("Current", typeof(object), typeof(Watcher), new object());
+            public object Current => GetValue(CurrentProperty);
+        }
+    }
 
     public class View : VisualElement
     {

@@ -351,7 +351,12 @@ namespace Xamarin.Forms
     {
         protected ItemsLayout(ItemsLayoutOrientation orientation) { Orientation = orientation; }
         public ItemsLayoutOrientation Orientation { get; set; }
+        public SnapPointsType SnapPointsType { get; set; }
+        public SnapPointsAlignment SnapPointsAlignment { get; set; }
     }
+
+    public enum SnapPointsType { None, Mandatory, MandatorySingle }
+    public enum SnapPointsAlignment { Start, Center, End }
 
     public class LinearItemsLayout : ItemsLayout
     {
