@@ -220,8 +220,9 @@ namespace Xamarin.Forms
 
         public void SetDynamicResource(BindableProperty property, string key)
         {
+            if (DynamicResources.Count == 0)
+                ResourceLookup.Track(this);
             DynamicResources[property] = key;
-            ResourceLookup.Track(this);
             ApplyDynamicResources();
         }
 

@@ -149,8 +149,7 @@ namespace Xamarin.Forms
         public static void Track(BindableObject o)
         {
             lock (tracked)
-                if (!tracked.Any(w => w.TryGetTarget(out var t) && t == o))
-                    tracked.Add(new WeakReference<BindableObject>(o));
+                tracked.Add(new WeakReference<BindableObject>(o));
         }
 
         public static void Changed(string key)
