@@ -255,6 +255,7 @@ namespace Telerik.XamarinForms.DataControls.ListView
         Manual
     }
 
+    [ContentProperty("View")]
     public class ListViewTemplateCell : BindableObject
     {
         public View View { get; set; }
