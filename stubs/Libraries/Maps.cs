@@ -1,6 +1,8 @@
 // Stand-in for Xamarin.Forms.Maps: a map that holds its pins and the region it shows; a pin click raises Clicked.
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 
 namespace Xamarin.Forms.Maps
 {
@@ -77,6 +79,8 @@ namespace Xamarin.Forms.Maps
         }
 
         public ObservableCollection<Pin> Pins { get; } = new ObservableCollection<Pin>();
+
+        public override IEnumerable<Element> LogicalChildren => Pins.ToList();
 
         public MapSpan VisibleRegion { get; private set; }
 

@@ -1,6 +1,7 @@
-// Stand-in for SegmentedControl.FormsPlugin: a row of options of which one is selected; a change raises ValueChanged.
+// Stand-in for SegmentedControl.FormsPlugin: a row of options of which one is selected, kept as a Forms Picker (the user picks an option); a change raises ValueChanged.
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using Xamarin.Forms;
 
 namespace SegmentedControl.FormsPlugin.Abstractions
@@ -20,20 +21,36 @@ namespace SegmentedControl.FormsPlugin.Abstractions
     {
     }
 
-    public class SegmentedControl : View
+    public class SegmentedControl : Picker
     {
-        public static readonly BindableProperty SelectedSegmentProperty = BindableProperty.Create(nameof(SelectedSegment), typeof(int), typeof(SegmentedControl), 0,
-            propertyChanged: (bindable, oldValue, newValue) => ((SegmentedControl)bindable).ValueChanged?.Invoke(bindable, new ValueChangedEventArgs()));
         public static readonly BindableProperty SelectedTextColorProperty = BindableProperty.Create(nameof(SelectedTextColor), typeof(Color), typeof(SegmentedControl), Color.Default);
         public static readonly BindableProperty DisabledColorProperty = BindableProperty.Create(nameof(DisabledColor), typeof(Color), typeof(SegmentedControl), Color.Default);
 
-        public IList<SegmentedControlOption> Children { get; } = new List<SegmentedControlOption>();
+        public SegmentedControl()
+        {
+            var options = new ObservableCollection<SegmentedControlOption>();
+            options.CollectionChanged += (s, e) =>
+            {
+                foreach (SegmentedControlOption option in e.NewItems ?? new SegmentedControlOption[0])
+                {
+                    Items.Add(option.Text);
+                }
+                if (SelectedIndex < 0 && Items.Count > 0)
+                {
+                    SelectedIndex = 0;
+                }
+            };
+            Children = options;
+            SelectedIndexChanged += (s, e) => ValueChanged?.Invoke(this, new ValueChangedEventArgs());
+        }
 
-        /// <summary>Index of the selected option; the user picking another one sets it.</summary>
+        public IList<SegmentedControlOption> Children { get; }
+
+        /// <summary>Index of the selected option (the Picker's SelectedIndex).</summary>
         public int SelectedSegment
         {
-            get => (int)GetValue(SelectedSegmentProperty);
-            set => SetValue(SelectedSegmentProperty, value);
+            get => SelectedIndex;
+            set => SelectedIndex = value;
         }
 
         public Color SelectedTextColor

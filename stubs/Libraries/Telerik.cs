@@ -31,7 +31,8 @@ namespace Telerik.XamarinForms.DataControls
         public static readonly BindableProperty SwipeOffsetProperty = BindableProperty.Create(nameof(SwipeOffset), typeof(Thickness), typeof(RadListView), default(Thickness));
 
         readonly List<View> rows = new List<View>();
-        readonly List<object> rowItems = new List<object>();
+        readonly List<View> headers = new List<View>();
+        readonly List<View> shown = new List<View>();
         View swipeContent;
 
         public RadListView()
@@ -117,16 +118,19 @@ namespace Telerik.XamarinForms.DataControls
 
         public event EventHandler<PullToRefreshRequestedEventArgs> RefreshRequested;
 
-        /// <summary>The rows as shown: group headers and items made from the templates, the swiped item's swipe content after it.</summary>
+        /// <summary>One row per item, made from ItemTemplate, in the order shown.</summary>
         public IReadOnlyList<View> Rows => rows.ToList();
 
+        /// <summary>Group header rows made from GroupHeaderTemplate (BindingContext = GroupHeaderContext).</summary>
+        public IReadOnlyList<View> GroupHeaders => headers.ToList();
+
         /// <summary>The items in the order of their rows.</summary>
-        public IReadOnlyList<object> Items => rowItems.ToList();
+        public IReadOnlyList<object> Items => rows.Select(row => row.BindingContext).ToList();
 
         /// <summary>The user taps the item at index (of Items).</summary>
         public void SendItemTapped(int index)
         {
-            var item = rowItems[index];
+            var item = rows[index].BindingContext;
             if (SelectionMode != ListView.SelectionMode.None)
             {
                 SelectedItem = item;
@@ -168,7 +172,7 @@ namespace Telerik.XamarinForms.DataControls
                 return;
             }
             EndItemSwipe(false);
-            swipeContent = Create(ItemSwipeContentTemplate, rowItems[index]);
+            swipeContent = Create(ItemSwipeContentTemplate, rows[index].BindingContext);
             Refill();
         }
 
@@ -181,7 +185,8 @@ namespace Telerik.XamarinForms.DataControls
             }
         }
 
-        public override IEnumerable<Element> LogicalChildren => Rows;
+        /// <summary>What is shown, in order: each group's header, its rows, the swiped row's swipe content after it.</summary>
+        public override IEnumerable<Element> LogicalChildren => shown.ToList();
 
         void OnItemsSourceChanged(INotifyCollectionChanged oldSource, INotifyCollectionChanged newSource)
         {
@@ -201,26 +206,35 @@ namespace Telerik.XamarinForms.DataControls
         void Refill()
         {
             var swipedItem = swipeContent?.BindingContext;
+            foreach (var view in shown)
+            {
+                view.Parent = null;
+            }
             rows.Clear();
-            rowItems.Clear();
+            headers.Clear();
+            shown.Clear();
             var items = (ItemsSource ?? new object[0]).Cast<object>().ToList();
             var descriptor = GroupDescriptors.FirstOrDefault();
             var groups = descriptor == null
-                ? new[] { items.GroupBy(item => (object)null).FirstOrDefault() }.Where(g => g != null)
+                ? items.GroupBy(item => (object)null)
                 : items.GroupBy(item => item?.GetType().GetProperty(descriptor.PropertyName)?.GetValue(item));
             foreach (var group in groups)
             {
                 if (descriptor != null && GroupHeaderTemplate != null)
                 {
-                    rows.Add(Create(GroupHeaderTemplate, new GroupHeaderContext(group.Key)));
+                    var header = Create(GroupHeaderTemplate, new GroupHeaderContext(group.Key));
+                    headers.Add(header);
+                    shown.Add(header);
                 }
                 foreach (var item in group)
                 {
-                    rowItems.Add(item);
-                    rows.Add(Create(ItemTemplate, item));
+                    var row = Create(ItemTemplate, item);
+                    rows.Add(row);
+                    shown.Add(row);
                     if (swipeContent != null && Equals(item, swipedItem))
                     {
-                        rows.Add(swipeContent);
+                        swipeContent.Parent = this;
+                        shown.Add(swipeContent);
                     }
                 }
             }
@@ -339,20 +353,17 @@ namespace Telerik.XamarinForms.Primitives
         }
     }
 
-    public class RadCheckBox : View
+    /// <summary>A Forms CheckBox (the user checks it by setting IsChecked) that also reports IsCheckedChanged.</summary>
+    public class RadCheckBox : Xamarin.Forms.CheckBox
     {
-        public static readonly BindableProperty IsCheckedProperty = BindableProperty.Create(nameof(IsChecked), typeof(bool?), typeof(RadCheckBox), false, BindingMode.TwoWay,
-            propertyChanged: (bindable, oldValue, newValue) => ((RadCheckBox)bindable).IsCheckedChanged?.Invoke(bindable, new CheckBox.IsCheckedChangedEventArgs((bool?)oldValue, (bool?)newValue)));
         public static readonly BindableProperty CheckedColorProperty = BindableProperty.Create(nameof(CheckedColor), typeof(Color), typeof(RadCheckBox), Color.Default);
         public static readonly BindableProperty UncheckedColorProperty = BindableProperty.Create(nameof(UncheckedColor), typeof(Color), typeof(RadCheckBox), Color.Default);
         public static readonly BindableProperty IndeterminateColorProperty = BindableProperty.Create(nameof(IndeterminateColor), typeof(Color), typeof(RadCheckBox), Color.Default);
         public static readonly BindableProperty StrokeWidthProperty = BindableProperty.Create(nameof(StrokeWidth), typeof(double), typeof(RadCheckBox), 1.0);
 
-        /// <summary>The user checking or unchecking the box sets it.</summary>
-        public bool? IsChecked
+        public RadCheckBox()
         {
-            get => (bool?)GetValue(IsCheckedProperty);
-            set => SetValue(IsCheckedProperty, value);
+            CheckedChanged += (s, e) => IsCheckedChanged?.Invoke(this, new CheckBox.IsCheckedChangedEventArgs(!e.Value, e.Value));
         }
 
         public Color CheckedColor
