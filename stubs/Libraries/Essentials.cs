@@ -6,10 +6,7 @@ namespace Xamarin.Essentials
 {
     public enum NetworkAccess
     {
-        Unknown,
         None,
-        Local,
-        ConstrainedInternet,
         Internet
     }
 
@@ -42,7 +39,6 @@ namespace Xamarin.Essentials
 
     public enum DevicePlatform
     {
-        Unknown,
         Android,
         iOS
     }

@@ -17,8 +17,6 @@ namespace Xamarin.Forms.Maps
         public double Latitude { get; }
 
         public double Longitude { get; }
-
-        public override string ToString() => Latitude + ", " + Longitude;
     }
 
     public struct Distance

@@ -95,12 +95,8 @@ namespace Plugin.Media.Abstractions
 
     public enum PhotoSize
     {
-        Small,
-        Medium,
-        Large,
         Full,
-        Custom,
-        MaxWidthHeight
+        Small
     }
 
     public enum CameraDevice

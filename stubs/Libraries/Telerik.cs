@@ -259,8 +259,7 @@ namespace Telerik.XamarinForms.DataControls.ListView
     public enum SelectionMode
     {
         None,
-        Single,
-        Multiple
+        Single
     }
 
     public enum LoadOnDemandMode
@@ -363,7 +362,7 @@ namespace Telerik.XamarinForms.Primitives
 
         public RadCheckBox()
         {
-            CheckedChanged += (s, e) => IsCheckedChanged?.Invoke(this, new CheckBox.IsCheckedChangedEventArgs(!e.Value, e.Value));
+            CheckedChanged += (s, e) => IsCheckedChanged?.Invoke(this, new CheckBox.IsCheckedChangedEventArgs(e.Value));
         }
 
         public Color CheckedColor
@@ -398,13 +397,10 @@ namespace Telerik.XamarinForms.Primitives.CheckBox
 {
     public class IsCheckedChangedEventArgs : EventArgs
     {
-        public IsCheckedChangedEventArgs(bool? oldValue, bool? newValue)
+        public IsCheckedChangedEventArgs(bool? newValue)
         {
-            OldValue = oldValue;
             NewValue = newValue;
         }
-
-        public bool? OldValue { get; }
 
         public bool? NewValue { get; }
     }
