@@ -96,7 +96,8 @@ namespace Plugin.Media.Abstractions
     public enum PhotoSize
     {
         Full,
-        Small
+        Small,
+        Medium
     }
 
     public enum CameraDevice
