@@ -56,7 +56,17 @@ namespace DLToolkit.Forms.Controls
             Regroup();
         }
 
-        void OnFlowItemsChanged(object sender, NotifyCollectionChangedEventArgs e) => Regroup();
+        void OnFlowItemsChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            if (UiLoop.IsOnLoop)
+            {
+                Regroup();
+            }
+            else
+            {
+                Device.BeginInvokeOnMainThread(Regroup);
+            }
+        }
 
         void Regroup()
         {

@@ -201,7 +201,18 @@ namespace Telerik.XamarinForms.DataControls
             Refill();
         }
 
-        void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => Refill();
+        /// <summary>Items may change on another thread; the rows are made on the UI loop.</summary>
+        void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            if (UiLoop.IsOnLoop)
+            {
+                Refill();
+            }
+            else
+            {
+                Device.BeginInvokeOnMainThread(Refill);
+            }
+        }
 
         void Refill()
         {
