@@ -95,12 +95,9 @@ namespace Plugin.Media.Abstractions
 
     public enum PhotoSize
     {
-        Small,
-        Medium,
-        Large,
         Full,
-        Custom,
-        MaxWidthHeight
+        Small,
+        Medium
     }
 
     public enum CameraDevice
