@@ -99,6 +99,7 @@ namespace SellaLor.Pages.LoanForm
             lblOTPPhoneAlert.Text = OTPAlert1 + maskphoneno + OTPAlert2+OTPAlert3;
 
             loanRuleData = lrData;
+            GlobalFunction.WriteAppSetting("zalmenix_id", lrData.zalmenix_id.ToString());
             LoanPlanID = lrData.option_id;
           
          

@@ -37,6 +37,9 @@ namespace SellaLor.ViewModels.Pages
         public ObservableCollection<Models.Location> Location { get; set; }
 
         public StateModel SelectedState { get; set; }
+        public int SelectedTownshipIndex { get; set; } = -1;
+        public string EnrollNumber { get; set; }
+        public LoanApplyModel LoanApplyModel { get; set; } = new LoanApplyModel();
         public DepartmentModel Department { get; set; }
         public TownshipModel _selectedTownship = new TownshipModel();
         public TownshipModel SelectedTownship

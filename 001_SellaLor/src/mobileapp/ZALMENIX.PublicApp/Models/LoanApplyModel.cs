@@ -13,6 +13,7 @@ namespace SellaLor.Models
         public string NRC { get; set; }
         public string NRCZawgyiFont { get; set; }
         public int Salary { get; set; }
+        public string jobname { get; set; }
         public string PayslipPeriod { get; set; }
         public string CompanyVerificationID { get; set; }
 
