@@ -509,7 +509,7 @@ namespace SellaLor.Pages.LoanForm
 
                 txtDailyRate.Text = (v / 30).ToString();
 
-                GlobalFunction.maxAmount = Convert.ToInt64((days * (v / 30)) * percent / 100);
+                GlobalFunction.maxAmount = maxLoanAmount = Convert.ToInt64((days * (v / 30)) * percent / 100);
 
                 txtMaxAllowAmount.Text = Convert.ToInt64((days * (v / 30)) * percent / 100).ToString();
             }
