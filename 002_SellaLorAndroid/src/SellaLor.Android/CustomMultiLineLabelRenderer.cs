@@ -1,6 +1,7 @@
 using SellaLor.Util;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
+[assembly: ExportRenderer(typeof(MultiLineLabel), typeof(SellaLor.Droid.CustomMultiLineLabelRenderer))]
 
 namespace SellaLor.Droid
 {

@@ -4,9 +4,9 @@ using Xamarin.Forms.Platform.Android;
 using Android.Widget;
 using Android.Graphics;
 using Android.Content;
-using Android.Views;
 using System.ComponentModel;
 using Android.Text;
+[assembly: ExportRenderer(typeof(HyperlinkLabel), typeof(SellaLor.Droid.HyperlinkLabelRenderer))]
 
 namespace SellaLor.Droid
 {

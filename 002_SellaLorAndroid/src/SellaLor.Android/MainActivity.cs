@@ -4,7 +4,6 @@ using Android.App;
 using Android.Content;
 using Xamarin.Forms;
 using Android.Content.PM;
-using Android.Runtime;
 using Android.OS;
 using Android.Util;
 using System.Globalization;

@@ -4,7 +4,6 @@ using SellaLor.Converters;
 using SellaLor.Util;
 using Android.App;
 using Android.Content;
-using Android.Media;
 using Android.OS;
 using Android.Support.V4.App;
 using Android.Util;

@@ -1,5 +1,6 @@
 using Android.App;
 using Android.Widget;
+[assembly: Xamarin.Forms.Dependency(typeof(SellaLor.Droid.ToastRenderer))]
 namespace SellaLor.Droid
 {
     public class ToastRenderer : Toast

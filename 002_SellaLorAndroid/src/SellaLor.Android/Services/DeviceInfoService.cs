@@ -1,16 +1,14 @@
 using System;
 using Android.Content;
 using Android.Content.PM;
-using Android.Net.Wifi;
 using Android.OS;
-using Android.Provider;
 using Android.Telephony;
-using Android.Views;
 using Android.Widget;
 using SellaLor;
 using SellaLor.Services;
 
 using Xamarin.Forms;
+[assembly: Dependency(typeof(SellaLor.Services.DeviceInfoService))]
 
 namespace SellaLor.Services
 {

@@ -1,6 +1,5 @@
 using Android.App;
 using Android.Content;
-using Android.Runtime;
 
 using Android.OS;
 using Android.Support.V4.Content;
