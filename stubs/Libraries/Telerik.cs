@@ -34,6 +34,11 @@ namespace Telerik.XamarinForms.DataControls
         readonly List<object> rowItems = new List<object>();
         View swipeContent;
 
+        public RadListView()
+        {
+            GroupDescriptors.CollectionChanged += (s, e) => Refill();
+        }
+
         public IEnumerable ItemsSource
         {
             get => (IEnumerable)GetValue(ItemsSourceProperty);
@@ -119,7 +124,7 @@ namespace Telerik.XamarinForms.DataControls
         public IReadOnlyList<object> Items => rowItems.ToList();
 
         /// <summary>The user taps the item at index (of Items).</summary>
-        public void TapItem(int index)
+        public void SendItemTapped(int index)
         {
             var item = rowItems[index];
             if (SelectionMode != ListView.SelectionMode.None)
@@ -130,7 +135,7 @@ namespace Telerik.XamarinForms.DataControls
         }
 
         /// <summary>The user pulls the list down.</summary>
-        public void PullToRefresh()
+        public void BeginRefresh()
         {
             if (!IsPullToRefreshEnabled)
             {
@@ -312,6 +317,7 @@ namespace Telerik.XamarinForms.Primitives
     {
         public static readonly BindableProperty BorderColorProperty = BindableProperty.Create(nameof(BorderColor), typeof(Color), typeof(RadBorder), Color.Default);
         public static readonly BindableProperty BorderThicknessProperty = BindableProperty.Create(nameof(BorderThickness), typeof(Thickness), typeof(RadBorder), default(Thickness));
+        public static readonly BindableProperty CornerRadiusProperty = BindableProperty.Create(nameof(CornerRadius), typeof(Thickness), typeof(RadBorder), default(Thickness));
 
         public Color BorderColor
         {
@@ -323,6 +329,12 @@ namespace Telerik.XamarinForms.Primitives
         {
             get => (Thickness)GetValue(BorderThicknessProperty);
             set => SetValue(BorderThicknessProperty, value);
+        }
+
+        public Thickness CornerRadius
+        {
+            get => (Thickness)GetValue(CornerRadiusProperty);
+            set => SetValue(CornerRadiusProperty, value);
         }
     }
 
