@@ -55,7 +55,7 @@ namespace Xamarin.Forms.Platform.Android
 
         public override void OnBackPressed()
         {
-            if (Application.Current?.MainPage?.SendBackButtonPressed() == true)
+            if (Application.Current?.SendBackButtonPressed() == true)
             {
                 return;
             }
@@ -96,7 +96,7 @@ namespace Xamarin.Forms.Platform.Android
                 renderers.Add(visual, renderer);
                 renderer.SetElement(visual);
             }
-            foreach (var child in ((IElementController)element).LogicalChildren.ToList())
+            foreach (var child in element.LogicalChildren.Where(c => c != null).ToList())
             {
                 Render(child);
             }

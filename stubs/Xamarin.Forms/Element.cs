@@ -43,6 +43,9 @@ namespace Xamarin.Forms
 
         protected virtual void OnChildAdded(Element child) { }
 
+        // Raised on each ancestor when an element joins the tree (the Android platform part creates renderers then).
+        public event EventHandler<ElementEventArgs> DescendantAdded;
+
         protected override void OnBindingContextChanged()
         {
             foreach (var c in LogicalChildren.ToList())
@@ -57,6 +60,8 @@ namespace Xamarin.Forms
                 return;
             child.Parent = this;
             OnChildAdded(child);
+            for (var e = this; e != null; e = e.Parent)
+                e.DescendantAdded?.Invoke(this, new ElementEventArgs(child));
         }
 
         internal void RefreshResources()
@@ -77,6 +82,12 @@ namespace Xamarin.Forms
         }
 
         public T FindByName<T>(string name) => (T)FindByName(name);
+    }
+
+    public class ElementEventArgs : EventArgs
+    {
+        public ElementEventArgs(Element element) { Element = element; }
+        public Element Element { get; }
     }
 
     public class ResourceDictionary : IDictionary<string, object>
