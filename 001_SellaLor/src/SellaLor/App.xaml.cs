@@ -23,6 +23,7 @@ namespace SellaLor
         private string isZawGyi = GlobalFunction.isZawGyi;
         public static string Waloan;
         public static string OK;
+        public static string _DEVICE_ID, _NOTI_TOKEN, _PAGE = "", _MFILOAN_ID;
         public App()
         {
             InitializeComponent();

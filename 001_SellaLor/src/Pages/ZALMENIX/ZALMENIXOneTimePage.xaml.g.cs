@@ -156,6 +156,7 @@ namespace SellaLor.Pages.ZALMENIX {
         public ZALMENIXOneTimePage(global::Newtonsoft.Json.Linq.JObject Data, global::SellaLor.Models.Loan_Rule LoanData, global::SellaLor.Models.MFIotp OTP, global::Newtonsoft.Json.Linq.JObject OData) {
             OTPReal = OTP;
             Transfer = LoanData;
+            zalmenix_id = (int)LoanData.zalmenix_id;
             objAllInfo = OData;
             UserInfo = Data;
             ZALMENIXLoanRuleViewModel = new global::SellaLor.ViewModels.Pages.ZALMENIXLoanRuleViewModel(zalmenix_id);
@@ -215,7 +216,7 @@ namespace SellaLor.Pages.ZALMENIX {
 
         private async void TapGestureRecognizer_Tapped(object sender, global::System.EventArgs e) {
             try {
-                await Navigation.PushAsync(new ZALMENIXPhoneCheck(UserInfo, Transfer, null));
+                await Navigation.PushAsync(new ZALMENIXPhoneCheck(UserInfo, Transfer, new global::SellaLor.Models.MFIotp()));
                 loading.IsVisible = false;
                 apply.IsEnabled = true;
                 OTP1.IsEnabled = true;

@@ -5,6 +5,8 @@ using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(SellaLor.Services.LoanForm.LogoutService))]
+
 namespace SellaLor.Services.LoanForm
 {
     internal class LogoutService : ILogoutService

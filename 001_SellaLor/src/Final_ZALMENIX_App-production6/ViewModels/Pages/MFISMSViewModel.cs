@@ -111,7 +111,7 @@ namespace SellaLor.ViewModels.Pages
             try
             {
                 otpresult = "";
-                otpresult = await _DataClient.CheckOTPCodeChangePhone(customerid, passcode);
+                otpresult = (string)await _DataClient.CheckOTPCodeChangePhone(customerid, passcode);
 
             }
             catch (Exception ex)
@@ -134,7 +134,7 @@ namespace SellaLor.ViewModels.Pages
             try
             {
                 otpresult = "";
-                otpresult = await _DataClient.CheckOTPCodeChangePhone(customerid, passcode);
+                otpresult = (string)await _DataClient.CheckOTPCodeCheckPhoneRegister(customerid, passcode);
 
             }
             catch (Exception ex)
@@ -157,7 +157,7 @@ namespace SellaLor.ViewModels.Pages
             try
             {
                 otpresult = "";
-                otpresult = await _DataClient.CheckOTPCodeForgetPassword(customerid, passcode);
+                otpresult = (string)await _DataClient.CheckOTPCodeForgetPassword(customerid, passcode);
 
             }
             catch (Exception ex)
@@ -180,7 +180,7 @@ namespace SellaLor.ViewModels.Pages
             try
             {
                 pwresult = "";
-                pwresult = await _DataClient.CheckPassword(customerid, password);
+                pwresult = (string)await _DataClient.CheckPassword(customerid, password);
 
             }
             catch (Exception ex)
@@ -203,7 +203,7 @@ namespace SellaLor.ViewModels.Pages
             {
 
                 regresult = "";
-                regresult = await _DataClient.Register(UserInfo);
+                regresult = (string)await _DataClient.Register(UserInfo);
 
             }
             catch (Exception ex)

@@ -7,6 +7,8 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(SellaLor.Services.Notification.NotificationService))]
+
 namespace SellaLor.Services.Notification
 {
     class NotificationService : INotificationService

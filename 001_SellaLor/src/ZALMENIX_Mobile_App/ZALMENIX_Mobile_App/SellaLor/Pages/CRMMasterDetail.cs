@@ -268,6 +268,7 @@ namespace SellaLor.Pages
                     else if (MenuName == Log_out)
                     {
                         var result = await DisplayAlert(Warning, Logout_Msg, Yes, No);
+                        if (result != true) return;
 
                         if (result == true)
                         {

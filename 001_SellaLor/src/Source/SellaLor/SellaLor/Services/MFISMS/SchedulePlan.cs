@@ -50,6 +50,7 @@ namespace SellaLor.Services.MFISMS
                 if (Status == "Registered" && token != "")
                 {
                     GlobalFunction.WriteAppSetting("Header", "Bearer " + OTP.phone + "|" + imeitoken + "|" + token);
+                    GlobalFunction.WriteAppSetting("MyPhone", OTP.phone);
                     Application.Current.SavePropertiesAsync();
                 }
                 GlobalFunction.WriteAppSetting("PhoneChange", "No");
