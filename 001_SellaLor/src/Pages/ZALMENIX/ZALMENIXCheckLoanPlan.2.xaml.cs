@@ -4,6 +4,13 @@ namespace SellaLor.Pages.ZALMENIX
 {
     public partial class ZALMENIXCheckLoanPlan : ContentPage
     {
+        Label labelRange, lblAmountRange, labelKyat, lblNoPay, lblInterestRate, labelTotalInterest, labelTotalRepayment,
+            interestRate, myInterest, totalPayment, lblNoOfPay, labelRepayment, labelMonths, labelPrincipal, labelInterest,
+            labelInstalment, labelTotal, labelPrincipalTotal, labelInterestTotal, labelInstalmentTotal, disclaimerMsg;
+        Editor loan_amount, Extra;
+        Button btnReset, btnCalculate;
+        StackLayout stackShowRepayment;
+
         private void InitializeComponent()
         {
             Icon = "calcico.png";
@@ -228,7 +235,7 @@ namespace SellaLor.Pages.ZALMENIX
             repaymentList.SeparatorVisibility = SeparatorVisibility.None;
             repaymentList.SelectionMode = ListViewSelectionMode.None;
             repaymentList.VerticalOptions = LayoutOptions.Fill;
-            var repaymentTemplate = new RepaymentItemTemplate { root = this };
+            var repaymentTemplate = new nq { root = this };
             repaymentList.ItemTemplate = new DataTemplate(repaymentTemplate.LoadDataTemplate);
             listStack.Children.Add(repaymentList);
             stackShowRepayment.Children.Add(listStack);

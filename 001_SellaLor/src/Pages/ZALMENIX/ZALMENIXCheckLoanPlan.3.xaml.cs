@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SellaLor.Pages.ZALMENIX
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ZALMENIXCheckLoanPlan : ContentPage
     {
         public ZALMENIXCheckLoanPlan()
@@ -14,6 +13,9 @@ namespace SellaLor.Pages.ZALMENIX
 
         private sealed partial class nq
         {
+            internal ZALMENIXCheckLoanPlan root;
+            internal object[] parentValues;
+
             internal object LoadDataTemplate()
             {
                 var cell = new ViewCell();

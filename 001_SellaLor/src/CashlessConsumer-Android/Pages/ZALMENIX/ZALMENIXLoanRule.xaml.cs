@@ -20,7 +20,7 @@ namespace SellaLor.Pages.ZALMENIX
 		ZALMENIXLoanRuleViewModel ZALMENIXLoanRuleViewModel;
 		public static List<string> periodlst;
 		int zalmenix_id; double charge; string type;
-		string Vellelin, HaveAccount, Choose, OK, Choose_Loan_Type, Rule_alert1, Rule_alert2,
+		string Waloan, HaveAccount, Choose, OK, Choose_Loan_Type, Rule_alert1, Rule_alert2,
 			Rule_alert3, Rule_alert4, With, Are_you_sure_to_choose_this,
 			Loan_plan_for_your_group, You_have_chosen_this, to_apply_your_loan,
 			Guarantor_Current_Loan, You_cant_choose_this,
@@ -120,7 +120,7 @@ namespace SellaLor.Pages.ZALMENIX
 					AdditionalRequirements.Text = TextResources.Loan_Requirements;
 					Calculator1.Text = TextResources.Calculator;
 					Apply1.Text = TextResources.Apply;
-					Vellelin = TextResources.VelleLin;
+					Waloan = TextResources.VelleLin;
 					HaveAccount = TextResources.Do_You_have_Vellelin_Acc;
 					OK = TextResources.OK;
 					InterestRateType.Text = TextResources.Interest_Rate_Type;
@@ -182,7 +182,7 @@ namespace SellaLor.Pages.ZALMENIX
 					AdditionalRequirements.Text = Converter.Uni2ZG(TextResources.Loan_Requirements);
 					Calculator1.Text = Converter.Uni2ZG(TextResources.Calculator);
 					Apply1.Text = Converter.Uni2ZG(TextResources.Apply);
-					Vellelin = Converter.Uni2ZG(TextResources.VelleLin);
+					Waloan = Converter.Uni2ZG(TextResources.VelleLin);
 					HaveAccount = Converter.Uni2ZG(TextResources.Do_You_have_Vellelin_Acc);
 					OK = Converter.Uni2ZG(TextResources.OK);
 					InterestRateType.Text = Converter.Uni2ZG(TextResources.Interest_Rate_Type);

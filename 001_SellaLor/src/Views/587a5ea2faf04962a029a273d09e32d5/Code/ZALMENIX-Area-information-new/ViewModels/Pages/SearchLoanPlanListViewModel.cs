@@ -76,6 +76,7 @@ namespace SellaLor.ViewModels.Pages
             this.LoanOptionList = new ObservableCollection<Loan_Option>();
             this.searchLoanPlanModel = new SearchLoanPlanModel();
             LoadLoanPlanItemsCommand = new Command(async () => await ExecuteLoadLoanPlanItemsCommand(loan_type,loanAmount,incomeAmount,loanPeriod));
+            LoadResetItemsCommand = new Command(() => LoanOptionList.Clear());
             if (isZawGyi == "unicode")
             {
                 alertMessage = Localization.TextResources.Fill_Loan_Amount;

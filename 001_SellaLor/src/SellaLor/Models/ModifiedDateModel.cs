@@ -1,0 +1,8 @@
+namespace SellaLor.Models
+{
+    public class ModifiedDateModel
+    {
+        public string datachangesCompanyList { get; set; }
+        public string datachangesZALMENIXList { get; set; }
+    }
+}

@@ -1,0 +1,109 @@
+using SellaLor.Models;
+using SellaLor.Services;
+using SellaLor.Services.ZALMENIXService;
+using SellaLor.ViewModels.Base;
+using System;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+
+namespace SellaLor.ViewModels.Pages
+{
+    public class MFICViewListViewModel : BaseViewModel
+    {
+        private readonly IMFIListService _DataClient;
+        private readonly IMFICViewListService _ViewListClient;
+
+        public ObservableCollection<ZALMENIXLoanPlanModel> ZALMENIXLoanPlanViewList { get; set; }
+        public ObservableCollection<ZALMENIXModel> ZALMENIXList { get; set; }
+        public ObservableCollection<Loan_Option> LoanPlanList { get; set; }
+        public ZALMENIXModel ZALMENIXDetail { get; set; }
+        public string Version = "";
+
+        public MFICViewListViewModel()
+            : base(null)
+        {
+            _DataClient = DependencyService.Get<IMFIListService>();
+            _ViewListClient = DependencyService.Get<IMFICViewListService>();
+            ZALMENIXLoanPlanViewList = new ObservableCollection<ZALMENIXLoanPlanModel>();
+            ZALMENIXList = new ObservableCollection<ZALMENIXModel>();
+            LoanPlanList = new ObservableCollection<Loan_Option>();
+        }
+
+        public async Task ExecuteLoadZALMENIXLoanPlanListItemsCommand()
+        {
+            try
+            {
+                var items = await _ViewListClient.GetLoanPlanViewList();
+                ZALMENIXLoanPlanViewList.Clear();
+                foreach (var item in items)
+                {
+                    ZALMENIXLoanPlanViewList.Add(item);
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
+        }
+
+        public async Task ExecuteLoadZALMENIXListItemsCommand()
+        {
+            try
+            {
+                var items = await _DataClient.GetList();
+                ZALMENIXList.Clear();
+                foreach (var item in items)
+                {
+                    ZALMENIXList.Add(item);
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
+        }
+
+        // every active loan plan, as the server lists them
+        public async Task ExecuteLoadPristineListItemsCommand()
+        {
+            try
+            {
+                var items = await _ViewListClient.GetLoanPlanList();
+                LoanPlanList.Clear();
+                foreach (var item in items)
+                {
+                    LoanPlanList.Add(item);
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
+        }
+
+        // the lending company of the banner: the first institution of the list
+        public async Task ExecuteLoadZALMENIXDetailItemsCommand()
+        {
+            if (ZALMENIXList.Count == 0)
+            {
+                await ExecuteLoadZALMENIXListItemsCommand();
+            }
+            ZALMENIXDetail = ZALMENIXList.OrderBy(x => x.order).FirstOrDefault();
+        }
+
+        public async Task ExecuteLoadVersion()
+        {
+            try
+            {
+                var version = await _DataClient.GetVersion();
+                Version = version.ToString();
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
+        }
+    }
+}
