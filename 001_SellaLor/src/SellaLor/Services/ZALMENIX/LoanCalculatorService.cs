@@ -1,6 +1,7 @@
 using SellaLor.Models;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
@@ -22,13 +23,18 @@ namespace SellaLor.Services.ZALMENIXService
             JObject json_data = new JObject();
             json_data.Add("zalmenix_id", zalmenix_id);
             json_data.Add("optionid", optionid);
-            json_data.Add("loan_amount", loan_amount);
+            json_data.Add("amount", loan_amount);
             json_data.Add("period", period);
-            string result = _RequestProvider.HttpPostMobileApi(json_data, "publicapi/LoanCalculator/GetLoanCalculatorResult", "").Result;
+            string result = _RequestProvider.HttpPostMobileApi(json_data, "publicapi/LoanPlan/LoanCalculator", "").Result;
             if (result != "false")
             {
-                JObject resultCheck = JObject.Parse(result);
-                ret_object = JsonConvert.DeserializeObject<LoanCalculatorResultModel>(resultCheck["data"].ToString());
+                JToken data = JObject.Parse(result)["data"];
+                ret_object = new LoanCalculatorResultModel
+                {
+                    totalInterest = data["totalInterest"].ToString(),
+                    totalRepayment = data["totalRepayment"].ToString(),
+                    CalculatorModelList = JsonConvert.DeserializeObject<List<CalculatorModel>>(data["list"].ToString())
+                };
             }
             return ret_object;
         }

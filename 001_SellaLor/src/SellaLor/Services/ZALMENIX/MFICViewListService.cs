@@ -8,11 +8,10 @@ using Xamarin.Forms;
 [assembly: Dependency(typeof(SellaLor.Services.ZALMENIXService.MFICViewListService))]
 namespace SellaLor.Services.ZALMENIXService
 {
-    // the categories of loan plans and the plans they list (MFICViewList, LoanPlanCViewList, LoanType)
+    // the categories of loan plans: a name, a description and the institutions and plans they list
     public interface IMFICViewListService
     {
         Task<IEnumerable<ZALMENIXLoanPlanModel>> GetLoanPlanViewList();
-        Task<IEnumerable<Loan_Option>> GetLoanPlanList();
     }
 
     public class MFICViewListService : IMFICViewListService
@@ -30,18 +29,7 @@ namespace SellaLor.Services.ZALMENIXService
             string result = _RequestProvider.HttpPostMobileApi(null, "publicapi/LoanPlan/GetLoanPlanViewList", "").Result;
             if (result != "false")
             {
-                ret_object = JsonConvert.DeserializeObject<List<ZALMENIXLoanPlanModel>>(JObject.Parse(result)["data"].ToString());
-            }
-            return ret_object;
-        }
-
-        public async Task<IEnumerable<Loan_Option>> GetLoanPlanList()
-        {
-            List<Loan_Option> ret_object = null;
-            string result = _RequestProvider.HttpPostMobileApi(null, "publicapi/LoanPlan/GetActiveLoanPlanList", "").Result;
-            if (result != "false")
-            {
-                ret_object = JsonConvert.DeserializeObject<List<Loan_Option>>(JObject.Parse(result)["data"].ToString());
+                ret_object = JsonConvert.DeserializeObject<List<ZALMENIXLoanPlanModel>>(JObject.Parse(result)["data"]["list"].ToString());
             }
             return ret_object;
         }

@@ -27,7 +27,7 @@ namespace SellaLor.Services.ZALMENIXService
             if (result != "false")
             {
                 JObject resultCheck = JObject.Parse(result);
-                ret_object = JsonConvert.DeserializeObject<List<Loan_Option>>(resultCheck["data"].ToString());
+                ret_object = JsonConvert.DeserializeObject<List<Loan_Option>>(resultCheck["data"]["list"].ToString());
             }
             return ret_object;
         }

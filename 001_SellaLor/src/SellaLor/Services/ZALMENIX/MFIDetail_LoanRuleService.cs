@@ -23,11 +23,11 @@ namespace SellaLor.Services.ZALMENIXService
             JObject json_data = new JObject();
             json_data.Add("zalmenix_id", item.zalmenix_id);
             json_data.Add("optionid", item.optionid);
-            string result = _RequestProvider.HttpPostMobileApi(json_data, "publicapi/LoanRule/GetLoanRule", "").Result;
+            string result = _RequestProvider.HttpPostMobileApi(json_data, "publicapi/LoanPlan/GetLoanRule", "").Result;
             if (result != "false")
             {
                 JObject resultCheck = JObject.Parse(result);
-                ret_object = JsonConvert.DeserializeObject<Loan_Rule>(resultCheck["data"].ToString());
+                ret_object = JsonConvert.DeserializeObject<Loan_Rule>(resultCheck["data"]["list"].ToString());
             }
             return ret_object;
         }
@@ -38,13 +38,13 @@ namespace SellaLor.Services.ZALMENIXService
             json_data.Add("groupid", groupid);
             json_data.Add("zalmenix_id", zalmenix_id);
             json_data.Add("optionid", optionid);
-            json_data.Add("period", period);
+            json_data.Add("maturity", period);
             string result = _RequestProvider.HttpPostMobileApi(json_data, "mobileapi/CustomerGroup/ChooseLoanPlan", "").Result;
             if (result == "false")
             {
                 return null;
             }
-            return JObject.Parse(result)["data"];
+            return JObject.Parse(result)["data"]["statuscode"];
         }
 
         public async Task<FindCurrentLoanModel> FindCurrentLoan(int zalmenix_id, int customerid, long loan_type, string groupid)

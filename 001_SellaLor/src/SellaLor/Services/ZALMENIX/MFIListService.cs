@@ -24,7 +24,7 @@ namespace SellaLor.Services.ZALMENIXService
 
         public async Task<IEnumerable<ZALMENIXModel>> GetList(JObject requestData)
         {
-            return GetData<List<ZALMENIXModel>>(requestData, "publicapi/ZALMENIX/GetZALMENIXList");
+            return GetData<List<ZALMENIXModel>>(requestData, "publicapi/zalmenix/GetZALMENIXList", "list");
         }
 
         public async Task<object> GetVersion()
@@ -34,7 +34,7 @@ namespace SellaLor.Services.ZALMENIXService
             {
                 return null;
             }
-            return JObject.Parse(result)["data"];
+            return JObject.Parse(result)["data"]["version"];
         }
 
         public async Task<IEnumerable<CompanyModel>> GetCompanyList(int zalmenix_id)
@@ -46,7 +46,7 @@ namespace SellaLor.Services.ZALMENIXService
 
         public async Task<ModifiedDateModel> GetCompanyListModifiedDate()
         {
-            return GetData<ModifiedDateModel>(null, "publicapi/ZALMENIX/GetModifiedDate");
+            return GetData<ModifiedDateModel>(null, "publicapi/zalmenix/GetModifiedDate");
         }
 
         public async Task<IEnumerable<NrcModel>> GetNrcTownshipAll()

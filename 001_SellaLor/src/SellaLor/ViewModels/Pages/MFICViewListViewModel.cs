@@ -14,6 +14,7 @@ namespace SellaLor.ViewModels.Pages
     {
         private readonly IMFIListService _DataClient;
         private readonly IMFICViewListService _ViewListClient;
+        private readonly IMFIDetail_LoanPlanService _LoanPlanClient;
 
         public ObservableCollection<ZALMENIXLoanPlanModel> ZALMENIXLoanPlanViewList { get; set; }
         public ObservableCollection<ZALMENIXModel> ZALMENIXList { get; set; }
@@ -26,6 +27,7 @@ namespace SellaLor.ViewModels.Pages
         {
             _DataClient = DependencyService.Get<IMFIListService>();
             _ViewListClient = DependencyService.Get<IMFICViewListService>();
+            _LoanPlanClient = DependencyService.Get<IMFIDetail_LoanPlanService>();
             ZALMENIXLoanPlanViewList = new ObservableCollection<ZALMENIXLoanPlanModel>();
             ZALMENIXList = new ObservableCollection<ZALMENIXModel>();
             LoanPlanList = new ObservableCollection<Loan_Option>();
@@ -65,12 +67,12 @@ namespace SellaLor.ViewModels.Pages
             }
         }
 
-        // every active loan plan, as the server lists them
+        // every active loan plan of every institution
         public async Task ExecuteLoadPristineListItemsCommand()
         {
             try
             {
-                var items = await _ViewListClient.GetLoanPlanList();
+                var items = await _LoanPlanClient.GetList(0, -1);
                 LoanPlanList.Clear();
                 foreach (var item in items)
                 {
