@@ -27,14 +27,14 @@ namespace SellaLor.Services.ZALMENIXService
             return GetData<List<ZALMENIXModel>>(requestData, "publicapi/zalmenix/GetZALMENIXList", "list");
         }
 
-        public async Task<object> GetVersion()
+        public async Task<string> GetVersion()
         {
             string result = _RequestProvider.HttpPostMobileApi(null, "publicapi/Version/GetVersion", "").Result;
             if (result == "false")
             {
                 return null;
             }
-            return JObject.Parse(result)["data"]["version"];
+            return JObject.Parse(result)["data"]["version"].ToString();
         }
 
         public async Task<IEnumerable<CompanyModel>> GetCompanyList(int zalmenix_id)
