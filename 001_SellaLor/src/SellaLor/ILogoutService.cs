@@ -2,7 +2,7 @@ using System.Threading.Tasks;
 using SellaLor.Models;
 using SellaLor.Services;
 
-namespace SellaLor
+namespace SellaLor.Services
 {
     public interface ILogoutService : IDataService<CustomerModel>
     {

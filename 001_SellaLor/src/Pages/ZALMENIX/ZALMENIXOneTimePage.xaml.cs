@@ -18,7 +18,6 @@ using Plugin.Messaging;
 
 namespace SellaLor.Pages.ZALMENIX
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ZALMENIXOneTimePage : ContentPage
     {
         async void ON_GetOTP(object sender, EventArgs e)

@@ -3,7 +3,6 @@ using SellaLor.Localization;
 using SellaLor.Util;
 using System;
 using Xamarin.Forms;
-using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Xamarin.Forms.Xaml;
 
 namespace SellaLor.Pages.Notification
