@@ -3,6 +3,7 @@ using SellaLor.Localization;
 using SellaLor.Util;
 using System;
 using Xamarin.Forms;
+using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Xamarin.Forms.Xaml;
 
 namespace SellaLor.Pages.Notification
