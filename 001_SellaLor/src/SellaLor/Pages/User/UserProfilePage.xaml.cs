@@ -359,7 +359,7 @@ namespace SellaLor.Pages.User
                     userBasicInformationService = new UserBasicInformationService();
                     if (fullNRC != mynrc)
                     {
-                        var result = await userBasicInformationService.CheckNRCValidate(fullNRC);
+                        dynamic result = await userBasicInformationService.CheckNRCValidate(fullNRC);
                         if (result["data"]["statuscode"].ToString() == "2")
                         {
                             await DisplayAlert(Waloan, Check_NRC_Number, OK);

@@ -316,7 +316,7 @@ namespace SellaLor.Pages.ZALMENIX {
                             JObject UserInfo = new JObject();
                             string NRC = ((UserBasicInfoViewModel.SelectedNrcStateIndex + 1).ToString() + "/" + UserBasicInfoViewModel.SelectedNrcTownship.nrc_township_code.ToString() + NrcStatus + txtNrcNo.Text);
                             userBasicInformationService = new SellaLor.Services.UserBasicInformation.UserBasicInformationService();
-                            var NRCResult = await userBasicInformationService.CheckNRCValidate(NRC);
+                            dynamic NRCResult = await userBasicInformationService.CheckNRCValidate(NRC);
                             if (NRCResult["data"]["statuscode"].ToString() == "2")
                             {
                                 await DisplayAlert(Waloan, NRCvalidate, OK);
