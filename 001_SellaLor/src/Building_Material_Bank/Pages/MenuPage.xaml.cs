@@ -162,7 +162,7 @@ namespace SellaLor.Pages
                             return;
 
                         await root.NavigateAsync_ZALMENIX(((ApplicationMenu)ListViewMenu.SelectedItem).MenuName);
-
+                        ListViewMenu.SelectedItem = null;
                     };
                 }
                 catch (Exception ex)
