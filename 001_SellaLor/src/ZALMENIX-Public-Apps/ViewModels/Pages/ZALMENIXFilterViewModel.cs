@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using Xamarin.Forms;
+using SellaLor.Util;
 using static SellaLor.Util.GlobalFunction;
 using SellaLor.ViewModels.Base;
 using SellaLor.Converters;

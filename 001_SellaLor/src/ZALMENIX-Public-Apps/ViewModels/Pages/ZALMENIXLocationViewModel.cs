@@ -6,6 +6,7 @@ using Xamarin.Forms;
 using SellaLor.Models;
 using SellaLor.Services;
 using SellaLor.Converters;
+using SellaLor.Util;
 using static SellaLor.Util.GlobalFunction;
 using SellaLor.ViewModels.Base;
 using SellaLor.Localization;

@@ -1,0 +1,1 @@
+namespace SellaLor.Pages.LoanForm { public class EligibilityForm : Xamarin.Forms.ContentPage { public static bool _reLoadEligibleRuleList; public EligibilityForm(SellaLor.Models.Loan_Rule r, SellaLor.Models.CustomerGroupMemberModel c) { } } }
