@@ -43,7 +43,7 @@ namespace SellaLor.Pages.ZALMENIX
                 Yes = Converter.Uni2ZG(Localization.TextResources.Yes);
                 No = Converter.Uni2ZG(Localization.TextResources.No);
                 OK = Converter.Uni2ZG(Localization.TextResources.OK);
-                EmptyLabel = Localization.TextResources.NoZALMENIX;
+                EmptyLabel = Converter.Uni2ZG(Localization.TextResources.NoZALMENIX);
             }
             try
             {

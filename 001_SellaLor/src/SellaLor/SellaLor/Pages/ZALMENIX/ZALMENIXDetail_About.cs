@@ -214,7 +214,7 @@ namespace SellaLor.Pages.ZALMENIX
                 if (disableMultiClick) return;
                 disableMultiClick = true;
 
-                Device.OpenUri(new Uri(zalmenixModel.email));
+                Device.OpenUri(new Uri("mailto:" + zalmenixModel.email));
 
                 disableMultiClick = false;
             }
