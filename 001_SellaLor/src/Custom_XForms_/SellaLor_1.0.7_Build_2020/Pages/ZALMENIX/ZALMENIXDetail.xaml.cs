@@ -39,6 +39,10 @@ namespace SellaLor.Pages.ZALMENIX
 
             this.Children.Add(new ZALMENIXDetail_About(m) { IconImageSource = "information_purple.png" });
             this.Children.Add(new ZALMENIXLoanPlanDetail_Location(mID, m));
+            decimal[] plansOfType = { item.no_of_loan_plan_0, item.no_of_loan_plan_1, item.no_of_loan_plan_2, item.no_of_loan_plan_3 };
+            for (int loanType = 0; loanType < plansOfType.Length; loanType++)
+                if (plansOfType[loanType] > 0)
+                    this.Children.Add(new ZALMENIXDetail_LoanPlan(m, loanType));
             CurrentPageChanged += (sender, e) =>
             {
                 int currentIndex = Children.IndexOf(CurrentPage);
