@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using SellaLor.Models;
-using SellaLor.Services;
 
 namespace SellaLor.Services
 {
