@@ -101,7 +101,7 @@ namespace SellaLor.Pages.GroupLoan
 			await GroupViewModel.ExecuteLoadGroupMemberListItemsCommand(CustomerGroupMember.customer_groupid);
 			var member_count = GroupViewModel.CustGroupMemberModel.Count();
 			lblMember.Text = member_count.ToString();
-			appliedresult = await GroupService.GetGroupMemberChosenLoan(CustomerGroupMember.loanplanid, CustomerGroupMember.customerid, CustomerGroupMember.customer_groupid);
+			appliedresult = (string)await GroupService.GetGroupMemberChosenLoan(CustomerGroupMember.loanplanid, CustomerGroupMember.customerid, CustomerGroupMember.customer_groupid);
 			if(appliedresult == "1")
 			{
 				txtSelectedLoanMsg.Text = "You can now apply " + CustomerGroupMember.selected_loan_plan + ".";
@@ -173,7 +173,7 @@ namespace SellaLor.Pages.GroupLoan
 			var result = await DisplayAlert("Waloan", "Are you sure you want to leave this group?", "Yes", "No");
 			if (result == true)
 			{
-				string appliedresult = await GroupService.LeaveGroup(CustomerGroupMember.group_memberid, CustomerGroupMember.customer_groupid, CustomerGroupMember.customerid);
+				string appliedresult = (string)await GroupService.LeaveGroup(CustomerGroupMember.group_memberid, CustomerGroupMember.customer_groupid, CustomerGroupMember.customerid);
 				if (appliedresult == "1")
 				{
 					await DisplayAlert("Waloan", "You have left this group.", "OK");
@@ -196,7 +196,7 @@ namespace SellaLor.Pages.GroupLoan
 			var result = await DisplayAlert("Waloan", "Are you sure you want to delete this group?", "Yes", "No");
 			if (result == true)
 			{
-				string appliedresult = await GroupService.DeleteGroup(CustomerGroupMember.customer_groupid);
+				string appliedresult = (string)await GroupService.DeleteGroup(CustomerGroupMember.customer_groupid);
 				if (appliedresult == "1")
 				{
 					await DisplayAlert("Waloan", "You have deleted this group.", "OK");

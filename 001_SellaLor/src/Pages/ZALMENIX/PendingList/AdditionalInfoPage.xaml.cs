@@ -186,7 +186,7 @@ namespace SellaLor.Pages.ZALMENIX.PendingList
                 pickerAdditional.IsEnabled = false;
                 try
                 {
-                    _ = await AdditionalInfoPageViewModel.ExecuteLoadAdditionalListCommand(GlobalFunction.GetUserLanguage()).ConfigureAwait(false);
+                    await AdditionalInfoPageViewModel.ExecuteLoadAdditionalListCommand();
                 }
                 catch (System.Exception ex)
                 {

@@ -8,6 +8,18 @@ namespace SellaLor.Pages.ZALMENIX.PendingList
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ZALMENIXPendingDetail : ContentPage
     {
+        Label lblNetwork, status_message, LoanType, GroupName, GroupMemberType, installmentunit, appliedamount, approveamount, loanperiod, labelNo, labelTitle, labelAction;
+        StackLayout stkNetworkStatus, stkNotiGrid, stkRepaymentGrid;
+        Image status_image;
+        ListView CustNoti;
+        Button btnCancelLoan, btnViewRepayment;
+
+        private sealed partial class sx
+        {
+            internal ZALMENIXPendingDetail root;
+            object[] parentValues;
+        }
+
         private void InitializeComponent()
         {
             Style GetStyle(string key) => (Style)Application.Current.Resources[key];
@@ -191,7 +203,7 @@ namespace SellaLor.Pages.ZALMENIX.PendingList
                 HasUnevenRows = true,
                 SelectionMode = ListViewSelectionMode.None,
                 SeparatorVisibility = SeparatorVisibility.None,
-                ItemTemplate = new DataTemplate(new NotificationTemplate { root = this }.LoadDataTemplate)
+                ItemTemplate = new DataTemplate(new sx { root = this }.LoadDataTemplate)
             };
             CustNoti.SetBinding(ListView.ItemsSourceProperty, "CustomerNotificationList");
 
@@ -267,14 +279,6 @@ namespace SellaLor.Pages.ZALMENIX.PendingList
         }
 
 #region Mofifications
-		private void ContentPage_Appearing(object sender, EventArgs e)
-		{
-			if (!Common.isInternetConnected){
-                zalmenix.GetInformation("","","","");
-            }
-
-		}
-	 
 	public void ZALMENIXHeaderClicked(){
 
         }

@@ -3,6 +3,7 @@ using System;
 using SellaLor.Converters;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 using Net = Xamarin.Essentials.Connectivity;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
@@ -350,6 +351,65 @@ namespace SellaLor.Pages.ZALMENIX.RepaymentList
             catch (Exception)
             {
 
+            }
+        }
+
+        private async void Outlet_Clicked(object sender, EventArgs e)
+        {
+            try
+            {
+                if (disableMultiClick)
+                {
+                    return;
+                }
+                disableMultiClick = true;
+
+                imgCounter.Source = "zalmenix_counter_purple.png";
+                imgBankTransfer.Source = "banktransfer_purple.png";
+                imgEWallet.Source = "ewallet2_purple.png";
+                imgOutlet.Source = "outletshop_lightgreen.png";
+                frameCounter.BorderColor = (Color)Application.Current.Resources["PrimaryColor"];
+                frameBT.BorderColor = (Color)Application.Current.Resources["PrimaryColor"];
+                frameEwallet.BorderColor = (Color)Application.Current.Resources["PrimaryColor"];
+                frameOutlet.BorderColor = (Color)Application.Current.Resources["ProcessMsgColor"];
+
+                ResetData();
+                lblPaymentServiceList.Text = OutletCode;
+                pickerPaymentService.Title = OutletCodePlaceholder;
+                lblPaidTransactionID.Text = OutletReceiptNo;
+                txtPaidTransactionID.Placeholder = OutletReceiptNoPlaceholder;
+                lblPaidReceiptPhoto.Text = OutletReceiptPhoto;
+
+                stkPaymentData.IsVisible = true;
+                stkPaidChannelCode.IsVisible = false;
+                stkLoanOfficer.IsVisible = false;
+                stkPaymentPicker.IsVisible = true;
+                stkPaidTransactionID.IsVisible = true;
+                stkPaidReceiptPhoto.IsVisible = true;
+
+                SelectedPaidChannel = Convert.ToInt32(PaidChannel.Outlet);
+                await PaidChannelsViewModel.ExecuteLoadPaymentServiceItemsCommand(ZALMENIXPendingModel.MFIID, SelectedPaidChannel);
+
+                disableMultiClick = false;
+            }
+            catch (Exception)
+            {
+
+            }
+        }
+
+        private void OnPickerPaymentServiceSelectedIndexChanged(object sender, EventArgs e)
+        {
+            try
+            {
+                if (PaidChannelsViewModel != null)
+                {
+                    PaidChannelsViewModel.SelectedPaymentService = pickerPaymentService.SelectedItem as BankModel;
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
             }
         }
     }

@@ -148,7 +148,7 @@ namespace SellaLor.Pages.GroupLoan
 					{
 						if (item != null)
 						{
-							string a = await GroupService.KickMember(gpmemberid, CustomerGroupMember.customer_groupid);
+							string a = (string)await GroupService.KickMember(gpmemberid, CustomerGroupMember.customer_groupid);
 
 							if (a == "1")
 							{
@@ -238,7 +238,7 @@ namespace SellaLor.Pages.GroupLoan
 
 					if (await DisplayAlert(Waloan, DeleteGroupAskMsg, Yes, No))
 					{
-						string a = await GroupService.DeleteGroup(CustomerGroupMember.customer_groupid);
+						string a = (string)await GroupService.DeleteGroup(CustomerGroupMember.customer_groupid);
 
 						if (a == "1")
 						{
@@ -270,7 +270,7 @@ namespace SellaLor.Pages.GroupLoan
 				{
 					if (await DisplayAlert(Waloan, LeaveGroupAskMsg, Yes, No))
 					{
-						string a = await GroupService.LeaveGroup(CustomerGroupMember.group_memberid, CustomerGroupMember.customer_groupid, CustomerGroupMember.customerid);
+						string a = (string)await GroupService.LeaveGroup(CustomerGroupMember.group_memberid, CustomerGroupMember.customer_groupid, CustomerGroupMember.customerid);
 
 						if (a == "1")
 						{

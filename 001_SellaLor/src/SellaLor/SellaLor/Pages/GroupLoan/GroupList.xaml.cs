@@ -301,7 +301,7 @@ namespace SellaLor.Pages.GroupLoan
                     var objGP = GroupLst.Where(x => x.group_memberid == gpmemberid).FirstOrDefault();
                     string res = "";
 
-                    res = await GroupService.GetGroupMemberChosenLoan(objGP.loanplanid, objGP.customerid, objGP.customer_groupid);
+                    res = (string)await GroupService.GetGroupMemberChosenLoan(objGP.loanplanid, objGP.customerid, objGP.customer_groupid);
 
                     if (res == "1")
                     {

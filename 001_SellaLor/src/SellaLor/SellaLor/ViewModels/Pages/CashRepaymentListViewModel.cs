@@ -46,7 +46,7 @@ namespace SellaLor.ViewModels.Pages
             try
             {
                 IsBusy = true;
-                var resultData = await _DataClient.GetCashRepaymentResult(pending.MFIID, pending.ZALMENIXLoanID);
+                dynamic resultData = await _DataClient.GetCashRepaymentResult(pending.MFIID, pending.ZALMENIXLoanID);
                 totalAmount = resultData.data.TotalAmount;
                 totalPaidAmount = resultData.data.TotalPaidAmount;
                 totalOweAmount = resultData.data.TotalOweAmount;

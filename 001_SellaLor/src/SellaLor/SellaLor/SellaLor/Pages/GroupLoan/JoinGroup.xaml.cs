@@ -7,17 +7,47 @@ using System.Runtime.CompilerServices;
 using System.Collections.ObjectModel;
 using Newtonsoft.Json;
 using Xamarin.Essentials;
+using System;
+using System.Text.RegularExpressions;
+using SellaLor.Converters;
+using SellaLor.Localization;
+using SellaLor.Util;
+using SellaLor.ViewModels.Pages;
 
 namespace SellaLor.Pages.GroupLoan
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class JoinGroup : ContentPage
     {
+        Label lblNetwork, lblSearchByID, lblGroupName, lblGroupId, lblZALMENIX, txtGroupName, txtGroupId, txtZALMENIXName, lblPasscode, lblAgree, lblLoading;
+        StackLayout stkNetworkStatus;
+        Editor group_id, Extra;
+        Button btnGroupSearch, btnJoinGroup;
+        Grid Grid1;
+        Entry passcode;
+        Image imgeye;
+        Telerik.XamarinForms.Primitives.RadCheckBox telCheckbox;
+        JoinGroupViewModel ViewModel;
+        EligibilityFormViewModel EligibilityFormViewModel = new EligibilityFormViewModel();
+        string isZawGyi = GlobalFunction.isZawGyi;
+
         public JoinGroup()
         {
             InitializeComponent();
 
-            if (DeviceInfo.Platform == DevicePlatform.iOS) Title = Constant.GROUP;
+            if (DeviceInfo.Platform == DevicePlatform.iOS) Title = Text(TextResources.Join_Group_btn);
+            BindingContext = ViewModel = new JoinGroupViewModel(this);
+        }
+
+        // the group ID handed on by the group list (empty) or by a group invitation notification
+        public JoinGroup(string groupID) : this()
+        {
+            group_id.Text = groupID;
+        }
+
+        string Text(string text)
+        {
+            return isZawGyi == "unicode" ? text : Converter.Uni2ZG(text);
         }
 
         void InitializeComponent()
@@ -353,210 +383,113 @@ namespace SellaLor.Pages.GroupLoan
             return (T)Application.Current.Resources[key];
         }
 
-        protected override async void OnAppearing()
+        void ContentPage_Appearing(object sender, EventArgs e)
         {
-            base.OnAppearing();
-
-            if (await DevicePermissionManager.CheckCameraPermission())
+            if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
-                CustomScanner();
+                lblNetwork.Text = "";
+                stkNetworkStatus.IsVisible = false;
             }
             else
             {
-                await NetworkTool.DisplayToast("Please grant camera permission to continue scan this group id.");
-                await Navigation.PopAsync();
+                lblNetwork.Text = "No Internet Connection...";
+                stkNetworkStatus.IsVisible = true;
             }
         }
 
-
-
         async void OnGroupSearchClicked(System.Object sender, System.EventArgs e)
         {
-            bool IsConnected = await NetworkTool.ShowNoNetworkMsgToast();
-            if (IsConnected)
+            await App.ExecuteIfConnected(async () =>
             {
-                ShowLoading = true;
-                ViewModel.ResultVisible = false;
-                if (string.IsNullOrEmpty(ViewModel.group_id))
+                ViewModel.group_id = group_id.Text?.Trim();
+                ViewModel.LoadGroupItemsCommand.Execute(null);
+                passcode.Text = "";
+                if (ViewModel.ResultVisible)
                 {
-                    await NetworkTool.DisplayToast(Constant.GROUP_ID_REQUIRE);
-                    ViewModel.ResultVisible = false;
-                    ShowLoading = false;
-                    return;
+                    txtGroupName.Text = ViewModel.CustomerGroupModel.customer_group_name;
+                    txtGroupId.Text = ViewModel.CustomerGroupModel.groupid;
+                    txtZALMENIXName.Text = ViewModel.CustomerGroupModel.mfiname;
                 }
-                JoinGroupRequest request = new JoinGroupRequest
-                {
-                    group_id = ViewModel.group_id,
-                };
-                GetGroupByIdRequestModel requestmodel = new GetGroupByIdRequestModel
-                {
-                    group_id = request.group_id
-                };
-
-                GetGroupByIdResponseModel ResponseModel = await new GetGroupByIdAPI().GetGroupByID(requestmodel);
-                if (ResponseModel == null)
-                {
-                    GetGroupByIdResponseModel getGroupByIdResponseModel = new GetGroupByIdAPILocal().GetResponseModel(requestmodel);
-                    ResponseModel = getGroupByIdResponseModel;
-                }
-                if (ResponseModel.status.Equals("0000"))
-                {
-
-                    if (ResponseModel.code.Equals("0000"))
-                    {
-                        ViewModel.ResultVisible = true;
-                        ViewModel.txtGroupName = ResponseModel.group_name;
-                        ViewModel.txtZALMENIXName = ResponseModel.zalmenix_name;
-                        ViewModel.txtGroupId = ResponseModel.group_id;
-                        ViewModel.ShowNoInputAlert = false;
-                        ViewModel.group_id = "";
-
-                    }
-                    else if (ResponseModel.code.Equals("6003"))
-                    {
-                        ViewModel.ResultVisible = false;
-                        ViewModel.ShowNoGroupAlert = true;
-                        ViewModel.NoGroupMsg = Constant.NO_GROUP;
-                    }
-                    else
-                    {
-                        ViewModel.ResultVisible = false;
-                        ViewModel.ShowNoGroupAlert = true;
-                        ViewModel.NoGroupMsg = ResponseModel.message;
-                    }
-                }
-                else
-                {
-                    ViewModel.ResultVisible = false;
-                    ViewModel.ShowNoGroupAlert = true;
-                    ViewModel.NoGroupMsg = ResponseModel.message;
-                }
-            }
-            ShowLoading = false;
+            });
         }
 
         async void OnJoinGroupClicked(System.Object sender, System.EventArgs e)
         {
-
-            if (string.IsNullOrEmpty(ViewModel.passcode))
+            await App.ExecuteIfConnected(async () =>
             {
-                ViewModel.ShowNoPasscodeAlert = true;
-                ViewModel.NoPasscodeAlertMsg = Constant.PASSCODE_REQUIRE;
-                return;
-            }
-
-            else if (ViewModel.passcode.Length < 6)
-            {
-                ViewModel.ShowNotMatchPasscodeAlert = true;
-                ViewModel.NotMatchPasscodeAlertMsg = Constant.PIN_LENGTH;
-                return;
-            }
-            else
-            {
-                ViewModel.ShowNotMatchPasscodeAlert = false;
-                ViewModel.ShowNoPasscodeAlert = false;
-                ViewModel.NoPasscodeAlertMsg = "";
-                ViewModel.NotMatchPasscodeAlertMsg = "";
-            }
-
-            if (telCheckbox.IsChecked == true)
-            {
-                bool IsConnected = await NetworkTool.ShowNoNetworkMsgToast();
-                if (IsConnected)
+                if (!ViewModel.ResultVisible)
                 {
-                    ShowLoading = true;
-                    JoinGroupRequest request = new JoinGroupRequest
+                    return;
+                }
+                if (telCheckbox.IsChecked != true)
+                {
+                    await DisplayAlert(Text(TextResources.WaLoan), lblAgree.Text, Text(TextResources.OK));
+                    return;
+                }
+                btnJoinGroup.IsEnabled = false;
+                ViewModel.passcode = passcode.Text;
+                ViewModel.result = null;
+                ViewModel.townshipname = "";
+                ViewModel.ZalmenixTownshipFlag = true;
+                if (ViewModel.passcode == ViewModel.CustomerGroupModel.passcode)
+                {
+                    await EligibilityFormViewModel.ExecuteGetEligibleTownshipListItemsCommand(ViewModel.CustomerGroupModel.mfiid);
+                    foreach (var li in EligibilityFormViewModel.ZALMENIXLicenseArea)
                     {
-                        group_id = txtGroupId.Text,
-                        passcode = passcode.Text,
-                    };
-
-                    JoinGroupResponse responseModel = await new JoinGroupAPI().JoinGroup(request);
-
-                    if (responseModel == null)
-                    {
-                        JoinGroupResponse joinGroupResponse = new JoinGroupAPILocal().GetJoinGroupResponseModel(request);
-                        responseModel = joinGroupResponse;
+                        ViewModel.townshipname = ViewModel.townshipname + "\n" + li.statename + " - " + li.townshipname;
                     }
-
-                    if (responseModel.status.Equals("0000"))
+                    if (EligibilityFormViewModel.ZALMENIXLicenseArea.Count > 0)
                     {
-                        if (responseModel.code.Equals("0000"))
-                        {
-                            await new GroupDAO().InsertGroupInfo(new AddLoanGroupRequestModel
-                            {
-                                group_id = txtGroupId.Text,
-                                group_name = txtGroupName.Text,
-                                passcode = passcode.Text,
-                                zalmenix_id = txtZALMENIXName.Text,
-                                debilibrium_info_type = responseModel.debilibrium_info_type,
-                                debilibrium_info_phone_no = responseModel.debilibrium_info_phone_no,
-                                phone_no = responseModel.phone_no,
-                                address = responseModel.address
-                            });
-
-                            if (SettingUtils.SelectGroup != null)
-                            {
-                                SettingUtils.AllViewUpdate = true;
-                            }
-                            else
-                            {
-                                SettingUtils.AllViewUpdate = false;
-                            }
-
-                            loanGroupViewModel.AddGroup(txtGroupName.Text);
-                            JoinGroupPopUp joinGroupPopUp = new JoinGroupPopUp();
-                            await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(joinGroupPopUp);
-                        }
-                       
-                        else if (responseModel.code.Equals("1900"))
-                        {
-                            ViewModel.ShowNotMatchPasscodeAlert = true;
-                            ViewModel.NotMatchPasscodeAlertMsg = responseModel.message;
-                        }
-                        else
-                        {
-                            await NetworkTool.DisplayToast(responseModel.message);
-                        }
-                    }
-                    else
-                    {
-                        await NetworkTool.DisplayToast(responseModel.message);
+                        ViewModel.townshipname = Text(ViewModel.townshipname);
+                        ViewModel.ZalmenixTownshipFlag = await DisplayAlert(Text(TextResources.WaLoan), Text(TextResources.ZALMENIX_Township_Limit_Msg + TextResources.ZALMENIX_Township_Confirm_Msg) + ViewModel.townshipname, Text(TextResources.Yes), Text(TextResources.No));
                     }
                 }
-                ShowLoading = false;
-            }
-            else
-            {
-                await NetworkTool.DisplayToast(Constant.ACCEPT_GROUP_TC);
-            }
-
-
-        }
-        async void Edit_Back_Clicked(System.Object sender, System.EventArgs e)
-        {
-            await Navigation.PopModalAsync();
-        }
-
-        async void CustomScanner()
-        {
-            string config_array_json = await SQLite_App.Getdb().GetConfigValueByConfigKeyAsync("group_id_scan_length");
-            ObservableCollection<int> config_array = new ObservableCollection<int>();
-            if (!string.IsNullOrEmpty(config_array_json))
-                config_array = JsonConvert.DeserializeObject<ObservableCollection<int>>(config_array_json);
-
-            Device.BeginInvokeOnMainThread(async () =>
-            {
-                var scanPage = new CustomCaptureScanPage(config_array, true, Constant.GROUP_SCAN_TITLE, Constant.GROUP_ID_NOT_FOUND, "", "", HandleResult);
-                await Navigation.PushAsync(scanPage, true);
+                ViewModel.JoinGroupItemsCommand.Execute(null);
+                if (ViewModel.result?.ToString() == "1")
+                {
+                    await DisplayAlert(Text(TextResources.WaLoan), Text(TextResources.You) + " '" + txtGroupName.Text + "' " + Text(TextResources.JoinGroup_Success_Msg), Text(TextResources.OK));
+                    await Navigation.PopAsync();
+                }
+                else if (ViewModel.result?.ToString() == "2")
+                {
+                    await DisplayAlert(Text(TextResources.WaLoan), Text(TextResources.Already_JoinedGroup_Msg), Text(TextResources.OK));
+                }
+                else if (ViewModel.result != null)
+                {
+                    await DisplayAlert(Text(TextResources.WaLoan), Text(TextResources.Please_Try_Again), Text(TextResources.OK));
+                }
+                btnJoinGroup.IsEnabled = true;
             });
         }
 
-        void HandleResult(string v)
+        void Entry_TextChanged(object sender, TextChangedEventArgs e)
         {
-            group_id.Text = v;
-            ViewModel.group_id = v;
-            OnGroupSearchClicked(this, null);
+            try
+            {
+                if (!Regex.IsMatch(e.NewTextValue, "^[0-9]+$", RegexOptions.CultureInvariant))
+                {
+                    (sender as Entry).Text = Regex.Replace(e.NewTextValue, @"[^0-9]", "");
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        void ShowPass(object sender, EventArgs args)
+        {
+            passcode.IsPassword = !passcode.IsPassword;
+            imgeye.Source = passcode.IsPassword ? "eye_open" : "eye_close";
+        }
+
+        void ExtraText_Focused(object sender, FocusEventArgs e)
+        {
+            Extra.Unfocus();
+        }
+
+        async void Edit_Back_Clicked(System.Object sender, System.EventArgs e)
+        {
+            await Navigation.PopModalAsync();
         }
     }
 }

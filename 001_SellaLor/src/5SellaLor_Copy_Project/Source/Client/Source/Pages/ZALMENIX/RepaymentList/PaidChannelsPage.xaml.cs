@@ -1,13 +1,7 @@
 namespace SellaLor.Pages.ZALMENIX.RepaymentList
 {
-	using SellaLor.Backend;
-	using SellaLor.Entities.Constant;
-	using SellaLor.Entities.Contract;
-	using SellaLor.Entities.ViewModel;
 	using SellaLor.Statics;
 	using SellaLor.Util;
-	using SellaLor.ViewModel;
-	using SellaLor.Views;
 	using Newtonsoft.Json;
 	using Plugin.LatestVersion;
 	using Rg.Plugins.Popup.Services;
@@ -55,15 +49,6 @@ namespace SellaLor.Pages.ZALMENIX.RepaymentList
         private Button btnTakeCamera;
         private Button btnPickPhoto;
         private Button btnSendPaymentData;
-
-		public PaidChannelsPage()
-		{
-            NavigationPage.SetHasBackButton(this, false);
-            this.BindingContext = new RepaymentDetailsViewModel();
-			InitializeComponent();
-            SetDefaultSelectedImage();
-            ProcessStatus.Instance.ResetPaymentServiceData();
-        }
 
         private void InitializeComponent()
         {
@@ -348,87 +333,6 @@ namespace SellaLor.Pages.ZALMENIX.RepaymentList
                 BorderColor = Color.Gray,
                 Content = entry
             };
-        }
-
-        protected async override void OnAppearing()
-        {
-            base.OnAppearing();
-
-            var viewModel = (RepaymentDetailsViewModel)BindingContext;
-            await viewModel.GetPaymentServiceList();
-
-        }
-
-        protected async void ContentPage_Appearing(object sender, EventArgs e)
-        {
-            await PopupNavigation.Instance.PushAsync(new LoadingPagePopUp());
-
-            await Task.Delay(1000);
-
-            if (Xamarin.Essentials.Connectivity.NetworkAccess != Xamarin.Essentials.NetworkAccess.Internet)
-            {
-                await PopupNavigation.Instance.PopAsync();
-
-                await DisplayAlert("", "Please make sure your device connected to the internet.", "OK");
-
-                await Navigation.PopAsync();
-            }
-            else
-            {
-                var currentVersion = CrossLatestVersion.Current.InstalledVersionNumber;
-                var latestVersion = await CrossLatestVersion.Current.GetLatestVersionNumber();
-
-                if (currentVersion != latestVersion)
-                {
-                    await PopupNavigation.Instance.PopAsync();
-
-                    await DisplayAlert("", "Please update the application to the newest version to use this function.", "OK");
-
-                    await CrossLatestVersion.Current.OpenAppInStore();
-                }
-                else
-                {
-                    await PopupNavigation.Instance.PopAsync();
-                }
-            }
-        }
-
-        protected override bool OnBackButtonPressed()
-        {
-            if (ProcessStatus.Instance.IsFromHomePage)
-            {
-                Device.BeginInvokeOnMainThread(async () =>
-                {
-                    var result = await DisplayAlert("Exit", "Do you want to exit?", "Yes", "No");
-
-                    if (result)
-                    {
-                        await (new CompanyDataHandler()).DeleteCompanyData();
-
-                        MessagingCenter.Send<object>(this, "CompanyDataDeleted");
-                        MessagingCenter.Send<object>(this, "ProfileDataDeleted");
-                    }
-                });
-
-                return true;
-            }
-            else
-            {
-                Device.BeginInvokeOnMainThread(async () =>
-                {
-                    var viewModel = (RepaymentDetailsViewModel)BindingContext;
-                    await viewModel.GetPaymentServiceList();
-                });
-                return base.OnBackButtonPressed();
-            }
-        }
-
-        protected void SetDefaultSelectedImage()
-        {
-            imgCounter.Source = FunctionPageConstant.LoanFunctionIcon.COUNTER_SELECTED_IMAGE_WHITE;
-            imgBankTransfer.Source = FunctionPageConstant.LoanFunctionIcon.BANK_TRANSFER_NOT_SELECTED_IMAGE_WHITE;
-            imgEWallet.Source = FunctionPageConstant.LoanFunctionIcon.EWALLET_NOT_SELECTED_IMAGE_WHITE;
-            imgOutlet.Source = FunctionPageConstant.LoanFunctionIcon.OUTLET_NOT_SELECTED_IMAGE_WHITE;
         }
     }
 }

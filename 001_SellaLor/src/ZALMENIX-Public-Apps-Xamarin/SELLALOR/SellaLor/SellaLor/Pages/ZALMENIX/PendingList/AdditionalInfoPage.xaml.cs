@@ -26,11 +26,11 @@ namespace SellaLor.Pages.ZALMENIX.PendingList
                     btnSubmit.IsEnabled = false;
                     if (AdditionalInfoPageViewModel.SendAdditionalInfoList.Count == 0)
                     {
-                        await DisplayAlert(Waloan, ChooseMsg, OK);
+                        await DisplayAlert(Vellelin, ChooseMsg, OK);
                         btnSubmit.IsEnabled = true;
                         return;
                     }
-                    var action = await DisplayAlert(Waloan, AdditonalInfoConfirmMsg, "Yes", "No");
+                    var action = await DisplayAlert(Vellelin, AdditonalInfoConfirmMsg, "Yes", "No");
                     if (action)
                     {
                         Loading.IsVisible = true;
@@ -68,15 +68,15 @@ namespace SellaLor.Pages.ZALMENIX.PendingList
                         {
                             obj["AdditionalInfoData"] = sendAdditionalInfoArray;
                         }
-                        var result = await _DataClient.SaveAdditionalInfo(obj);
+                        dynamic result = await _DataClient.SaveAdditionalInfo(obj);
                         if (result.status.ToString() == "success")
                         {
-                            await DisplayAlert(Waloan, AdditonalInfoSuccessMsg, OK);
+                            await DisplayAlert(Vellelin, AdditonalInfoSuccessMsg, OK);
                             await Navigation.PopToRootAsync();
                         }
                         else
                         {
-                            await DisplayAlert(Waloan, AdditonalInfoFailMsg, OK);
+                            await DisplayAlert(Vellelin, AdditonalInfoFailMsg, OK);
                         }
                         Loading.IsVisible = false;
                     }
