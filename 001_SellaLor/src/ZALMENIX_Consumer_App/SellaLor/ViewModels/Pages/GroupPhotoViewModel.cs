@@ -49,7 +49,7 @@ namespace SellaLor.ViewModels.Pages
             try
             {
 
-                var result = await _DataClient.SaveGroupPhoto(EncodeImg, Customer_groupID);
+                dynamic result = await _DataClient.SaveGroupPhoto(EncodeImg, Customer_groupID);
                 if (result["data"]["statuscode"].ToString() == "1")
                 {
                     if (isZawGyi == "unicode")
