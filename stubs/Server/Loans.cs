@@ -153,7 +153,7 @@ namespace WaLoanServer
                 }
                 if (g.Locked)
                 {
-                    return Msg(lockedCode, "The group is locked");
+                    return D(lockedCode, ("status", "success"), ("message", "The group is locked"));   // the app reads the code only on "success"
                 }
                 g.Members.Remove(m);
                 g.Modified = DateTime.Now;
@@ -178,7 +178,7 @@ namespace WaLoanServer
                 }
                 if (g.Locked)
                 {
-                    return Msg(3, "The group is locked");
+                    return D(3, ("status", "success"), ("message", "The group is locked"));
                 }
                 g.Active = false;
                 foreach (var m in g.Members.Where(m => !m.Leader))

@@ -145,12 +145,12 @@ namespace SellaLor.Pages.GroupLoan
 				{
 					loanOptionItem = _LoanPlan[0];
 					Loan_Rule model = await IMFIDetail_LoanRuleService.GetLoanRule(loanOptionItem);
-					await Navigation.PushAsync(new ZALMENIXLoanRule(model, loanOptionItem, null));
-
+					Util.GlobalFunction.WriteAppSetting("groupid", CustomerGroupMember.groupid);
 					Util.GlobalFunction.loan_type_flag = true;
 					Util.GlobalFunction.select_loan_plan_flag = false;
-					Util.GlobalFunction.loanapply_grouplist_flag = false;
+					Util.GlobalFunction.loanapply_grouplist_flag = true;
 					await Application.Current.SavePropertiesAsync();
+					await Navigation.PushAsync(new ZALMENIXLoanRule(model, loanOptionItem, CustomerGroupMember));
 				}
 			}
 			else if(appliedresult == "3")
@@ -165,7 +165,8 @@ namespace SellaLor.Pages.GroupLoan
 
 		async void TapGroupInvite(object sender, EventArgs e)
 		{
-			await Navigation.PushAsync(new GroupInvite(null));
+			await GroupViewModel.ExecuteLoadGroupByCustGroupIDItemsCommand(CustomerGroupMember.customer_groupid);
+			await Navigation.PushAsync(new GroupInvite(GroupViewModel.CustomerGroupModel[0]));
 		}
 
 		async void LeaveGroup_Clicked(object sender, EventArgs e)

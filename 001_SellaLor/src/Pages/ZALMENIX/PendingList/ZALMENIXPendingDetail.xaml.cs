@@ -553,6 +553,7 @@ namespace SellaLor.Pages.ZALMENIX.PendingList
                 {
                     if (ZALMENIXPendView.CustomerNotificationList != null)
                         ZALMENIXPendView.CustomerNotificationList.Clear();
+                    LoadWithdrawItems();
 
                 }
             });
