@@ -64,7 +64,7 @@ namespace SellaLor.ViewModels.Pages
                         String ok = Converter.Uni2ZG(TextResources.OK);
                         await myPage.DisplayAlert("Waloan", Waloan, ok);
                     }
-                    await Navigation.PopModalAsync();
+                    await myPage.Navigation.PopAsync();
                 }
                 else
                 {
