@@ -1,2 +1,0 @@
-namespace SellaLor.Pages.LoanForm { public partial class EligibilityForm : Xamarin.Forms.ContentPage { public static bool _reLoadEligibleRuleList; public EligibilityForm(SellaLor.Models.Loan_Rule r, SellaLor.Models.CustomerGroupMemberModel c) { } } }
-namespace Xamarin.Forms { public class Slider : View { public double Value, Minimum, Maximum; public event System.EventHandler<ValueChangedEventArgs> ValueChanged; } }
