@@ -201,7 +201,18 @@ namespace Telerik.XamarinForms.DataControls
             Refill();
         }
 
-        void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => Refill();
+        /// <summary>Items may change on another thread; the rows are made on the UI loop.</summary>
+        void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            if (UiLoop.IsOnLoop)
+            {
+                Refill();
+            }
+            else
+            {
+                Device.BeginInvokeOnMainThread(Refill);
+            }
+        }
 
         void Refill()
         {
@@ -259,8 +270,7 @@ namespace Telerik.XamarinForms.DataControls.ListView
     public enum SelectionMode
     {
         None,
-        Single,
-        Multiple
+        Single
     }
 
     public enum LoadOnDemandMode
@@ -363,7 +373,7 @@ namespace Telerik.XamarinForms.Primitives
 
         public RadCheckBox()
         {
-            CheckedChanged += (s, e) => IsCheckedChanged?.Invoke(this, new CheckBox.IsCheckedChangedEventArgs(!e.Value, e.Value));
+            CheckedChanged += (s, e) => IsCheckedChanged?.Invoke(this, new CheckBox.IsCheckedChangedEventArgs(e.Value));
         }
 
         public Color CheckedColor
@@ -398,13 +408,10 @@ namespace Telerik.XamarinForms.Primitives.CheckBox
 {
     public class IsCheckedChangedEventArgs : EventArgs
     {
-        public IsCheckedChangedEventArgs(bool? oldValue, bool? newValue)
+        public IsCheckedChangedEventArgs(bool? newValue)
         {
-            OldValue = oldValue;
             NewValue = newValue;
         }
-
-        public bool? OldValue { get; }
 
         public bool? NewValue { get; }
     }
