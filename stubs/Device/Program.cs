@@ -37,6 +37,7 @@ public static class Program
             Console.WriteLine(Screen());
             if (ActivityTask.Top == null)
             {
+                Console.WriteLine("(the app closed)");
                 break;
             }
         }
