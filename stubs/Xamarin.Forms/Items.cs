@@ -351,7 +351,12 @@ namespace Xamarin.Forms
     {
         protected ItemsLayout(ItemsLayoutOrientation orientation) { Orientation = orientation; }
         public ItemsLayoutOrientation Orientation { get; set; }
+        public SnapPointsType SnapPointsType { get; set; }
+        public SnapPointsAlignment SnapPointsAlignment { get; set; }
     }
+
+    public enum SnapPointsType { None, Mandatory, MandatorySingle }
+    public enum SnapPointsAlignment { Start, Center, End }
 
     public class LinearItemsLayout : ItemsLayout
     {
@@ -407,6 +412,7 @@ namespace Xamarin.Forms
 
     public interface IItemsLayout { }
 
+    [ContentProperty("Value")]
     public class On
     {
         public IList<string> Platform { get; set; }
@@ -438,6 +444,7 @@ namespace Xamarin.Forms
         public static implicit operator T(OnIdiom<T> onIdiom) => Device.Idiom == TargetIdiom.Tablet ? onIdiom.Tablet : Device.Idiom == TargetIdiom.Desktop ? onIdiom.Desktop : onIdiom.Phone;
     }
 
+    [ContentProperty("Setters")]
     public sealed class VisualState
     {
         public string Name { get; set; }
