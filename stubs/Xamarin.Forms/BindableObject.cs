@@ -57,12 +57,6 @@ namespace Xamarin.Forms
             return p;
         }
 
-        public static BindablePropertyKey CreateReadOnly(string propertyName, Type returnType, Type declaringType, object defaultValue = null, BindingMode defaultBindingMode = BindingMode.OneWayToSource,
-            ValidateValueDelegate validateValue = null, BindingPropertyChangedDelegate propertyChanged = null)
-        {
-            return new BindablePropertyKey(Create(propertyName, returnType, declaringType, defaultValue, defaultBindingMode, validateValue, propertyChanged));
-        }
-
         // The property called `name` on `type`: its public static `nameProperty` field, or one made for the CLR property on first use.
         public static BindableProperty Find(Type type, string name)
         {
@@ -81,12 +75,6 @@ namespace Xamarin.Forms
         public override string ToString() => DeclaringType.Name + "." + PropertyName;
     }
 
-    public sealed class BindablePropertyKey
-    {
-        public BindablePropertyKey(BindableProperty property) { BindableProperty = property; }
-        public BindableProperty BindableProperty { get; }
-    }
-
     public abstract class BindableObject : INotifyPropertyChanged
     {
         static readonly ConcurrentDictionary<(Type, string), BindableProperty> byName = new ConcurrentDictionary<(Type, string), BindableProperty>();
@@ -100,7 +88,6 @@ namespace Xamarin.Forms
         public static readonly BindableProperty BindingContextProperty = BindableProperty.Create("BindingContext", typeof(object), typeof(BindableObject));
 
         public event PropertyChangedEventHandler PropertyChanged;
-        public event PropertyChangingEventHandler PropertyChanging;
         public event EventHandler BindingContextChanged;
 
         public object BindingContext
@@ -113,7 +100,6 @@ namespace Xamarin.Forms
         {
             if (ReferenceEquals(bindingContext, value))
                 return;
-            OnPropertyChanging(nameof(BindingContext));
             bindingContext = value;
             foreach (var b in bindings.Values.ToList())
                 b.Apply();
@@ -131,7 +117,6 @@ namespace Xamarin.Forms
 
         protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
 
-        protected virtual void OnPropertyChanging([CallerMemberName] string propertyName = null) => PropertyChanging?.Invoke(this, new PropertyChangingEventArgs(propertyName));
 
         // Compact CLR accessors for properties that need no public XProperty field.
         protected T Get<T>(T fallback = default, [CallerMemberName] string name = null)
@@ -177,22 +162,12 @@ namespace Xamarin.Forms
             if (Equals(old, value))
                 return;
             property.Changing?.Invoke(this, old, value);
-            OnPropertyChanging(property.PropertyName);
             property.Changed?.Invoke(this, old, value);
             OnPropertyChanged(property.PropertyName);
             if (bindings.TryGetValue(property, out var b) && b != applying)
                 b.ToSource(value);
         }
 
-        public void SetValue(BindablePropertyKey key, object value) => SetValue(key.BindableProperty, value);
-
-        public void ClearValue(BindableProperty property)
-        {
-            var old = GetValue(property);
-            values.Remove(property);
-            if (!Equals(old, GetValue(property)))
-                OnPropertyChanged(property.PropertyName);
-        }
 
         public void SetBinding(BindableProperty targetProperty, BindingBase binding)
         {
@@ -202,7 +177,7 @@ namespace Xamarin.Forms
             e.Apply();
         }
 
-        public void RemoveBinding(BindableProperty property)
+        void RemoveBinding(BindableProperty property)
         {
             if (bindings.TryGetValue(property, out var old))
             {
@@ -238,8 +213,6 @@ namespace Xamarin.Forms
     {
         public BindingMode Mode { get; set; }
         public string StringFormat { get; set; }
-        public object TargetNullValue { get; set; }
-        public object FallbackValue { get; set; }
     }
 
     public sealed class Binding : BindingBase
@@ -320,13 +293,11 @@ namespace Xamarin.Forms
                 ToSource(target.GetValue(property));
                 return;
             }
-            object value = ok ? cur : binding.FallbackValue;
+            object value = ok ? cur : null;
             if (!ok && value == null && target.BindingContext == null && binding.Source == null)
                 value = property.DefaultValue;
             if (binding.Converter != null)
                 value = binding.Converter.Convert(value, property.ReturnType, binding.ConverterParameter, CultureInfo.CurrentUICulture);
-            if (value == null && binding.TargetNullValue != null)
-                value = binding.TargetNullValue;
             if (binding.StringFormat != null && value != null)
                 value = string.Format(CultureInfo.CurrentCulture, binding.StringFormat, value);
             target.SetFromBinding(this, property, value);

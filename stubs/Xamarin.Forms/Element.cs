@@ -22,7 +22,6 @@ namespace Xamarin.Forms
             {
                 if (parent == value)
                     return;
-                OnPropertyChanging(nameof(Parent));
                 parent = value;
                 if (value != null)
                     SetInheritedBindingContext(this, value.BindingContext);
@@ -34,7 +33,6 @@ namespace Xamarin.Forms
 
         public string StyleId { get; set; }
         public string ClassId { get; set; }
-        public string AutomationId { get; set; }
 
         // Children that inherit BindingContext and resources.
         public virtual IEnumerable<Element> LogicalChildren => Enumerable.Empty<Element>();
@@ -83,7 +81,6 @@ namespace Xamarin.Forms
     {
         readonly Dictionary<string, object> items = new Dictionary<string, object>();
         public ICollection<ResourceDictionary> MergedDictionaries { get; } = new List<ResourceDictionary>();
-        public Type MergedWith { get; set; }
 
         public object this[string key]
         {
@@ -179,16 +176,11 @@ namespace Xamarin.Forms
         public Type TargetType { get; }
         public IList<Setter> Setters { get; } = new List<Setter>();
         public Style BasedOn { get; set; }
-        public string BaseResourceKey { get; set; }
-        public bool ApplyToDerivedTypes { get; set; }
-        public bool CanCascade { get; set; }
         public string Class { get; set; }
 
         internal void Apply(BindableObject target)
         {
             BasedOn?.Apply(target);
-            if (BaseResourceKey != null && ResourceLookup.TryFind(target as Element, BaseResourceKey, out var b) && b is Style bs)
-                bs.Apply(target);
             foreach (var s in Setters)
             {
                 if (s.Property == null)
@@ -248,8 +240,6 @@ namespace Xamarin.Forms
         public static readonly BindableProperty WidthRequestProperty = BindableProperty.Create("WidthRequest", typeof(double), typeof(VisualElement), -1.0);
         public static readonly BindableProperty HeightRequestProperty = BindableProperty.Create("HeightRequest", typeof(double), typeof(VisualElement), -1.0);
         public static readonly BindableProperty MinimumHeightRequestProperty = BindableProperty.Create("MinimumHeightRequest", typeof(double), typeof(VisualElement), -1.0);
-        public static readonly BindableProperty MinimumWidthRequestProperty = BindableProperty.Create("MinimumWidthRequest", typeof(double), typeof(VisualElement), -1.0);
-        public static readonly BindableProperty ScaleProperty = BindableProperty.Create("Scale", typeof(double), typeof(VisualElement), 1.0);
         public static readonly BindableProperty StyleProperty = BindableProperty.Create("Style", typeof(Style), typeof(VisualElement), null,
             propertyChanged: (b, o, n) => ((Style)n)?.Apply(b));
 
@@ -260,27 +250,11 @@ namespace Xamarin.Forms
         public double WidthRequest { get => (double)GetValue(WidthRequestProperty); set => SetValue(WidthRequestProperty, value); }
         public double HeightRequest { get => (double)GetValue(HeightRequestProperty); set => SetValue(HeightRequestProperty, value); }
         public double MinimumHeightRequest { get => (double)GetValue(MinimumHeightRequestProperty); set => SetValue(MinimumHeightRequestProperty, value); }
-        public double MinimumWidthRequest { get => (double)GetValue(MinimumWidthRequestProperty); set => SetValue(MinimumWidthRequestProperty, value); }
-        public double Scale { get => (double)GetValue(ScaleProperty); set => SetValue(ScaleProperty, value); }
         public Style Style { get => (Style)GetValue(StyleProperty); set => SetValue(StyleProperty, value); }
-        public double TranslationX { get => Get<double>(); set => Set(value); }
-        public double TranslationY { get => Get<double>(); set => Set(value); }
-        public double Rotation { get => Get<double>(); set => Set(value); }
         public IList<string> StyleClass { get; set; }
-        public bool InputTransparent { get => Get<bool>(); set => Set(value); }
-        public IList<Behavior> Behaviors { get; }
 
         public VisualElement()
         {
-            var b = new ObservableCollection<Behavior>();
-            b.CollectionChanged += (s, e) =>
-            {
-                foreach (var x in e.OldItems?.OfType<Behavior>() ?? Enumerable.Empty<Behavior>())
-                    x.OnDetachingFrom(this);
-                foreach (var x in e.NewItems?.OfType<Behavior>() ?? Enumerable.Empty<Behavior>())
-                    x.OnAttachedTo(this);
-            };
-            Behaviors = b;
             var t = new ObservableCollection<TriggerBase>();
             t.CollectionChanged += (s, e) =>
             {
@@ -305,48 +279,37 @@ namespace Xamarin.Forms
 
         internal ResourceDictionary ResourcesIfAny => resources;
 
-        public bool IsFocused { get; private set; }
+        bool focused;
         public event EventHandler<FocusEventArgs> Focused;
         public event EventHandler<FocusEventArgs> Unfocused;
-        public event EventHandler SizeChanged;
 
         public bool Focus()
         {
-            if (IsFocused)
+            if (focused)
                 return true;
-            IsFocused = true;
-            OnPropertyChanged(nameof(IsFocused));
+            focused = true;
             Focused?.Invoke(this, new FocusEventArgs(this, true));
             return true;
         }
 
         public void Unfocus()
         {
-            if (!IsFocused)
+            if (!focused)
                 return;
-            IsFocused = false;
-            OnPropertyChanged(nameof(IsFocused));
+            focused = false;
             Unfocused?.Invoke(this, new FocusEventArgs(this, false));
         }
 
-        protected virtual void OnSizeAllocated(double width, double height) { }
-        protected virtual void InvalidateMeasure() { }
-        public void ForceLayout() => SizeChanged?.Invoke(this, EventArgs.Empty);
 
         internal void ApplyImplicitStyle()
         {
             if (IsSet(StyleProperty) && Style != implicitStyle)
                 return;
-            for (var t = GetType(); t != null && t != typeof(BindableObject); t = t.BaseType)
-                if (ResourceLookup.TryFind(this, t.FullName, out var s) && s is Style st && (t == GetType() || st.ApplyToDerivedTypes))
-                {
-                    if (st != implicitStyle)
-                    {
-                        implicitStyle = st;
-                        st.Apply(this);
-                    }
-                    return;
-                }
+            if (ResourceLookup.TryFind(this, GetType().FullName, out var s) && s is Style st && st != implicitStyle)
+            {
+                implicitStyle = st;
+                st.Apply(this);
+            }
         }
     }
 
@@ -355,20 +318,6 @@ namespace Xamarin.Forms
         public FocusEventArgs(VisualElement visualElement, bool isFocused) { VisualElement = visualElement; IsFocused = isFocused; }
         public VisualElement VisualElement { get; }
         public bool IsFocused { get; }
-    }
-
-    public abstract class Behavior : BindableObject
-    {
-        internal protected virtual void OnAttachedTo(BindableObject bindable) { }
-        internal protected virtual void OnDetachingFrom(BindableObject bindable) { }
-    }
-
-    public abstract class Behavior<T> : Behavior where T : BindableObject
-    {
-        protected virtual void OnAttachedTo(T bindable) { }
-        protected virtual void OnDetachingFrom(T bindable) { }
-        internal protected override void OnAttachedTo(BindableObject bindable) => OnAttachedTo((T)bindable);
-        internal protected override void OnDetachingFrom(BindableObject bindable) => OnDetachingFrom((T)bindable);
     }
 
     public abstract class TriggerBase : BindableObject
@@ -446,21 +395,5 @@ namespace Xamarin.Forms
         public override IEnumerable<Element> LogicalChildren => GestureRecognizers.OfType<Element>();
     }
 
-    // View animation helpers: no rendering, so they set the end value and complete at once.
-    public static class ViewExtensions
-    {
-        public static Task<bool> FadeTo(this VisualElement view, double opacity, uint length = 250, Easing easing = null) { view.Opacity = opacity; return Task.FromResult(true); }
-        public static Task<bool> ScaleTo(this VisualElement view, double scale, uint length = 250, Easing easing = null) { view.Scale = scale; return Task.FromResult(true); }
-        public static Task<bool> TranslateTo(this VisualElement view, double x, double y, uint length = 250, Easing easing = null) { view.TranslationX = x; view.TranslationY = y; return Task.FromResult(true); }
-        public static Task<bool> RotateTo(this VisualElement view, double rotation, uint length = 250, Easing easing = null) { view.Rotation = rotation; return Task.FromResult(true); }
-    }
 
-    public class Easing
-    {
-        public static readonly Easing Linear = new Easing();
-        public static readonly Easing SinIn = new Easing();
-        public static readonly Easing SinOut = new Easing();
-        public static readonly Easing CubicIn = new Easing();
-        public static readonly Easing CubicOut = new Easing();
-    }
 }

@@ -79,43 +79,13 @@ namespace Xamarin.Forms
         }
     }
 
-    public enum ToolbarItemOrder { Default, Primary, Secondary }
-
-    public class ToolbarItem : MenuItem
-    {
-        public ToolbarItem() { }
-        public ToolbarItem(string name, string icon, Action activated, ToolbarItemOrder order = ToolbarItemOrder.Default, int priority = 0)
-        {
-            Text = name;
-            if (icon != null)
-                IconImageSource = icon;
-            Order = order;
-            Priority = priority;
-            if (activated != null)
-                Clicked += (s, e) => activated();
-        }
-        public ToolbarItemOrder Order { get => Get<ToolbarItemOrder>(); set => Set(value); }
-        public int Priority { get => Get<int>(); set => Set(value); }
-    }
-
     public class DataTemplate
     {
         readonly Func<object> create;
         public DataTemplate() { }
         public DataTemplate(Func<object> loadTemplate) { create = loadTemplate; }
         public DataTemplate(Type type) { create = () => Activator.CreateInstance(type); }
-        public Type Type { get; private set; }
         public virtual object CreateContent() => create?.Invoke();
-
-        // The template for one item (a selector chooses per item).
-        public static DataTemplate For(DataTemplate template, object item, BindableObject container)
-            => template is DataTemplateSelector s ? s.SelectTemplate(item, container) : template;
-    }
-
-    public abstract class DataTemplateSelector : DataTemplate
-    {
-        public DataTemplate SelectTemplate(object item, BindableObject container) => For(OnSelectTemplate(item, container), item, container);
-        protected abstract DataTemplate OnSelectTemplate(object item, BindableObject container);
     }
 
     public abstract class Cell : Element
@@ -123,15 +93,9 @@ namespace Xamarin.Forms
         public const int DefaultCellHeight = 40;
         public double Height { get => Get(-1.0); set => Set(value); }
         public bool IsEnabled { get => Get(true); set => Set(value); }
-        public IList<MenuItem> ContextActions { get; } = new List<MenuItem>();
         public event EventHandler Tapped;
-        public event EventHandler Appearing;
-        public event EventHandler Disappearing;
         protected virtual void OnTapped() => Tapped?.Invoke(this, EventArgs.Empty);
         internal void SendTapped() => OnTapped();
-        protected virtual void OnAppearing() => Appearing?.Invoke(this, EventArgs.Empty);
-        internal void SendAppearing() => OnAppearing();
-        public override IEnumerable<Element> LogicalChildren => ContextActions;
     }
 
     [ContentProperty("View")]
@@ -163,12 +127,6 @@ namespace Xamarin.Forms
             if (Command != null && Command.CanExecute(CommandParameter))
                 Command.Execute(CommandParameter);
         }
-    }
-
-    public class ImageCell : TextCell
-    {
-        public static readonly BindableProperty ImageSourceProperty = BindableProperty.Create("ImageSource", typeof(ImageSource), typeof(ImageCell));
-        public ImageSource ImageSource { get => (ImageSource)GetValue(ImageSourceProperty); set => SetValue(ImageSourceProperty, value); }
     }
 
     // Base of ListView and CollectionView: realizes one item view per item of ItemsSource, with BindingContext = item.
@@ -243,8 +201,7 @@ namespace Xamarin.Forms
 
         protected object CreateFromTemplate(DataTemplate template, object item)
         {
-            var t = DataTemplate.For(template, item, this);
-            return t?.CreateContent();
+            return template?.CreateContent();
         }
     }
 
@@ -285,10 +242,8 @@ namespace Xamarin.Forms
         public ICommand RefreshCommand { get => Get<ICommand>(); set => Set(value); }
         public bool IsGroupingEnabled { get => Get<bool>(); set { Set(value); Realize(); } }
         public BindingBase GroupDisplayBinding { get => Get<BindingBase>(); set { Set(value); Realize(); } }
-        public BindingBase GroupShortNameBinding { get => Get<BindingBase>(); set => Set(value); }
         public DataTemplate GroupHeaderTemplate { get => Get<DataTemplate>(); set { Set(value); Realize(); } }
         public object Header { get => Get<object>(); set => Set(value); }
-        public object Footer { get => Get<object>(); set => Set(value); }
 
         public event EventHandler<ItemTappedEventArgs> ItemTapped;
         public event EventHandler<SelectedItemChangedEventArgs> ItemSelected;
@@ -337,7 +292,6 @@ namespace Xamarin.Forms
         }
 
         public void EndRefresh() => IsRefreshing = false;
-        public void ScrollTo(object item, ScrollToPosition position, bool animated) { }
     }
 
     public class SelectionChangedEventArgs : EventArgs
@@ -357,14 +311,6 @@ namespace Xamarin.Forms
 
     public enum SnapPointsType { None, Mandatory, MandatorySingle }
     public enum SnapPointsAlignment { Start, Center, End }
-
-    public class LinearItemsLayout : ItemsLayout
-    {
-        public LinearItemsLayout(ItemsLayoutOrientation orientation) : base(orientation) { }
-        public static readonly LinearItemsLayout Vertical = new LinearItemsLayout(ItemsLayoutOrientation.Vertical);
-        public static readonly LinearItemsLayout Horizontal = new LinearItemsLayout(ItemsLayoutOrientation.Horizontal);
-        public double ItemSpacing { get; set; }
-    }
 
     public class GridItemsLayout : ItemsLayout
     {
@@ -461,30 +407,14 @@ namespace Xamarin.Forms
 
     public sealed class VisualStateGroupList : List<VisualStateGroup> { }
 
-    // Visual states are kept; GoToState applies the named state's setters (no rendering).
+    // Visual states are kept (no rendering).
     public static class VisualStateManager
     {
         public static readonly BindableProperty VisualStateGroupsProperty = BindableProperty.CreateAttached("VisualStateGroups", typeof(VisualStateGroupList), typeof(VisualElement), null);
 
-        public static class CommonStates
-        {
-            public const string Normal = "Normal";
-            public const string Disabled = "Disabled";
-            public const string Focused = "Focused";
-            public const string Selected = "Selected";
-        }
 
         public static IList<VisualStateGroup> GetVisualStateGroups(VisualElement e) => (IList<VisualStateGroup>)e.GetValue(VisualStateGroupsProperty);
         public static void SetVisualStateGroups(VisualElement e, VisualStateGroupList value) => e.SetValue(VisualStateGroupsProperty, value);
 
-        public static bool GoToState(VisualElement e, string name)
-        {
-            var state = GetVisualStateGroups(e)?.SelectMany(g => g.States).FirstOrDefault(s => s.Name == name);
-            if (state == null)
-                return false;
-            foreach (var s in state.Setters)
-                e.SetValue(s.Property, s.Value);
-            return true;
-        }
     }
 }

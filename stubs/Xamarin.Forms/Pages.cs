@@ -18,30 +18,15 @@ namespace Xamarin.Forms
         public static readonly BindableProperty IconImageSourceProperty = BindableProperty.Create("IconImageSource", typeof(ImageSource), typeof(Page));
         public static readonly BindableProperty IsBusyProperty = BindableProperty.Create("IsBusy", typeof(bool), typeof(Page), false);
 
-        public Page()
-        {
-            var t = new ObservableCollection<ToolbarItem>();
-            t.CollectionChanged += (s, e) =>
-            {
-                foreach (var i in e.NewItems?.OfType<ToolbarItem>() ?? Enumerable.Empty<ToolbarItem>())
-                    Adopt(i);
-            };
-            ToolbarItems = t;
-        }
-
         public string Title { get => (string)GetValue(TitleProperty); set => SetValue(TitleProperty, value); }
         public ImageSource IconImageSource { get => (ImageSource)GetValue(IconImageSourceProperty); set => SetValue(IconImageSourceProperty, value); }
         public FileImageSource Icon { get => IconImageSource as FileImageSource; set => IconImageSource = value; }
         public bool IsBusy { get => (bool)GetValue(IsBusyProperty); set => SetValue(IsBusyProperty, value); }
         public Thickness Padding { get => Get<Thickness>(); set => Set(value); }
-        public string BackgroundImage { get => Get<string>(); set => Set(value); }
-        public ImageSource BackgroundImageSource { get => Get<ImageSource>(); set => Set(value); }
-        public IList<ToolbarItem> ToolbarItems { get; }
 
         public event EventHandler Appearing;
         public event EventHandler Disappearing;
 
-        public override IEnumerable<Element> LogicalChildren => ToolbarItems;
 
         protected virtual void OnAppearing() { }
         protected virtual void OnDisappearing() { }
@@ -84,8 +69,6 @@ namespace Xamarin.Forms
 
         public Task<string> DisplayActionSheet(string title, string cancel, string destruction, params string[] buttons) => Alert.Show(title, null, null, cancel, destruction, buttons);
 
-        public Task<string> DisplayPromptAsync(string title, string message, string accept = "OK", string cancel = "Cancel", string placeholder = null, int maxLength = -1, Keyboard keyboard = null, string initialValue = "")
-            => Alert.Show(title, message, accept, cancel, null, null, true);
     }
 
     // An alert or action sheet waiting for the user; Answer(button) completes the page's Task.
@@ -100,7 +83,6 @@ namespace Xamarin.Forms
         public string Cancel { get; private set; }
         public string Destruction { get; private set; }
         public bool IsActionSheet { get; private set; }
-        public bool IsPrompt { get; private set; }
         public IReadOnlyList<string> Buttons { get; private set; }
 
         // Open alerts, the one shown last at the end.
@@ -108,9 +90,9 @@ namespace Xamarin.Forms
         public static Alert Current { get { lock (open) return open.LastOrDefault(); } }
         public static event EventHandler Opened;
 
-        internal static Task<string> Show(string title, string message, string accept, string cancel, string destruction, string[] buttons, bool prompt = false)
+        internal static Task<string> Show(string title, string message, string accept, string cancel, string destruction, string[] buttons)
         {
-            var a = new Alert { Title = title, Message = message, Accept = accept, Cancel = cancel, Destruction = destruction, IsActionSheet = buttons != null, IsPrompt = prompt };
+            var a = new Alert { Title = title, Message = message, Accept = accept, Cancel = cancel, Destruction = destruction, IsActionSheet = buttons != null };
             var all = new List<string>();
             if (buttons != null)
                 all.AddRange(buttons.Where(b => b != null));
@@ -127,13 +109,13 @@ namespace Xamarin.Forms
             return a.answer.Task;
         }
 
-        // Presses the button with this text (null = dismissed with back). For a prompt, Answer(text) enters the text and accepts.
+        // Presses the button with this text (null = dismissed with back).
         public void Answer(string button)
         {
             lock (open)
                 if (!open.Remove(this))
                     throw new InvalidOperationException("This alert is no longer open");
-            answer.SetResult(IsPrompt ? button : button != null && (Buttons.Contains(button)) ? button : null);
+            answer.SetResult(button != null && Buttons.Contains(button) ? button : null);
         }
     }
 
@@ -169,9 +151,6 @@ namespace Xamarin.Forms
         public Page RootPage => stack.FirstOrDefault();
         internal IReadOnlyList<Page> Stack => stack;
 
-        public event EventHandler<NavigationEventArgs> Pushed;
-        public event EventHandler<NavigationEventArgs> Popped;
-        public event EventHandler<NavigationEventArgs> PoppedToRoot;
 
         public static bool GetHasNavigationBar(BindableObject page) => (bool)page.GetValue(HasNavigationBarProperty);
         public static void SetHasNavigationBar(BindableObject page, bool value) => page.SetValue(HasNavigationBarProperty, value);
@@ -204,7 +183,6 @@ namespace Xamarin.Forms
             if (stack.Contains(page))
                 throw new InvalidOperationException("Page must not already have a parent.");
             Push(page);
-            Pushed?.Invoke(this, new NavigationEventArgs(page));
             return Task.CompletedTask;
         }
 
@@ -221,7 +199,6 @@ namespace Xamarin.Forms
             }
             page.Parent = null;
             OnPropertyChanged(nameof(CurrentPage));
-            Popped?.Invoke(this, new NavigationEventArgs(page));
             return Task.FromResult(page);
         }
 
@@ -240,7 +217,6 @@ namespace Xamarin.Forms
             foreach (var p in removed)
                 p.Parent = null;
             OnPropertyChanged(nameof(CurrentPage));
-            PoppedToRoot?.Invoke(this, new NavigationEventArgs(CurrentPage));
             return Task.CompletedTask;
         }
 
@@ -279,26 +255,16 @@ namespace Xamarin.Forms
         }
     }
 
-    public class NavigationEventArgs : EventArgs
-    {
-        public NavigationEventArgs(Page page) { Page = page; }
-        public Page Page { get; }
-    }
-
-    public enum MasterBehavior { Default, Popover, Split, SplitOnLandscape, SplitOnPortrait }
 
     public class MasterDetailPage : Page
     {
         Page master, detail;
 
-        public static readonly BindableProperty IsPresentedProperty = BindableProperty.Create("IsPresented", typeof(bool), typeof(MasterDetailPage), false,
-            propertyChanged: (b, o, n) => ((MasterDetailPage)b).IsPresentedChanged?.Invoke(b, EventArgs.Empty));
+        public static readonly BindableProperty IsPresentedProperty = BindableProperty.Create("IsPresented", typeof(bool), typeof(MasterDetailPage), false);
         public static readonly BindableProperty IsGestureEnabledProperty = BindableProperty.Create("IsGestureEnabled", typeof(bool), typeof(MasterDetailPage), true);
 
         public bool IsPresented { get => (bool)GetValue(IsPresentedProperty); set => SetValue(IsPresentedProperty, value); }
         public bool IsGestureEnabled { get => (bool)GetValue(IsGestureEnabledProperty); set => SetValue(IsGestureEnabledProperty, value); }
-        public MasterBehavior MasterBehavior { get => Get<MasterBehavior>(); set => Set(value); }
-        public event EventHandler IsPresentedChanged;
 
         public Page Master
         {
@@ -375,12 +341,10 @@ namespace Xamarin.Forms
                     value?.SendAppearing();
                 }
                 OnPropertyChanged();
-                OnCurrentPageChanged();
                 CurrentPageChanged?.Invoke(this, EventArgs.Empty);
             }
         }
 
-        protected virtual void OnCurrentPageChanged() { }
         internal override IEnumerable<Page> ShownChildren => current != null ? new Page[] { current } : Enumerable.Empty<Page>();
         public override IEnumerable<Element> LogicalChildren => base.LogicalChildren.Concat(Children);
     }
@@ -389,13 +353,10 @@ namespace Xamarin.Forms
     {
         public Color BarBackgroundColor { get => Get<Color>(); set => Set(value); }
         public Color BarTextColor { get => Get<Color>(); set => Set(value); }
-        public Color SelectedTabColor { get => Get<Color>(); set => Set(value); }
-        public Color UnselectedTabColor { get => Get<Color>(); set => Set(value); }
 
         protected override bool OnBackButtonPressed() => CurrentPage != null && CurrentPage.SendBackButtonPressed();
     }
 
-    public class CarouselPage : MultiPage<ContentPage> { }
 
     // Navigation of one element: a NavigationPage's stack for the pages in it, the application's modal stack for all.
     sealed class NavigationProxy : INavigation
@@ -518,9 +479,6 @@ namespace Xamarin.Forms
         protected virtual void OnStart() { }
         protected virtual void OnSleep() { }
         protected virtual void OnResume() { }
-        public void SendStart() => OnStart();
-        public void SendSleep() => OnSleep();
-        public void SendResume() => OnResume();
 
         internal Task PushModal(Page page)
         {

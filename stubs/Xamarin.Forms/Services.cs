@@ -14,12 +14,10 @@ namespace Xamarin.Forms
     {
         public const string iOS = "iOS";
         public const string Android = "Android";
-        public const string UWP = "UWP";
 
         public static string RuntimePlatform => Android;
         public static TargetPlatform OS => TargetPlatform.Android;
         public static TargetIdiom Idiom { get; set; } = TargetIdiom.Phone;
-        public static bool IsInvokeRequired => !UiLoop.IsOnLoop;
 
         // Uris the app asked the system to open, in order.
         public static List<Uri> OpenedUris { get; } = new List<Uri>();
@@ -40,8 +38,6 @@ namespace Xamarin.Forms
                 UiLoop.Post(action);
         }
 
-        public static Task InvokeOnMainThreadAsync(Action action) => UiLoop.RunAsync(() => { action(); return true; });
-        public static Task<T> InvokeOnMainThreadAsync<T>(Func<T> func) => UiLoop.RunAsync(func);
 
         // Calls back on the UI loop every interval while the callback returns true.
         public static void StartTimer(TimeSpan interval, Func<bool> callback)
@@ -197,8 +193,6 @@ namespace Xamarin.Forms
         }
     }
 
-    public enum DependencyFetchTarget { GlobalInstance, NewInstance }
-
     [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
     public sealed class DependencyAttribute : Attribute
     {
@@ -214,12 +208,6 @@ namespace Xamarin.Forms
         static readonly HashSet<Assembly> scanned = new HashSet<Assembly>();
 
         public static void Register<T>() where T : class => Register(typeof(T));
-        public static void Register<T, TImpl>() where T : class where TImpl : class, T => Register(typeof(TImpl));
-        public static void RegisterSingleton<T>(T instance) where T : class
-        {
-            lock (types)
-                instances[typeof(T)] = instance;
-        }
 
         static void Register(Type t)
         {
@@ -243,11 +231,11 @@ namespace Xamarin.Forms
             }
         }
 
-        public static T Get<T>(DependencyFetchTarget fetchTarget = DependencyFetchTarget.GlobalInstance) where T : class
+        public static T Get<T>() where T : class
         {
             lock (types)
             {
-                if (fetchTarget == DependencyFetchTarget.GlobalInstance && instances.TryGetValue(typeof(T), out var found))
+                if (instances.TryGetValue(typeof(T), out var found))
                     return (T)found;
                 var impl = Find(typeof(T));
                 if (impl == null)
@@ -257,8 +245,6 @@ namespace Xamarin.Forms
                 }
                 if (impl == null)
                     return null;
-                if (fetchTarget == DependencyFetchTarget.NewInstance)
-                    return (T)Activator.CreateInstance(impl, true);
                 var instance = Activator.CreateInstance(impl, true);
                 instances[typeof(T)] = instance;
                 return (T)instance;
@@ -287,12 +273,6 @@ namespace Xamarin.Forms
                 subs.Add(new Subscription { Subscriber = new WeakReference(subscriber), Message = message, Sender = sender, Args = args, Callback = callback });
         }
 
-        static void Remove(object subscriber, string message, Type sender, Type args)
-        {
-            lock (subs)
-                subs.RemoveAll(s => !s.Subscriber.IsAlive || s.Subscriber.Target == subscriber && s.Message == message && s.Sender == sender && s.Args == args);
-        }
-
         static void Send(string message, Type sender, Type args, object source, object arg)
         {
             List<Subscription> hit;
@@ -305,13 +285,8 @@ namespace Xamarin.Forms
         public static void Subscribe<TSender>(object subscriber, string message, Action<TSender> callback, TSender source = null) where TSender : class
             => Add(subscriber, message, typeof(TSender), null, (s, a) => { if (source == null || s == source) callback((TSender)s); });
 
-        public static void Subscribe<TSender, TArgs>(object subscriber, string message, Action<TSender, TArgs> callback, TSender source = null) where TSender : class
-            => Add(subscriber, message, typeof(TSender), typeof(TArgs), (s, a) => { if (source == null || s == source) callback((TSender)s, (TArgs)a); });
 
         public static void Send<TSender>(TSender sender, string message) where TSender : class => Send(message, typeof(TSender), null, sender, null);
-        public static void Send<TSender, TArgs>(TSender sender, string message, TArgs args) where TSender : class => Send(message, typeof(TSender), typeof(TArgs), sender, args);
-        public static void Unsubscribe<TSender>(object subscriber, string message) where TSender : class => Remove(subscriber, message, typeof(TSender), null);
-        public static void Unsubscribe<TSender, TArgs>(object subscriber, string message) where TSender : class => Remove(subscriber, message, typeof(TSender), typeof(TArgs));
     }
 
     public class Command : ICommand

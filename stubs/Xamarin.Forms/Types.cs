@@ -123,20 +123,6 @@ namespace Xamarin.Forms
         }
     }
 
-    public struct Point
-    {
-        public Point(double x, double y) { X = x; Y = y; }
-        public double X { get; set; }
-        public double Y { get; set; }
-    }
-
-    public struct Size
-    {
-        public Size(double width, double height) { Width = width; Height = height; }
-        public double Width { get; set; }
-        public double Height { get; set; }
-    }
-
     public struct Rectangle
     {
         public Rectangle(double x, double y, double width, double height) { X = x; Y = y; Width = width; Height = height; }
@@ -175,8 +161,6 @@ namespace Xamarin.Forms
         public NamedSize NamedSize { get; private set; }
         public FontAttributes FontAttributes { get; private set; }
         public string FontFamily { get; private set; }
-        public static Font SystemFontOfSize(double size, FontAttributes attributes = FontAttributes.None) => new Font { FontSize = size, FontAttributes = attributes };
-        public static Font SystemFontOfSize(NamedSize size, FontAttributes attributes = FontAttributes.None) => new Font { NamedSize = size, FontSize = Device.GetNamedSize(size, typeof(Label)), FontAttributes = attributes };
 
         // "Bold, 14" / "Large" / "Italic"
         public static Font Parse(string s)

@@ -13,10 +13,6 @@ namespace Xamarin.Forms
     public abstract class Layout : View
     {
         public Thickness Padding { get => Get<Thickness>(); set => Set(value); }
-        public bool IsClippedToBounds { get => Get<bool>(); set => Set(value); }
-        public void RaiseChild(View view) { }
-        public void LowerChild(View view) { }
-        protected void UpdateChildrenLayout() { }
     }
 
     [ContentProperty("Children")]
@@ -123,9 +119,6 @@ namespace Xamarin.Forms
         public interface IGridList<T> : IList<T> where T : View
         {
             void Add(View view, int left, int top);
-            void Add(View view, int left, int right, int top, int bottom);
-            void AddHorizontal(View view);
-            void AddVertical(View view);
         }
 
         sealed class GridChildren : ElementCollection<View>, IGridList<View>
@@ -138,18 +131,6 @@ namespace Xamarin.Forms
                 SetRow(view, top);
                 Add(view);
             }
-
-            public void Add(View view, int left, int right, int top, int bottom)
-            {
-                SetColumn(view, left);
-                SetRow(view, top);
-                SetColumnSpan(view, right - left);
-                SetRowSpan(view, bottom - top);
-                Add(view);
-            }
-
-            public void AddHorizontal(View view) => Add(view, this.Count == 0 ? 0 : this.Max(v => GetColumn(v) + GetColumnSpan(v)), 0);
-            public void AddVertical(View view) => Add(view, 0, this.Count == 0 ? 0 : this.Max(v => GetRow(v) + GetRowSpan(v)));
         }
     }
 
@@ -158,34 +139,10 @@ namespace Xamarin.Forms
         public static readonly BindableProperty LayoutBoundsProperty = BindableProperty.CreateAttached("LayoutBounds", typeof(Rectangle), typeof(AbsoluteLayout), new Rectangle(0, 0, -1, -1));
         public static readonly BindableProperty LayoutFlagsProperty = BindableProperty.CreateAttached("LayoutFlags", typeof(AbsoluteLayoutFlags), typeof(AbsoluteLayout), AbsoluteLayoutFlags.None);
 
-        public AbsoluteLayout() { Children = new AbsoluteChildren(this); }
-
-        public new IAbsoluteList<View> Children { get => (IAbsoluteList<View>)base.Children; private set => base.Children = value; }
-
         public static Rectangle GetLayoutBounds(BindableObject b) => (Rectangle)b.GetValue(LayoutBoundsProperty);
         public static void SetLayoutBounds(BindableObject b, Rectangle bounds) => b.SetValue(LayoutBoundsProperty, bounds);
         public static AbsoluteLayoutFlags GetLayoutFlags(BindableObject b) => (AbsoluteLayoutFlags)b.GetValue(LayoutFlagsProperty);
         public static void SetLayoutFlags(BindableObject b, AbsoluteLayoutFlags flags) => b.SetValue(LayoutFlagsProperty, flags);
-
-        public interface IAbsoluteList<T> : IList<T> where T : View
-        {
-            void Add(View view, Rectangle bounds, AbsoluteLayoutFlags flags = AbsoluteLayoutFlags.None);
-            void Add(View view, Point position);
-        }
-
-        sealed class AbsoluteChildren : ElementCollection<View>, IAbsoluteList<View>
-        {
-            public AbsoluteChildren(Element owner) : base(owner) { }
-
-            public void Add(View view, Rectangle bounds, AbsoluteLayoutFlags flags = AbsoluteLayoutFlags.None)
-            {
-                SetLayoutBounds(view, bounds);
-                SetLayoutFlags(view, flags);
-                Add(view);
-            }
-
-            public void Add(View view, Point position) => Add(view, new Rectangle(position.X, position.Y, -1, -1));
-        }
     }
 
     [ContentProperty("Content")]
@@ -216,29 +173,7 @@ namespace Xamarin.Forms
         public ScrollOrientation Orientation { get => Get<ScrollOrientation>(); set => Set(value); }
         public ScrollBarVisibility HorizontalScrollBarVisibility { get => Get<ScrollBarVisibility>(); set => Set(value); }
         public ScrollBarVisibility VerticalScrollBarVisibility { get => Get<ScrollBarVisibility>(); set => Set(value); }
-        public double ScrollX { get; private set; }
-        public double ScrollY { get; private set; }
-        public event EventHandler<ScrolledEventArgs> Scrolled;
         public override IEnumerable<Element> LogicalChildren => base.LogicalChildren.Concat(new Element[] { Content }.Where(c => c != null));
-
-        public Task ScrollToAsync(double x, double y, bool animated)
-        {
-            ScrollX = x;
-            ScrollY = y;
-            Scrolled?.Invoke(this, new ScrolledEventArgs(x, y));
-            return Task.CompletedTask;
-        }
-
-        public Task ScrollToAsync(Element element, ScrollToPosition position, bool animated) => Task.CompletedTask;
-    }
-
-    public enum ScrollToPosition { MakeVisible, Start, Center, End }
-
-    public class ScrolledEventArgs : EventArgs
-    {
-        public ScrolledEventArgs(double x, double y) { ScrollX = x; ScrollY = y; }
-        public double ScrollX { get; }
-        public double ScrollY { get; }
     }
 
     [ContentProperty("Text")]
@@ -247,41 +182,29 @@ namespace Xamarin.Forms
         public static readonly BindableProperty TextProperty = BindableProperty.Create("Text", typeof(string), typeof(Label));
         public static readonly BindableProperty TextColorProperty = BindableProperty.Create("TextColor", typeof(Color), typeof(Label), Color.Default);
         public static readonly BindableProperty FontSizeProperty = BindableProperty.Create("FontSize", typeof(double), typeof(Label), 14.0);
-        public static readonly BindableProperty FormattedTextProperty = BindableProperty.Create("FormattedText", typeof(FormattedString), typeof(Label));
 
         public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
         public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
         public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
-        public FormattedString FormattedText { get => (FormattedString)GetValue(FormattedTextProperty); set => SetValue(FormattedTextProperty, value); }
         public FontAttributes FontAttributes { get => Get<FontAttributes>(); set => Set(value); }
         public string FontFamily { get => Get<string>(); set => Set(value); }
         public Font Font { get => Get<Font>(); set { Set(value); FontSize = value.FontSize; FontAttributes = value.FontAttributes; if (value.FontFamily != null) FontFamily = value.FontFamily; } }
+        public FormattedString FormattedText { get => Get<FormattedString>(); set => Set(value); }
         public TextAlignment HorizontalTextAlignment { get => Get<TextAlignment>(); set => Set(value); }
         public TextAlignment VerticalTextAlignment { get => Get<TextAlignment>(); set => Set(value); }
-        public TextAlignment XAlign { get => HorizontalTextAlignment; set => HorizontalTextAlignment = value; }
-        public TextAlignment YAlign { get => VerticalTextAlignment; set => VerticalTextAlignment = value; }
         public LineBreakMode LineBreakMode { get => Get(LineBreakMode.WordWrap); set => Set(value); }
-        public int MaxLines { get => Get(-1); set => Set(value); }
-        public TextDecorations TextDecorations { get => Get<TextDecorations>(); set => Set(value); }
     }
-
-    [Flags] public enum TextDecorations { None = 0, Underline = 1, Strikethrough = 2 }
 
     [ContentProperty("Spans")]
     public class FormattedString : Element
     {
         public IList<Span> Spans { get; } = new List<Span>();
         public override string ToString() => string.Concat(Spans.Select(s => s.Text));
-        public static implicit operator FormattedString(string text) => new FormattedString { Spans = { new Span { Text = text } } };
     }
 
     public class Span : Element
     {
         public string Text { get => Get<string>(); set => Set(value); }
-        public Color TextColor { get => Get<Color>(); set => Set(value); }
-        public Color ForegroundColor { get => TextColor; set => TextColor = value; }
-        public FontAttributes FontAttributes { get => Get<FontAttributes>(); set => Set(value); }
-        public double FontSize { get => Get(14.0); set => Set(value); }
     }
 
     public class Button : View
@@ -312,7 +235,6 @@ namespace Xamarin.Forms
 
         public event EventHandler Clicked;
         public event EventHandler Pressed;
-        public event EventHandler Released;
 
         // The user taps the button.
         public void SendClicked()
@@ -320,7 +242,6 @@ namespace Xamarin.Forms
             if (!IsEnabled)
                 return;
             Pressed?.Invoke(this, EventArgs.Empty);
-            Released?.Invoke(this, EventArgs.Empty);
             Clicked?.Invoke(this, EventArgs.Empty);
             if (Command != null && Command.CanExecute(CommandParameter))
                 Command.Execute(CommandParameter);
@@ -341,7 +262,6 @@ namespace Xamarin.Forms
         }
     }
 
-    public class ImageButton : Button { }
 
     public class TextChangedEventArgs : EventArgs
     {
@@ -361,11 +281,8 @@ namespace Xamarin.Forms
         public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
         public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
         public string Placeholder { get => (string)GetValue(PlaceholderProperty); set => SetValue(PlaceholderProperty, value); }
-        public Color PlaceholderColor { get => Get<Color>(); set => Set(value); }
         public Keyboard Keyboard { get => Get(Keyboard.Default); set => Set(value); }
         public int MaxLength { get => Get(int.MaxValue); set => Set(value); }
-        public bool IsReadOnly { get => Get<bool>(); set => Set(value); }
-        public bool IsSpellCheckEnabled { get => Get(true); set => Set(value); }
         public double FontSize { get => Get(14.0); set => Set(value); }
         public string FontFamily { get => Get<string>(); set => Set(value); }
         public FontAttributes FontAttributes { get => Get<FontAttributes>(); set => Set(value); }
@@ -382,34 +299,12 @@ namespace Xamarin.Forms
         public new static readonly BindableProperty TextColorProperty = InputView.TextColorProperty;
         public bool IsPassword { get => Get<bool>(); set => Set(value); }
         public TextAlignment HorizontalTextAlignment { get => Get<TextAlignment>(); set => Set(value); }
-        public ReturnType ReturnType { get => Get<ReturnType>(); set => Set(value); }
     }
-
-    public enum ReturnType { Default, Done, Go, Next, Search, Send }
 
     public class Editor : InputView
     {
         public new static readonly BindableProperty TextProperty = InputView.TextProperty;
         public new static readonly BindableProperty TextColorProperty = InputView.TextColorProperty;
-        public EditorAutoSizeOption AutoSize { get => Get<EditorAutoSizeOption>(); set => Set(value); }
-    }
-
-    public enum EditorAutoSizeOption { Disabled, TextChanges }
-
-    public class SearchBar : InputView
-    {
-        public ICommand SearchCommand { get => Get<ICommand>(); set => Set(value); }
-        public object SearchCommandParameter { get => Get<object>(); set => Set(value); }
-        public Color CancelButtonColor { get => Get<Color>(); set => Set(value); }
-        public event EventHandler SearchButtonPressed;
-
-        // The user presses the search key.
-        public void OnSearchButtonPressed()
-        {
-            SearchButtonPressed?.Invoke(this, EventArgs.Empty);
-            if (SearchCommand != null && SearchCommand.CanExecute(SearchCommandParameter))
-                SearchCommand.Execute(SearchCommandParameter);
-        }
     }
 
     public class Image : View
@@ -418,8 +313,6 @@ namespace Xamarin.Forms
             propertyChanged: (b, o, n) => ((Element)b).Adopt((Element)n));
         public ImageSource Source { get => (ImageSource)GetValue(SourceProperty); set => SetValue(SourceProperty, value); }
         public Aspect Aspect { get => Get<Aspect>(); set => Set(value); }
-        public bool IsOpaque { get => Get<bool>(); set => Set(value); }
-        public bool IsLoading => false;
     }
 
     public class BoxView : View
@@ -460,8 +353,6 @@ namespace Xamarin.Forms
         public static readonly BindableProperty IsToggledProperty = BindableProperty.Create("IsToggled", typeof(bool), typeof(Switch), false, BindingMode.TwoWay,
             propertyChanged: (b, o, n) => ((Switch)b).Toggled?.Invoke(b, new ToggledEventArgs((bool)n)));
         public bool IsToggled { get => (bool)GetValue(IsToggledProperty); set => SetValue(IsToggledProperty, value); }
-        public Color OnColor { get => Get<Color>(); set => Set(value); }
-        public Color ThumbColor { get => Get<Color>(); set => Set(value); }
         public event EventHandler<ToggledEventArgs> Toggled;
     }
 
@@ -505,7 +396,6 @@ namespace Xamarin.Forms
         public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
         public string Title { get => (string)GetValue(TitleProperty); set => SetValue(TitleProperty, value); }
         public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
-        public Color TitleColor { get => Get<Color>(); set => Set(value); }
         public double FontSize { get => Get(14.0); set => Set(value); }
         public string FontFamily { get => Get<string>(); set => Set(value); }
         public FontAttributes FontAttributes { get => Get<FontAttributes>(); set => Set(value); }
@@ -586,54 +476,5 @@ namespace Xamarin.Forms
         public double FontSize { get => Get(14.0); set => Set(value); }
         public string FontFamily { get => Get<string>(); set => Set(value); }
         public event EventHandler<DateChangedEventArgs> DateSelected;
-    }
-
-    public class TimePicker : View
-    {
-        public TimeSpan Time { get => Get<TimeSpan>(); set => Set(value); }
-        public string Format { get => Get("t"); set => Set(value); }
-    }
-
-    public class ProgressBar : View
-    {
-        public double Progress { get => Get<double>(); set => Set(value); }
-        public Color ProgressColor { get => Get<Color>(); set => Set(value); }
-    }
-
-    public abstract class WebViewSource : BindableObject
-    {
-        public static implicit operator WebViewSource(string url) => new UrlWebViewSource { Url = url };
-        public static implicit operator WebViewSource(Uri url) => new UrlWebViewSource { Url = url?.AbsoluteUri };
-    }
-
-    public class UrlWebViewSource : WebViewSource
-    {
-        public string Url { get => Get<string>(); set => Set(value); }
-    }
-
-    public class HtmlWebViewSource : WebViewSource
-    {
-        public string Html { get => Get<string>(); set => Set(value); }
-        public string BaseUrl { get => Get<string>(); set => Set(value); }
-    }
-
-    public class WebView : View
-    {
-        public WebViewSource Source { get => Get<WebViewSource>(); set => Set(value); }
-        public bool CanGoBack => false;
-        public void GoBack() { }
-        public event EventHandler<WebNavigatingEventArgs> Navigating;
-        public event EventHandler<WebNavigatedEventArgs> Navigated;
-    }
-
-    public class WebNavigatingEventArgs : EventArgs
-    {
-        public string Url { get; set; }
-        public bool Cancel { get; set; }
-    }
-
-    public class WebNavigatedEventArgs : EventArgs
-    {
-        public string Url { get; set; }
     }
 }
