@@ -375,7 +375,8 @@ namespace Xamarin.Forms
     public class Picker : View
     {
         public static readonly BindableProperty SelectedIndexProperty = BindableProperty.Create("SelectedIndex", typeof(int), typeof(Picker), -1, BindingMode.TwoWay,
-            propertyChanged: (b, o, n) => ((Picker)b).IndexChanged());
+            propertyChanged: (b, o, n) => ((Picker)b).IndexChanged(),
+            coerceValue: (b, v) => Math.Min(Math.Max(-1, (int)v), (((Picker)b).ItemsSource?.Count ?? ((Picker)b).Items.Count) - 1));
         public static readonly BindableProperty SelectedItemProperty = BindableProperty.Create("SelectedItem", typeof(object), typeof(Picker), null, BindingMode.TwoWay,
             propertyChanged: (b, o, n) => ((Picker)b).ItemChanged(n));
         public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create("ItemsSource", typeof(IList), typeof(Picker), null,
