@@ -455,6 +455,17 @@ namespace Xamarin.Forms
     }
 
     // Setting IsToggled (as the user does) raises Toggled.
+    public class Slider : View
+    {
+        public static readonly BindableProperty ValueProperty = BindableProperty.Create("Value", typeof(double), typeof(Slider), 0d, BindingMode.TwoWay,
+            coerceValue: (b, v) => Math.Max(((Slider)b).Minimum, Math.Min(((Slider)b).Maximum, (double)v)),
+            propertyChanged: (b, o, n) => ((Slider)b).ValueChanged?.Invoke(b, new ValueChangedEventArgs((double)o, (double)n)));
+        public double Minimum { get => Get<double>(); set => Set(value); }
+        public double Maximum { get => Get(1d); set => Set(value); }
+        public double Value { get => (double)GetValue(ValueProperty); set => SetValue(ValueProperty, value); }
+        public event EventHandler<ValueChangedEventArgs> ValueChanged;
+    }
+
     public class Switch : View
     {
         public static readonly BindableProperty IsToggledProperty = BindableProperty.Create("IsToggled", typeof(bool), typeof(Switch), false, BindingMode.TwoWay,
