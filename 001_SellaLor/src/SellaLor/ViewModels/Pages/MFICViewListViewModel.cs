@@ -3,6 +3,7 @@ using SellaLor.Services;
 using SellaLor.Services.ZALMENIXService;
 using SellaLor.ViewModels.Base;
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
@@ -33,50 +34,31 @@ namespace SellaLor.ViewModels.Pages
             LoanPlanList = new ObservableCollection<Loan_Option>();
         }
 
-        public async Task ExecuteLoadZALMENIXLoanPlanListItemsCommand()
+        public Task ExecuteLoadZALMENIXLoanPlanListItemsCommand()
         {
-            try
-            {
-                var items = await _ViewListClient.GetLoanPlanViewList();
-                ZALMENIXLoanPlanViewList.Clear();
-                foreach (var item in items)
-                {
-                    ZALMENIXLoanPlanViewList.Add(item);
-                }
-            }
-            catch (Exception ex)
-            {
-                Console.WriteLine(ex.Message);
-            }
+            return Fill(ZALMENIXLoanPlanViewList, () => _ViewListClient.GetLoanPlanViewList());
         }
 
-        public async Task ExecuteLoadZALMENIXListItemsCommand()
+        public Task ExecuteLoadZALMENIXListItemsCommand()
         {
-            try
-            {
-                var items = await _DataClient.GetList();
-                ZALMENIXList.Clear();
-                foreach (var item in items)
-                {
-                    ZALMENIXList.Add(item);
-                }
-            }
-            catch (Exception ex)
-            {
-                Console.WriteLine(ex.Message);
-            }
+            return Fill(ZALMENIXList, () => _DataClient.GetList());
         }
 
         // every active loan plan of every institution
-        public async Task ExecuteLoadPristineListItemsCommand()
+        public Task ExecuteLoadPristineListItemsCommand()
+        {
+            return Fill(LoanPlanList, () => _LoanPlanClient.GetList(0, -1));
+        }
+
+        static async Task Fill<T>(ObservableCollection<T> list, Func<Task<IEnumerable<T>>> load)
         {
             try
             {
-                var items = await _LoanPlanClient.GetList(0, -1);
-                LoanPlanList.Clear();
+                var items = await load();
+                list.Clear();
                 foreach (var item in items)
                 {
-                    LoanPlanList.Add(item);
+                    list.Add(item);
                 }
             }
             catch (Exception ex)
