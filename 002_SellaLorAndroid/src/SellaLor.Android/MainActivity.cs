@@ -4,7 +4,6 @@ using Android.App;
 using Android.Content;
 using Xamarin.Forms;
 using Android.Content.PM;
-using Android.Runtime;
 using Android.OS;
 using Android.Util;
 using System.Globalization;
@@ -136,7 +135,7 @@ namespace SellaLor.Droid
                 try
                 {
                     Type pageType = Type.GetType(page + ",SellaLor");
-                    Page obj = Activator.CreateInstance(pageType, new System.Object[] { "" }) as Page;
+                    Page obj = (pageType.GetConstructor(new[] { typeof(string) }) != null ? Activator.CreateInstance(pageType, new System.Object[] { "" }) : Activator.CreateInstance(pageType)) as Page;
                     Page currentPage = (Xamarin.Forms.Application.Current.MainPage as SellaLor.Pages.RootPage).CurrentPage;
                     await currentPage.Navigation.PushAsync(obj);
                 }

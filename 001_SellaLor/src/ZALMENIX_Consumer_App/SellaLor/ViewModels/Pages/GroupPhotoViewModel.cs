@@ -49,7 +49,7 @@ namespace SellaLor.ViewModels.Pages
             try
             {
 
-                var result = await _DataClient.SaveGroupPhoto(EncodeImg, Customer_groupID);
+                dynamic result = await _DataClient.SaveGroupPhoto(EncodeImg, Customer_groupID);
                 if (result["data"]["statuscode"].ToString() == "1")
                 {
                     if (isZawGyi == "unicode")
@@ -64,7 +64,7 @@ namespace SellaLor.ViewModels.Pages
                         String ok = Converter.Uni2ZG(TextResources.OK);
                         await myPage.DisplayAlert("Waloan", Waloan, ok);
                     }
-                    await Navigation.PopModalAsync();
+                    await myPage.Navigation.PopAsync();
                 }
                 else
                 {
