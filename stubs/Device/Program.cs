@@ -172,8 +172,8 @@ public static class Program
             return;
         string line = e is MasterDetailPage || e is NavigationPage || e is TabbedPage ? null
             : e is Page page ? $"page {e.GetType().Name} \"{page.Title}\""
-            : Row(e) >= 0 ? $"item {Row(e)}: {Value(e)}"
-            : e.StyleId != null || Value(e) != null ? $"{e.GetType().Name}{(e.StyleId != null ? " " + e.StyleId : "")}: {Value(e)}" : null;
+            : Row(e) >= 0 ? $"item {Row(e)}:{(Value(e) != null ? " " + Value(e) : "")}"
+            : e.StyleId != null || Value(e) != null ? $"{e.GetType().Name}{(e.StyleId != null ? " " + e.StyleId : "")}{(Value(e) != null ? ": " + Value(e) : "")}" : null;
         if (line != null)
             screen.Append(' ', 2 * level).AppendLine(line);
         foreach (var child in Children(e))
