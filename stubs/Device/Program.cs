@@ -83,7 +83,10 @@ public static class Program
         switch (command)
         {
             case "tap": Tap(Find(rest)); break;
-            case "type": ((InputView)Find(name)).Text = value; break;
+            case "type":
+                if (Find(name) is InputView input) input.Text = value;
+                else ((dynamic)Find(name)).Type(value);
+                break;
             case "pick":
                 var picker = (Picker)Find(name);
                 picker.SelectedIndex = int.TryParse(value, out var index) ? index : picker.DisplayedItems.ToList().IndexOf(value);
@@ -91,7 +94,7 @@ public static class Program
             case "date": ((DatePicker)Find(name)).Date = DateTime.ParseExact(value, "yyyy-MM-dd", CultureInfo.InvariantCulture); break;
             case "check":
                 if (Find(name) is Switch toggle) toggle.IsToggled = value == "on";
-                else ((CheckBox)Find(name)).IsChecked = value == "on";
+                else ((dynamic)Find(name)).IsChecked = value == "on";
                 break;
             case "item": ((dynamic)Find(name)).SendItemTapped(int.Parse(value)); break;
             case "answer": Alert.Current.Answer(rest); break;
