@@ -83,7 +83,10 @@ public static class Program
         switch (command)
         {
             case "tap": Tap(Find(rest)); break;
-            case "type": ((InputView)Find(name)).Text = value; break;
+            case "type":
+                if (Find(name) is InputView input) input.Text = value;
+                else ((dynamic)Find(name)).Type(value);
+                break;
             case "pick":
                 var picker = (Picker)Find(name);
                 picker.SelectedIndex = int.TryParse(value, out var index) ? index : picker.DisplayedItems.ToList().IndexOf(value);
@@ -91,7 +94,7 @@ public static class Program
             case "date": ((DatePicker)Find(name)).Date = DateTime.ParseExact(value, "yyyy-MM-dd", CultureInfo.InvariantCulture); break;
             case "check":
                 if (Find(name) is Switch toggle) toggle.IsToggled = value == "on";
-                else ((CheckBox)Find(name)).IsChecked = value == "on";
+                else ((dynamic)Find(name)).IsChecked = value == "on";
                 break;
             case "item": ((dynamic)Find(name)).SendItemTapped(int.Parse(value)); break;
             case "answer": Alert.Current.Answer(rest); break;
@@ -172,8 +175,8 @@ public static class Program
             return;
         string line = e is MasterDetailPage || e is NavigationPage || e is TabbedPage ? null
             : e is Page page ? $"page {e.GetType().Name} \"{page.Title}\""
-            : Row(e) >= 0 ? $"item {Row(e)}: {Value(e)}"
-            : e.StyleId != null || Value(e) != null ? $"{e.GetType().Name}{(e.StyleId != null ? " " + e.StyleId : "")}: {Value(e)}" : null;
+            : Row(e) >= 0 ? $"item {Row(e)}:{(Value(e) != null ? " " + Value(e) : "")}"
+            : e.StyleId != null || Value(e) != null ? $"{e.GetType().Name}{(e.StyleId != null ? " " + e.StyleId : "")}{(Value(e) != null ? ": " + Value(e) : "")}" : null;
         if (line != null)
             screen.Append(' ', 2 * level).AppendLine(line);
         foreach (var child in Children(e))
