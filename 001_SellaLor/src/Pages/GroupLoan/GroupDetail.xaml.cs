@@ -101,7 +101,7 @@ namespace SellaLor.Pages.GroupLoan
 			await GroupViewModel.ExecuteLoadGroupMemberListItemsCommand(CustomerGroupMember.customer_groupid);
 			var member_count = GroupViewModel.CustGroupMemberModel.Count();
 			lblMember.Text = member_count.ToString();
-			appliedresult = await GroupService.GetGroupMemberChosenLoan(CustomerGroupMember.loanplanid, CustomerGroupMember.customerid, CustomerGroupMember.customer_groupid);
+			appliedresult = (string)await GroupService.GetGroupMemberChosenLoan(CustomerGroupMember.loanplanid, CustomerGroupMember.customerid, CustomerGroupMember.customer_groupid);
 			if(appliedresult == "1")
 			{
 				txtSelectedLoanMsg.Text = "You can now apply " + CustomerGroupMember.selected_loan_plan + ".";
@@ -145,12 +145,12 @@ namespace SellaLor.Pages.GroupLoan
 				{
 					loanOptionItem = _LoanPlan[0];
 					Loan_Rule model = await IMFIDetail_LoanRuleService.GetLoanRule(loanOptionItem);
-					await Navigation.PushAsync(new ZALMENIXLoanRule(model, loanOptionItem, null));
-
+					Util.GlobalFunction.WriteAppSetting("groupid", CustomerGroupMember.groupid);
 					Util.GlobalFunction.loan_type_flag = true;
 					Util.GlobalFunction.select_loan_plan_flag = false;
-					Util.GlobalFunction.loanapply_grouplist_flag = false;
+					Util.GlobalFunction.loanapply_grouplist_flag = true;
 					await Application.Current.SavePropertiesAsync();
+					await Navigation.PushAsync(new ZALMENIXLoanRule(model, loanOptionItem, CustomerGroupMember));
 				}
 			}
 			else if(appliedresult == "3")
@@ -165,7 +165,8 @@ namespace SellaLor.Pages.GroupLoan
 
 		async void TapGroupInvite(object sender, EventArgs e)
 		{
-			await Navigation.PushAsync(new GroupInvite(null));
+			await GroupViewModel.ExecuteLoadGroupByCustGroupIDItemsCommand(CustomerGroupMember.customer_groupid);
+			await Navigation.PushAsync(new GroupInvite(GroupViewModel.CustomerGroupModel[0]));
 		}
 
 		async void LeaveGroup_Clicked(object sender, EventArgs e)
@@ -173,7 +174,7 @@ namespace SellaLor.Pages.GroupLoan
 			var result = await DisplayAlert("Waloan", "Are you sure you want to leave this group?", "Yes", "No");
 			if (result == true)
 			{
-				string appliedresult = await GroupService.LeaveGroup(CustomerGroupMember.group_memberid, CustomerGroupMember.customer_groupid, CustomerGroupMember.customerid);
+				string appliedresult = (string)await GroupService.LeaveGroup(CustomerGroupMember.group_memberid, CustomerGroupMember.customer_groupid, CustomerGroupMember.customerid);
 				if (appliedresult == "1")
 				{
 					await DisplayAlert("Waloan", "You have left this group.", "OK");
@@ -196,7 +197,7 @@ namespace SellaLor.Pages.GroupLoan
 			var result = await DisplayAlert("Waloan", "Are you sure you want to delete this group?", "Yes", "No");
 			if (result == true)
 			{
-				string appliedresult = await GroupService.DeleteGroup(CustomerGroupMember.customer_groupid);
+				string appliedresult = (string)await GroupService.DeleteGroup(CustomerGroupMember.customer_groupid);
 				if (appliedresult == "1")
 				{
 					await DisplayAlert("Waloan", "You have deleted this group.", "OK");
