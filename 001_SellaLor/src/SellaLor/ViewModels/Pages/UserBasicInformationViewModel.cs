@@ -33,6 +33,7 @@ namespace SellaLor.ViewModels.Pages
         public int SelectedMaritalStatusIndex { get { return selectedMaritalStatusIndex; } set { selectedMaritalStatusIndex = value; } }
         public int SelectedStateIndex { get { return selectedStateIndex; } set { selectedStateIndex = value; } }
         public int SelectedTownshipIndex { get; set; } = -1;
+        public int SelectedNrcTownshipIndex { get; set; } = -1;
         public int SelectedNrcStateIndex { get { return selectedNrcStateIndex; } set { selectedNrcStateIndex = value; } }
         public int SelectedNrcStatusIndex { get { return selectedNrcStatusIndex; } set { selectedNrcStatusIndex = value; } }
 
