@@ -112,6 +112,7 @@ public static class Program
     {
         for (var e = element; e != null; e = e.Parent)
         {
+            if (e is Page tab && tab.Parent is TabbedPage tabs) { tabs.CurrentPage = tab; return; }
             if (e is Button button) { button.SendClicked(); return; }
             if (e is MenuItem item) { item.Activate(); return; }
             var taps = (e as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().ToList();
@@ -138,7 +139,9 @@ public static class Program
     static Element Find(string key)
     {
         var visible = Shown().SelectMany(Visible).ToList();
+        visible.AddRange(visible.OfType<TabbedPage>().SelectMany(t => t.Children).Except(visible).ToList());
         return visible.FirstOrDefault(e => e.StyleId == key) ?? visible.FirstOrDefault(e => Value(e) == key)
+            ?? visible.FirstOrDefault(e => e is Page && e.GetType().Name == key)
             ?? throw new ArgumentException("nothing named or showing " + key);
     }
 
@@ -159,7 +162,8 @@ public static class Program
 
     static string Value(Element e) => e switch
     {
-        Picker p => $"{p.SelectedItem} of [{string.Join(", ", p.DisplayedItems)}]",
+        Page page => page.Title,
+        Picker p => $"{p.DisplayedItems.ElementAtOrDefault(p.SelectedIndex)} of [{string.Join(", ", p.DisplayedItems)}]",
         DatePicker d => d.Date.ToString("yyyy-MM-dd"),
         Switch s => s.IsToggled ? "on" : "off",
         CheckBox c => c.IsChecked ? "on" : "off",
@@ -173,7 +177,8 @@ public static class Program
     {
         if (e is VisualElement { IsVisible: false })
             return;
-        string line = e is MasterDetailPage || e is NavigationPage || e is TabbedPage ? null
+        string line = e is MasterDetailPage || e is NavigationPage ? null
+            : e is TabbedPage tabs ? $"tabs: {string.Join(" | ", tabs.Children.Select(c => c.Title))}"
             : e is Page page ? $"page {e.GetType().Name} \"{page.Title}\""
             : Row(e) >= 0 ? $"item {Row(e)}:{(Value(e) != null ? " " + Value(e) : "")}"
             : e.StyleId != null || Value(e) != null ? $"{e.GetType().Name}{(e.StyleId != null ? " " + e.StyleId : "")}{(Value(e) != null ? ": " + Value(e) : "")}" : null;
