@@ -83,7 +83,10 @@ public static class Program
         switch (command)
         {
             case "tap": Tap(Find(rest)); break;
-            case "type": ((InputView)Find(name)).Text = value; break;
+            case "type":
+                if (Find(name) is InputView input) input.Text = value;
+                else ((dynamic)Find(name)).Type(value);
+                break;
             case "pick":
                 var picker = (Picker)Find(name);
                 picker.SelectedIndex = int.TryParse(value, out var index) ? index : picker.DisplayedItems.ToList().IndexOf(value);
@@ -91,7 +94,7 @@ public static class Program
             case "date": ((DatePicker)Find(name)).Date = DateTime.ParseExact(value, "yyyy-MM-dd", CultureInfo.InvariantCulture); break;
             case "check":
                 if (Find(name) is Switch toggle) toggle.IsToggled = value == "on";
-                else ((CheckBox)Find(name)).IsChecked = value == "on";
+                else ((dynamic)Find(name)).IsChecked = value == "on";
                 break;
             case "item": ((dynamic)Find(name)).SendItemTapped(int.Parse(value)); break;
             case "answer": Alert.Current.Answer(rest); break;
@@ -109,6 +112,7 @@ public static class Program
     {
         for (var e = element; e != null; e = e.Parent)
         {
+            if (e is Page tab && tab.Parent is TabbedPage tabs) { tabs.CurrentPage = tab; return; }
             if (e is Button button) { button.SendClicked(); return; }
             if (e is MenuItem item) { item.Activate(); return; }
             var taps = (e as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().ToList();
@@ -135,7 +139,9 @@ public static class Program
     static Element Find(string key)
     {
         var visible = Shown().SelectMany(Visible).ToList();
+        visible.AddRange(visible.OfType<TabbedPage>().SelectMany(t => t.Children).Except(visible).ToList());
         return visible.FirstOrDefault(e => e.StyleId == key) ?? visible.FirstOrDefault(e => Value(e) == key)
+            ?? visible.FirstOrDefault(e => e is Page && e.GetType().Name == key)
             ?? throw new ArgumentException("nothing named or showing " + key);
     }
 
@@ -156,7 +162,8 @@ public static class Program
 
     static string Value(Element e) => e switch
     {
-        Picker p => $"{p.SelectedItem} of [{string.Join(", ", p.DisplayedItems)}]",
+        Page page => page.Title,
+        Picker p => $"{p.DisplayedItems.ElementAtOrDefault(p.SelectedIndex)} of [{string.Join(", ", p.DisplayedItems)}]",
         DatePicker d => d.Date.ToString("yyyy-MM-dd"),
         Switch s => s.IsToggled ? "on" : "off",
         CheckBox c => c.IsChecked ? "on" : "off",
@@ -170,10 +177,11 @@ public static class Program
     {
         if (e is VisualElement { IsVisible: false })
             return;
-        string line = e is MasterDetailPage || e is NavigationPage || e is TabbedPage ? null
+        string line = e is MasterDetailPage || e is NavigationPage ? null
+            : e is TabbedPage tabs ? $"tabs: {string.Join(" | ", tabs.Children.Select(c => c.Title))}"
             : e is Page page ? $"page {e.GetType().Name} \"{page.Title}\""
-            : Row(e) >= 0 ? $"item {Row(e)}: {Value(e)}"
-            : e.StyleId != null || Value(e) != null ? $"{e.GetType().Name}{(e.StyleId != null ? " " + e.StyleId : "")}: {Value(e)}" : null;
+            : Row(e) >= 0 ? $"item {Row(e)}:{(Value(e) != null ? " " + Value(e) : "")}"
+            : e.StyleId != null || Value(e) != null ? $"{e.GetType().Name}{(e.StyleId != null ? " " + e.StyleId : "")}{(Value(e) != null ? ": " + Value(e) : "")}" : null;
         if (line != null)
             screen.Append(' ', 2 * level).AppendLine(line);
         foreach (var child in Children(e))
