@@ -272,7 +272,7 @@ namespace Xamarin.Forms
             Detach();
             object cur = Source;
             var parts = Parts;
-            bool ok = cur != null || binding.Source != null;
+            bool ok = parts.Length == 0 || cur != null || binding.Source != null;
             for (int i = 0; i < parts.Length && ok; i++)
             {
                 if (cur is INotifyPropertyChanged npc && Mode != BindingMode.OneTime)
@@ -293,13 +293,25 @@ namespace Xamarin.Forms
                 ToSource(target.GetValue(property));
                 return;
             }
-            object value = ok ? cur : null;
-            if (!ok && value == null && target.BindingContext == null && binding.Source == null)
-                value = property.DefaultValue;
-            if (binding.Converter != null)
-                value = binding.Converter.Convert(value, property.ReturnType, binding.ConverterParameter, CultureInfo.CurrentUICulture);
-            if (binding.StringFormat != null && value != null)
-                value = string.Format(CultureInfo.CurrentCulture, binding.StringFormat, value);
+            // As Forms: a path that can't be resolved gives the property's default value (no converter); a value that
+            // can't be converted to the property's type (null for a value type) leaves the property as it is.
+            object value = property.DefaultValue;
+            if (ok)
+            {
+                value = cur;
+                if (binding.Converter != null)
+                    value = binding.Converter.Convert(value, property.ReturnType, binding.ConverterParameter, CultureInfo.CurrentUICulture);
+                if (binding.StringFormat != null && value != null)
+                    value = string.Format(CultureInfo.CurrentCulture, binding.StringFormat, value);
+            }
+            var type = property.ReturnType;
+            if (value == null && type.IsValueType && Nullable.GetUnderlyingType(type) == null)
+                return;
+            try { value = TypeConversion.To(value, type); }
+            catch (Exception) { return; }
+            var under = Nullable.GetUnderlyingType(type) ?? type;
+            if (value != null && under.IsValueType && !under.IsInstanceOfType(value))
+                return;
             target.SetFromBinding(this, property, value);
         }
 
