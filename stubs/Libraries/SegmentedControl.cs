@@ -37,12 +37,17 @@ namespace SegmentedControl.FormsPlugin.Abstractions
                 }
                 if (SelectedIndex < 0 && Items.Count > 0)
                 {
+                    // The plugin's SelectedSegment starts at 0: showing the first option is no change.
+                    firstShown = true;
                     SelectedIndex = 0;
+                    firstShown = false;
                 }
             };
             Children = options;
-            SelectedIndexChanged += (s, e) => ValueChanged?.Invoke(this, new ValueChangedEventArgs());
+            SelectedIndexChanged += (s, e) => { if (!firstShown) ValueChanged?.Invoke(this, new ValueChangedEventArgs()); };
         }
+
+        bool firstShown;
 
         public IList<SegmentedControlOption> Children { get; }
 

@@ -193,6 +193,7 @@ namespace Xamarin.Forms
         public TextAlignment HorizontalTextAlignment { get => Get<TextAlignment>(); set => Set(value); }
         public TextAlignment VerticalTextAlignment { get => Get<TextAlignment>(); set => Set(value); }
         public LineBreakMode LineBreakMode { get => Get(LineBreakMode.WordWrap); set => Set(value); }
+        public int MaxLines { get => Get(-1); set => Set(value); }
     }
 
     [ContentProperty("Spans")]
@@ -386,7 +387,7 @@ namespace Xamarin.Forms
     public class Picker : View
     {
         public static readonly BindableProperty SelectedIndexProperty = BindableProperty.Create("SelectedIndex", typeof(int), typeof(Picker), -1, BindingMode.TwoWay,
-            propertyChanged: (b, o, n) => ((Picker)b).IndexChanged());
+            propertyChanged: (b, o, n) => ((Picker)b).IndexChanged(), coerceValue: (b, v) => Math.Max(-1, Math.Min((int)v, ((Picker)b).Count - 1)));
         public static readonly BindableProperty SelectedItemProperty = BindableProperty.Create("SelectedItem", typeof(object), typeof(Picker), null, BindingMode.TwoWay,
             propertyChanged: (b, o, n) => ((Picker)b).ItemChanged(n));
         public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create("ItemsSource", typeof(IList), typeof(Picker), null,
