@@ -177,8 +177,7 @@ public static class Program
     {
         if (e is VisualElement { IsVisible: false })
             return;
-        string line = e is MasterDetailPage || e is NavigationPage ? null
-            : e is TabbedPage tabs ? $"tabs: {string.Join(" | ", tabs.Children.Select(c => c.Title))}"
+        string line = e is MasterDetailPage || e is NavigationPage || e is TabbedPage ? null
             : e is Page page ? $"page {e.GetType().Name} \"{page.Title}\""
             : Row(e) >= 0 ? $"item {Row(e)}:{(Value(e) != null ? " " + Value(e) : "")}"
             : e.StyleId != null || Value(e) != null ? $"{e.GetType().Name}{(e.StyleId != null ? " " + e.StyleId : "")}{(Value(e) != null ? ": " + Value(e) : "")}" : null;
@@ -186,6 +185,8 @@ public static class Program
             screen.Append(' ', 2 * level).AppendLine(line);
         foreach (var child in Children(e))
             Print(screen, child, line != null ? level + 1 : level);
+        if (e is TabbedPage tabs)
+            screen.Append(' ', 2 * level).AppendLine($"tabs: {string.Join(" | ", tabs.Children.Select(c => c.Title))}");
     }
 
     public static string Screen()
