@@ -23,8 +23,9 @@ namespace WaLoanServer
                 var plan = S.Plan(g.PlanId);
                 var loans = GroupLoans(g);
                 int.TryParse(g.Passcode, out var pass);
-                string photo = g.PhotoFile != 0 ? Convert.ToBase64String(File.ReadAllBytes(S.Files[g.PhotoFile].Path)) : "";
-                string memberPhoto = c.PhotoFile != 0 ? Convert.ToBase64String(File.ReadAllBytes(S.Files[c.PhotoFile].Path)) : "";
+                // data URIs: the app splits them on ';' then ',' to decode the photo
+                string photo = g.PhotoFile != 0 ? "data:image/jpeg;base64," + Convert.ToBase64String(File.ReadAllBytes(S.Files[g.PhotoFile].Path)) : "";
+                string memberPhoto = c.PhotoFile != 0 ? "data:image/jpeg;base64," + Convert.ToBase64String(File.ReadAllBytes(S.Files[c.PhotoFile].Path)) : "";
                 return J(("group_memberid", m.Id), ("customer_groupid", g.Id), ("customerid", m.CustomerId), ("type", m.Leader),
                     ("status", 1), ("reason", ""), ("create_date", m.Joined), ("last_modified_date", g.Modified), ("isactive", g.Active),
                     ("no_of_member", g.Members.Count), ("no_of_loan", loans.Count),

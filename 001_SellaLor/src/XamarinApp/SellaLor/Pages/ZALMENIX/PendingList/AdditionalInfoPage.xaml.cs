@@ -158,6 +158,7 @@ namespace SellaLor.Pages.ZALMENIX.PendingList
 
             pickerAdditional = new CustomPicker
             {
+                StyleId = "pickerAdditional",
                 FontFamily = "Avenir-Light",
                 HeightRequest = 45,
                 HorizontalOptions = LayoutOptions.FillAndExpand
@@ -195,6 +196,7 @@ namespace SellaLor.Pages.ZALMENIX.PendingList
 
             txtTitleText = new Entry
             {
+                StyleId = "txtTitleText",
                 Margin = new Thickness(15, 3),
                 FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Entry)),
                 HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -213,6 +215,7 @@ namespace SellaLor.Pages.ZALMENIX.PendingList
 
             txtTitleDescription = new Entry
             {
+                StyleId = "txtTitleDescription",
                 Margin = new Thickness(15, 3),
                 FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Entry)),
                 HeightRequest = 50,
