@@ -30,6 +30,7 @@ namespace Xamarin.Forms
         public static readonly Color Silver = FromRgb(192, 192, 192);
         public static readonly Color Red = FromRgb(255, 0, 0);
         public static readonly Color Green = FromRgb(0, 128, 0);
+        public static readonly Color Orange = FromRgb(255, 165, 0);
 
         public static Color FromRgb(int r, int g, int b) => new Color(r / 255.0, g / 255.0, b / 255.0);
         public static Color FromRgba(int r, int g, int b, int a) => new Color(r / 255.0, g / 255.0, b / 255.0, a / 255.0);

@@ -193,6 +193,7 @@ namespace Xamarin.Forms
         public TextAlignment HorizontalTextAlignment { get => Get<TextAlignment>(); set => Set(value); }
         public TextAlignment VerticalTextAlignment { get => Get<TextAlignment>(); set => Set(value); }
         public LineBreakMode LineBreakMode { get => Get(LineBreakMode.WordWrap); set => Set(value); }
+        public int MaxLines { get => Get(-1); set => Set(value); }
     }
 
     [ContentProperty("Spans")]
