@@ -107,9 +107,17 @@ namespace Xamarin.Forms
             OnPropertyChanged(nameof(BindingContext));
         }
 
+        // The parent's context; a binding on BindingContext itself reads from it (as Forms), not from the context it sets.
+        internal object InheritedContext { get; private set; }
+
         public static void SetInheritedBindingContext(BindableObject bindable, object value)
         {
-            if (bindable != null && !bindable.contextSetHere)
+            if (bindable == null)
+                return;
+            bindable.InheritedContext = value;
+            if (bindable.bindings.TryGetValue(BindingContextProperty, out var b))
+                b.Apply();
+            else if (!bindable.contextSetHere)
                 bindable.SetContext(value);
         }
 
@@ -151,7 +159,10 @@ namespace Xamarin.Forms
         {
             if (property == BindingContextProperty)
             {
-                BindingContext = value;
+                if (applying != null && bindings.TryGetValue(property, out var own) && own == applying)
+                    SetContext(value);
+                else
+                    BindingContext = value;
                 return;
             }
             value = TypeConversion.To(value, property.ReturnType);
@@ -258,7 +269,7 @@ namespace Xamarin.Forms
 
         string[] Parts => string.IsNullOrWhiteSpace(binding.Path) || binding.Path.Trim() == "." ? new string[0] : binding.Path.Split('.').Select(s => s.Trim()).ToArray();
 
-        object Source => binding.Source ?? target.BindingContext;
+        object Source => binding.Source ?? (property == BindableObject.BindingContextProperty ? target.InheritedContext : target.BindingContext);
 
         public void Detach()
         {
