@@ -1,0 +1,163 @@
+using Newtonsoft.Json.Linq;
+using SellaLor.Util;
+using Xunit;
+
+namespace SellaLor.Tests
+{
+    [Collection("Device")]
+    public class GroupAndRepaymentTests : IDisposable, IClassFixture<ServerFixture>
+    {
+        public GroupAndRepaymentTests(ServerFixture server)
+        {
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory().FullName);
+            App._DB = null;
+            Program.Start();
+        }
+
+        public void Dispose()
+        {
+            Program.Stop();
+        }
+
+        // A registered customer: the phone as typed after "09", and the session the registration opened.
+        sealed record Customer(string Phone, string Token);
+
+        static JObject Post(string path, object body, Customer who = null)
+        {
+            using var client = new HttpClient();
+            var request = new HttpRequestMessage(HttpMethod.Post, Rest_API_CONSTANT.API_URL + path) { Content = new StringContent(JObject.FromObject(body).ToString()) };
+            request.Headers.TryAddWithoutValidation("Authorization", "Bearer " + who?.Token);
+            return JObject.Parse(client.Send(request).Content.ReadAsStringAsync().Result);
+        }
+
+        static Customer Register(string name)
+        {
+            var phone = "7" + Random.Shared.Next(10000000, 99999999);
+            var data = Post("publicapi/ZALMENIXOneTimePassword/CheckPhoneRegisterWithoutOTP", new { phone = "959" + phone, nrc = "12/ABC(N)" + phone.Substring(3) })["data"];
+            Post("publicapi/ZALMENIXOneTimePassword/SaveCustomerWithoutOTP", new { CustomerId = (long)data["CustomerID"], Name = name, Password = "123456" });
+            return new Customer(phone, (string)data["AccessToken"]);
+        }
+
+        static Customer LogIn(string name)
+        {
+            var who = Register(name);
+            Run("tap btnLogin", "type PhoneNo2 " + who.Phone, "tap BtnContinue", "type Passcode 123456", "tap btnContinue");
+            return who;
+        }
+
+        // A Staff loan group of institution 10 named "Bees <leader's phone>", led by the leader, the members joined.
+        static JToken Group(Customer leader, params Customer[] members)
+        {
+            var group = Post("mobileapi/CustomerGroup/CreateGroup", new { gType = 1, customer_group_name = "Bees " + leader.Phone, passcode = "246810", mfiid = 10 }, leader)["data"]["data"];
+            foreach (var member in members)
+            {
+                Post("mobileapi/CustomerGroup/JoinGroup", new { customer_groupid = (long)group["customer_groupid"], passcode = "246810" }, member);
+            }
+            return group;
+        }
+
+        static string Run(params string[] commands)
+        {
+            foreach (var command in commands)
+            {
+                Program.Run(command);
+            }
+            return Program.Screen();
+        }
+
+        [Fact]
+        public void GroupListShowsEachMembershipWithItsRole()
+        {
+            var leader = Register("Mya Mya");
+            var member = LogIn("Aung Aung");
+            var group = Group(leader, member);
+
+            var screen = Run("menu Your groups");
+
+            Assert.StartsWith("page GroupList", screen);
+            Assert.Contains($"Label: {group["customer_group_name"]}\n      Label: (Member)", screen);
+            Assert.Contains("Label: " + group["groupid"], screen);
+            Assert.Contains("Button: Apply for a loan", screen);
+        }
+
+        [Fact]
+        public void CreatedGroupIsListedWithTheLeader()
+        {
+            var name = "Bees " + LogIn("Mya Mya").Phone;
+
+            var screen = Run("menu Your groups", "tap btnCreateGroup", "type groupname " + name, "type passcode 246810", "pick pickerGroupType Staff loan", "tap btnCreateGroup", "answer Yes");
+            Assert.Contains($"alert: WaLoan: You '{name}'The group has been created.", screen);
+
+            screen = Run("answer OK");
+            Assert.StartsWith("page GroupList", screen);
+            Assert.Contains($"Label: {name}\n      Label: (Leader)", screen);
+            Assert.Contains("Button: Choose loan", screen);
+        }
+
+        [Fact]
+        public void MemberJoinsByGroupIdAndPasscode()
+        {
+            var group = Group(Register("Mya Mya"));
+            LogIn("Aung Aung");
+
+            var screen = Run("menu Your groups", "tap btnJoinGroup", "type group_id " + group["groupid"], "tap Search");
+            Assert.Contains("Label: " + group["customer_group_name"], screen);
+
+            screen = Run("type passcode 246810", "check telCheckbox on", "tap Join Group", "answer Yes");
+            Assert.Contains($"alert: WaLoan: You '{group["customer_group_name"]}' You have joined the group.", screen);
+            Assert.Contains("Label: (Member)", Run("answer OK"));
+        }
+
+        [Fact]
+        public void LeaderSavesTheGroupPhoto()
+        {
+            Group(LogIn("Mya Mya"));
+            var photo = Path.Combine(AppContext.BaseDirectory, "logo.png");
+            File.Copy(Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "../../../../.."), "logo.png", SearchOption.AllDirectories).First(), photo, true);
+
+            var screen = Run("menu Your groups", "tap Group photo", "camera " + photo, "tap groupPhoto", "tap saveGroupPhoto");
+
+            Assert.Contains("Image groupPhoto: (stream)", screen);
+            Assert.Contains("alert: Waloan: The group photo has been saved.", screen);
+        }
+
+        [Fact]
+        public void LeaderDeletesTheGroup()
+        {
+            var group = Group(LogIn("Mya Mya"), Register("Aung Aung"));
+
+            var screen = Run("menu Your groups", "tap Members");
+            Assert.Contains("Label: Aung Aung", screen);
+
+            screen = Run("tap btnDelete", "answer Yes", "answer OK");
+            Assert.DoesNotContain((string)group["customer_group_name"], Run("menu Your groups"));
+        }
+
+        [Fact]
+        public void LeaderInvitesARegisteredCustomer()
+        {
+            Group(LogIn("Mya Mya"));
+            var guest = Register("Hla Hla");
+
+            var screen = Run("menu Your groups", "tap Members", "tap btnInvite", "type InvitePhone " + guest.Phone, "tap BtnInviteGroup");
+            Assert.Contains($"alert: WaLoan: Do you want to invite  '09-{guest.Phone}'  to the group?", screen);
+
+            Assert.Contains("alert: WaLoan: The invitation has been sent.", Run("answer Yes"));
+        }
+
+        [Fact]
+        public void Explore()
+        {
+            var leader = LogIn("Mya Mya");
+            var code = (string)Group(leader, Register("Aung Aung"))["groupid"];
+            var third = Register("Hla Hla");
+            var log = new List<string>();
+            foreach (var c in File.ReadAllLines("/tmp/p9x/cmds"))
+            {
+                log.Add("> " + c);
+                try { log.Add(Run(c.Replace("CODE", code).Replace("THIRD", third.Phone))); } catch (Exception e) { log.Add("EXC " + e.Message); log.Add(Program.Screen()); break; }
+            }
+            File.WriteAllLines("/tmp/p9x/out", log);
+        }
+    }
+}
