@@ -146,10 +146,58 @@ namespace SellaLor.Tests
         }
 
         [Fact]
+        public void LeaderChoosesThePlanOfTheGroup()
+        {
+            Group(LogIn("Mya Mya"), Register("Aung Aung"));
+
+            var screen = Run("menu Your groups", "tap Choose loan", "item loanlist 0", "tap 6 months", "tap Apply1", "answer Yes");
+            Assert.Contains("alert: Velle lin: You have chosen this. 'Staff Group Loan'", screen);
+
+            screen = Run("answer OK");
+            Assert.StartsWith("page GroupList", screen);
+            Assert.Contains("Label: Staff Group Loan", screen);
+        }
+
+        // The member logged in, in a group whose leader chose the Staff Group Loan for six months.
+        static JToken GroupWithPlan()
+        {
+            var leader = Register("Mya Mya");
+            var group = Group(leader, LogIn("Aung Aung"));
+            Post("mobileapi/CustomerGroup/ChooseLoanPlan", new { groupid = group["groupid"], optionid = 103, maturity = 6 }, leader);
+            return group;
+        }
+
+        [Fact]
+        public void MemberAppliesWithThePlanTheLeaderChose()
+        {
+            GroupWithPlan();
+
+            var screen = Run("menu Your groups", "tap Apply for a loan");
+            Assert.StartsWith("page ZALMENIXLoanRule \"Staff Group Loan\"", screen);
+            Assert.Contains("Button Apply1: Apply", screen);
+
+            Assert.StartsWith("page EligibilityForm", Run("tap Apply1"));
+        }
+
+        [Fact]
+        public void GroupDetailSummarisesTheGroup()
+        {
+            var group = GroupWithPlan();
+
+            var screen = Run("menu Your groups", "item ItemsListView 0");
+
+            Assert.StartsWith("page GroupDetail", screen);
+            Assert.Contains("Label lblGroupID: " + group["groupid"], screen);
+            Assert.Contains("Label lblMember: 2", screen);
+            Assert.Contains("You can now apply Staff Group Loan.", screen);
+        }
+
+        [Fact]
         public void Explore()
         {
-            var leader = LogIn("Mya Mya");
-            var code = (string)Group(leader, Register("Aung Aung"))["groupid"];
+            var leader = Register("Mya Mya");
+            var code = (string)Group(leader, LogIn("Aung Aung"))["groupid"];
+            Post("mobileapi/CustomerGroup/ChooseLoanPlan", new { groupid = code, optionid = 103, maturity = 6 }, leader);
             var third = Register("Hla Hla");
             var log = new List<string>();
             foreach (var c in File.ReadAllLines("/tmp/p9x/cmds"))
