@@ -56,6 +56,12 @@ namespace SellaLor.Tests
             return group;
         }
 
+        // An image for the camera: the app's logo.
+        static string Photo()
+        {
+            return Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../002_SellaLorAndroid/Resources/drawable/logo.png"));
+        }
+
         static string Run(params string[] commands)
         {
             foreach (var command in commands)
@@ -112,10 +118,8 @@ namespace SellaLor.Tests
         public void LeaderSavesTheGroupPhoto()
         {
             Group(LogIn("Mya Mya"));
-            var photo = Path.Combine(AppContext.BaseDirectory, "logo.png");
-            File.Copy(Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "../../../../.."), "logo.png", SearchOption.AllDirectories).First(), photo, true);
 
-            var screen = Run("menu Your groups", "tap Group photo", "camera " + photo, "tap groupPhoto", "tap saveGroupPhoto");
+            var screen = Run("menu Your groups", "tap Group photo", "camera " + Photo(), "tap groupPhoto", "tap saveGroupPhoto");
 
             Assert.Contains("Image groupPhoto: (stream)", screen);
             Assert.Contains("alert: Waloan: The group photo has been saved.", screen);
@@ -192,20 +196,95 @@ namespace SellaLor.Tests
             Assert.Contains("You can now apply Staff Group Loan.", screen);
         }
 
-        [Fact]
-        public void Explore()
+        // The customer logged in with a Staff Loan of 600,000 for twelve months applied for; its loan ID.
+        static string Loan()
         {
-            var leader = Register("Mya Mya");
-            var code = (string)Group(leader, LogIn("Aung Aung"))["groupid"];
-            Post("mobileapi/CustomerGroup/ChooseLoanPlan", new { groupid = code, optionid = 103, maturity = 6 }, leader);
-            var third = Register("Hla Hla");
-            var log = new List<string>();
-            foreach (var c in File.ReadAllLines("/tmp/p9x/cmds"))
-            {
-                log.Add("> " + c);
-                try { log.Add(Run(c.Replace("CODE", code).Replace("THIRD", third.Phone))); } catch (Exception e) { log.Add("EXC " + e.Message); log.Add(Program.Screen()); break; }
-            }
-            File.WriteAllLines("/tmp/p9x/out", log);
+            var me = LogIn("Aung Aung");
+            var loan = new { LoanInfo = new { optionId = 101, ApplyAmount = 600000 }, UserInfo = new { Period = 12 } };
+            return (string)Post("mobileapi/LoanApplication/SaveCustomerApplyLoanForDynamic", new { FinalObject = loan }, me)["data"]["ZALMENIXLoanID"];
+        }
+
+        static string ApprovedLoan()
+        {
+            var loan = Loan();
+            Post("admin/SetLoanStatus", new { ZALMENIXLoanID = loan, status = 1 });
+            return loan;
+        }
+
+        [Fact]
+        public void PendingListShowsTheApplicationUnderItsStatusTab()
+        {
+            var loan = Loan();
+
+            var screen = Run("menu Pending list");
+            Assert.StartsWith("page ZALMENIXPendingList1 \"Pending list\"", screen);
+            Assert.Contains("Label: " + loan, screen);
+            Assert.Contains("Label stut1: Pending", screen);
+
+            screen = Run("tap approve");
+            Assert.StartsWith("page ZALMENIXPendingList1 \"Approved list\"", screen);
+            Assert.Contains("Label Record: There are no applications.", screen);
+        }
+
+        [Fact]
+        public void CancelledApplicationLeavesThePendingList()
+        {
+            var loan = Loan();
+
+            var screen = Run("menu Pending list", "item ItemsListView 0");
+            Assert.StartsWith("page ZALMENIXPendingDetail", screen);
+            Assert.Contains("Label: Your application is waiting to be processed.", screen);
+            Assert.Contains("Label: 600,000 Ks", screen);
+
+            Assert.Contains("alert: WaLoan: The loan application has been cancelled.", Run("tap Cancel loan", "answer Yes"));
+            Assert.DoesNotContain(loan, Run("answer OK"));
+        }
+
+        [Fact]
+        public void RequestedDocumentIsSentFromTheLoanDetail()
+        {
+            var loan = Loan();
+            Post("admin/RequestDocument", new { ZALMENIXLoanID = loan, title = "Payslip", message = "Send your payslip" });
+
+            var screen = Run("menu Pending list", "item ItemsListView 0", "tap btnView");
+            Assert.StartsWith("page AdditionalInfoPage", screen);
+            Assert.Contains("Label: Send your payslip", screen);
+
+            screen = Run("pick pickerAdditional Title and description", "type txtTitleText Payslip May", "type txtTitleDescription Salary 900000", "tap Add to list");
+            Assert.Contains("Label: Payslip May", screen);
+            Assert.Contains("alert: Velle lin: The additional information has been sent.", Run("tap Submit", "answer Yes"));
+        }
+
+        [Fact]
+        public void RepaymentScheduleShowsTotalsAndInstalments()
+        {
+            ApprovedLoan();
+
+            var screen = Run("menu Repayment", "item ItemsListView 0");
+            Assert.StartsWith("page CashRepaymentList", screen);
+            Assert.Contains("Label txtTotalAmount: 780,000", screen);
+            Assert.Contains("Label txtPaidAmount: -", screen);
+            Assert.Contains("item 11:", screen);
+            Assert.Contains("Button btnDoRepayment: ( 1 ) Repayment", screen);
+
+            screen = Run("item ItemsListView 0");
+            Assert.Contains("page RepaymentDetailPopupPage", screen);
+            Assert.Contains("Label: Repayment amount : 65,000", screen);
+        }
+
+        [Fact]
+        public void ReportedPaymentCountsTowardsTheLoan()
+        {
+            ApprovedLoan();
+
+            Run("menu Repayment", "item ItemsListView 0", "tap btnDoRepayment", "tap banktransfer_purple.png", "pick pickerPaymentService KBZ Bank");
+            var screen = Run("type txtPaidTransactionID TX778899", "camera " + Photo(), "tap Take photo", "tap Send", "answer Yes");
+            Assert.Contains("alert: WaLoan: Sent successfully.", screen);
+
+            screen = Run("answer OK");
+            Assert.Contains("Label txtPaidAmount: 65,000", screen);
+            Assert.Contains("Label txtOweAmount: 715,000", screen);
+            Assert.Contains("Button btnDoRepayment: ( 2 ) Repayment", screen);
         }
     }
 }
