@@ -4,6 +4,7 @@ using Xunit;
 
 namespace SellaLor.Tests
 {
+    // Jobs G1–G8, G10 and R1–R5: loan groups, the pending list and repayments, as the device does them.
     [Collection("Device")]
     public class GroupAndRepaymentTests : IDisposable, IClassFixture<ServerFixture>
     {
@@ -33,7 +34,7 @@ namespace SellaLor.Tests
         static Customer Register(string name)
         {
             var phone = "7" + Random.Shared.Next(10000000, 99999999);
-            var data = Post("publicapi/ZALMENIXOneTimePassword/CheckPhoneRegisterWithoutOTP", new { phone = "959" + phone, nrc = "12/ABC(N)" + phone.Substring(3) })["data"];
+            var data = Post("publicapi/ZALMENIXOneTimePassword/CheckPhoneRegisterWithoutOTP", new { phone = "959" + phone, nrc = "12/ABC(N)" + phone })["data"];
             Post("publicapi/ZALMENIXOneTimePassword/SaveCustomerWithoutOTP", new { CustomerId = (long)data["CustomerID"], Name = name, Password = "123456" });
             return new Customer(phone, (string)data["AccessToken"]);
         }
