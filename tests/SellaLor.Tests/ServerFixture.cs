@@ -10,19 +10,33 @@ namespace SellaLor.Tests
     {
         readonly Process server;
 
+        // What the server printed (one-time passwords among it, as the SMS would carry them).
+        public readonly List<string> Output = new List<string>();
+
+        // The folder of SellaLor.sln.
+        public static string Root
+        {
+            get
+            {
+                var root = new DirectoryInfo(AppContext.BaseDirectory);
+                while (!File.Exists(Path.Combine(root.FullName, "SellaLor.sln")))
+                {
+                    root = root.Parent;
+                }
+                return root.FullName;
+            }
+        }
+
         public ServerFixture()
         {
-            var root = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!File.Exists(Path.Combine(root.FullName, "SellaLor.sln")))
-            {
-                root = root.Parent;
-            }
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            string dll = Directory.GetFiles(Path.Combine(root.FullName, "stubs", "Server", "bin"), "Server.dll", SearchOption.AllDirectories).First();
+            string dll = Directory.GetFiles(Path.Combine(Root, "stubs", "Server", "bin"), "Server.dll", SearchOption.AllDirectories).First();
             server = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" --urls http://127.0.0.1:{port}") { RedirectStandardOutput = true });
+            server.OutputDataReceived += (s, e) => { lock (Output) Output.Add(e.Data); };
+            server.BeginOutputReadLine();
             Rest_API_CONSTANT.API_URL = $"http://127.0.0.1:{port}/";
             using var client = new HttpClient();
             for (int i = 0; i < 100; i++)
@@ -36,6 +50,15 @@ namespace SellaLor.Tests
                 {
                     Thread.Sleep(100);
                 }
+            }
+        }
+
+        // The code last sent by SMS to the phone.
+        public string LastCode(string phone)
+        {
+            lock (Output)
+            {
+                return Output.Last(l => l != null && l.StartsWith($"SMS to {phone}: your WaLoan code is ")).Split(' ').Last();
             }
         }
 
