@@ -2,6 +2,7 @@ using System.Text;
 using Newtonsoft.Json.Linq;
 using Plugin.LatestVersion;
 using SellaLor.Converters;
+using SellaLor.Localization;
 using SellaLor.Util;
 using Xunit;
 
@@ -66,10 +67,10 @@ namespace SellaLor.Tests
         [Fact]
         public void RegisterSavesTheCustomer()
         {
-            Register();
+            var phone = Register();
 
             Assert.StartsWith("page AskLogin", Program.Screen());
-            Assert.Contains("registered customer", string.Join("\n", server.Output.ToArray()));
+            Assert.StartsWith("page PasswordRequest", Run("tap btnLogin", "type PhoneNo2 " + phone, "tap BtnContinue"));
         }
 
         [Fact]
@@ -151,7 +152,7 @@ namespace SellaLor.Tests
             Assert.StartsWith("page NotificationPage", screen);
             Assert.Contains("invites you to join the group", screen);
 
-            Assert.StartsWith("page JoinGroup", Run("tap Group invitation"));
+            Assert.StartsWith("page JoinGroup", Run("item ItemsListView 0"));
         }
 
         static JObject Post(string path, JObject body, string header)
@@ -168,10 +169,10 @@ namespace SellaLor.Tests
             const string name = "အောင်မြင့်";
             LogIn(Register(name));
 
+            Assert.Contains("Entry txtUserName: " + name, Run("tap SettingPage", "tap btnProfile"));
             Run("menu Font setting", "check SwitchFont off");
+
             Assert.Contains("Entry txtUserName: " + Converter.Uni2ZG(name), Run("menu User profile"));
-            Run("menu Font setting", "check SwitchFont on");
-            Assert.Contains("Entry txtUserName: " + name, Run("menu User profile"));
         }
 
         [Fact]
@@ -220,7 +221,7 @@ namespace SellaLor.Tests
             var screen = LogIn(Register());
 
             Assert.StartsWith("page LoanType", screen);
-            Assert.Contains("alert: WaLoan: ", screen);
+            Assert.Contains($"alert: WaLoan: {TextResources.NewVersionAvaliable_Msg} [Yes] [No]", screen);
             Run("answer Yes");
             Assert.Equal(openings + 1, LatestVersionImplementation.StoreOpenings);
         }
