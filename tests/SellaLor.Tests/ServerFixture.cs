@@ -53,13 +53,22 @@ namespace SellaLor.Tests
             }
         }
 
-        // The code last sent by SMS to the phone.
+        // The code last sent by SMS to the phone (waiting a little for the line to come through).
         public string LastCode(string phone)
         {
-            lock (Output)
+            string prefix = $"SMS to {phone}: your WaLoan code is ";
+            string Last()
             {
-                return Output.Last(l => l != null && l.StartsWith($"SMS to {phone}: your WaLoan code is ")).Split(' ').Last();
+                lock (Output)
+                {
+                    return Output.LastOrDefault(l => l != null && l.StartsWith(prefix));
+                }
             }
+            for (int i = 0; i < 50 && Last() == null; i++)
+            {
+                Thread.Sleep(100);
+            }
+            return Last().Substring(prefix.Length);
         }
 
         public void Dispose()
