@@ -60,7 +60,7 @@ namespace SellaLor.Tests
         // An image for the camera: the app's logo.
         static string Photo()
         {
-            return Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../002_SellaLorAndroid/Resources/drawable/logo.png"));
+            return Path.Combine(ServerFixture.Root, "002_SellaLorAndroid", "Resources", "drawable", "logo.png");
         }
 
         static string Run(params string[] commands)
