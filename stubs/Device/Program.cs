@@ -88,6 +88,9 @@ public static class Program
                 else ((dynamic)Find(name)).Type(value);
                 break;
             case "pick":
+                // the picker's name or, for one without, its shown value (which may hold spaces)
+                var key = Shown().SelectMany(Visible).SelectMany(e => new[] { e.StyleId, Value(e) }).Where(k => k != null && rest.StartsWith(k + " ")).OrderBy(k => k.Length).FirstOrDefault();
+                if (key != null) (name, value) = (key, rest.Substring(key.Length + 1));
                 var picker = (Picker)Find(name);
                 picker.SelectedIndex = int.TryParse(value, out var index) ? index : picker.DisplayedItems.ToList().IndexOf(value);
                 break;

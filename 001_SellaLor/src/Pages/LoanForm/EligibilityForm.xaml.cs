@@ -43,6 +43,7 @@ namespace SellaLor.Pages.LoanForm
         string ZALMENIXTownshipLimitMsg;
         string ZALMENIXTownshipComfirmMsg;
         bool ZalmenixTownshipFlag;
+        readonly TaskCompletionSource<bool> licenseAreaLoaded = new TaskCompletionSource<bool>();
         string townshipname;
         public static List<long> stidlist = new List<long>();
         public static List<long> twidlist = new List<long>();
@@ -162,6 +163,7 @@ namespace SellaLor.Pages.LoanForm
              {
                  Console.WriteLine(ex.Message);
              }
+             licenseAreaLoaded.TrySetResult(true);
           });
     
         }
@@ -186,6 +188,7 @@ namespace SellaLor.Pages.LoanForm
                     stkNetworkStatus.IsVisible = true;
                 }
 
+                await licenseAreaLoaded.Task;
                 if(!ZalmenixTownshipFlag)
                 {
                    
