@@ -145,6 +145,8 @@ public static class Program
         visible.AddRange(visible.OfType<TabbedPage>().SelectMany(t => t.Children).Except(visible).ToList());
         return visible.FirstOrDefault(e => e.StyleId == key) ?? visible.FirstOrDefault(e => Value(e) == key)
             ?? visible.FirstOrDefault(e => e is Page && e.GetType().Name == key)
+            // a page built in code: its field of that name, as x:Name gives one
+            ?? visible.OfType<Page>().Select(p => p.GetType().GetField(key, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(p)).OfType<Element>().FirstOrDefault(visible.Contains)
             ?? throw new ArgumentException("nothing named or showing " + key);
     }
 

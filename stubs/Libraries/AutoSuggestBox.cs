@@ -90,8 +90,8 @@ namespace dotMorten.Xamarin.Forms
             Change(text, AutoSuggestionBoxTextChangeReason.UserInput);
         }
 
-        /// <summary>The user picks a suggestion: its TextMemberPath fills the box and the query is submitted with it.</summary>
-        public void ChooseSuggestion(int index)
+        /// <summary>The user picks a suggestion (the device's `item`): its TextMemberPath fills the box and the query is submitted with it.</summary>
+        public void SendItemTapped(int index)
         {
             var item = ItemsSource[index];
             Change(Member(item, TextMemberPath), AutoSuggestionBoxTextChangeReason.SuggestionChosen);
