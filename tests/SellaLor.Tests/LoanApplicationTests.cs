@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace SellaLor.Tests
@@ -7,10 +8,12 @@ namespace SellaLor.Tests
     public class LoanApplicationTests : IDisposable, IClassFixture<ServerFixture>
     {
         static int customers;
+        readonly ServerFixture server;
         readonly string photo = Path.Combine(Directory.CreateTempSubdirectory().FullName, "photo.png");
 
         public LoanApplicationTests(ServerFixture server)
         {
+            this.server = server;
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory().FullName);
             App._DB = null;
             File.WriteAllBytes(photo, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC"));
@@ -36,13 +39,15 @@ namespace SellaLor.Tests
             return Program.Screen();
         }
 
-        // A new customer registers and logs in, chooses the plan of the tile and period, and answers the eligibility questions with Yes.
+        // A new customer registers and logs in, chooses the plan of the tile (and the period if it has several), and answers the eligibility questions with Yes.
         string Apply(string tile, string period, int questions)
         {
             string phone = "9" + (700000000 + Interlocked.Increment(ref customers));
             Run("tap btnRegister", "photo imgUserPhoto", "type txtUserName Aung Aung", "pick pickerNrcState 12", "pick pickerNrcTownship 0", "pick pickerNrcStatus 0",
                 "type txtNrcNo 1" + phone.Substring(5), "type txtUserPhone " + phone, "type txtPasscode 123456", "type txtRePasscode 123456", "tap BtnContinue", "answer OK",
-                "tap btnLogin", "type PhoneNo2 " + phone, "tap BtnContinue", "type Passcode 123456", "tap btnContinue", "tap " + tile, "tap " + period, "tap Apply1", "answer Yes");
+                "tap btnLogin", "type PhoneNo2 " + phone, "tap BtnContinue", "type Passcode 123456", "tap btnContinue", "tap " + tile);
+            Run(period == null ? new string[0] : new[] { "tap " + period });
+            Run("tap Apply1", "answer Yes");
             for (int i = 0; i < questions; i++)
             {
                 Run("pick No of [Yes, No] Yes");
@@ -89,16 +94,109 @@ namespace SellaLor.Tests
             Assert.StartsWith("page LoanApplyForm", StaffApplicant());
         }
 
+        string Employee()
+        {
+            StaffApplicant();
+            return Run("type txtCompanyName Yang", "item txtCompanyName 0", "type txtEnrollNo 1234", "date txtDateOfJoin 2020-01-01", "type txtSalary 500000",
+                "type txtCurrentDesignation Clerk", "pick pickerState Yangon", "pick pickerTownship Bahan", "type txtCompanyAddress Hlaing Tharyar",
+                "photo CameraBtn.png", "photo CameraBtn.png", "tap btnNext1");
+        }
+
+        string Guarantor()
+        {
+            Employee();
+            return Run("type txtGuarantor1Name Mya Mya", "type txtGuarantor1FatherName U Hla", "pick pickerMaritalStatus Single", "tap imgLadyTap",
+                "type txtEmail mya@example.com", "date dpkDateOfBirth 1985-05-05", "pick pickerNrcState 12", "pick pickerNrcTownship 0", "pick pickerNrcStatus 0",
+                "type txtNrcNo 654321", "pick pickerHighestEducation Graduate", "pick pickerHouseOwnership 0", "pick pickerHomeType 0", "pick pickerState Yangon",
+                "pick pickerTownship Bahan", "type txtAddress No 2 Road", "type txtGuarantor1Relationship Sister", "type txtGuarantor1Phone 9450000001",
+                "type txtGuarantor1CompanyName Teacher", "type txtGuarantor1CompanyType Staff", "type txtGuarantor1Salary 400000", "type txtGuarantor1CompanyPhone 9450000002",
+                "pick pickerGuarantorCompanyState Yangon", "pick pickerGuarantorCompanyTownship Bahan", "type txtGuarantorCompanyAddress School Road",
+                "photo imgHouseholdPhoto", "photo imgNRCFrontPhoto", "photo imgNRCBackPhoto", "photo imgEmpCardFrontPhoto", "photo imgEmpCardBackPhoto",
+                "photo imgPayslipPhoto", "photo imgNRCSelfiePhoto", "tap btnNext");
+        }
+
+        string FamilyMember()
+        {
+            Guarantor();
+            return Run("type txtFamilyMemberName Hla Hla", "tap imgLadyTap", "date dpkDateOfBirth 1992-02-02", "pick pickerNrcState 12", "pick pickerNrcTownship 0",
+                "pick pickerNrcStatus 0", "type txtNrcNo 222333", "pick pickerEconomicRelation 0", "type txtFamilyMemberOccupation Student",
+                "type txtFamilyMemberRelationship Sister", "type txtFamilyMemberPhone 9450000003", "tap btnAdd");
+        }
+
+        // The customer confirms the amount and asks for the one-time password, which the server sends.
+        string Confirm(string amount, params string[] bank)
+        {
+            Run(bank);
+            return Run(new[] { "type txtApplyAmount " + amount, "type txtLoanReason Repair the house", "check telShareCheckbox on", "check telCheckbox on", "tap btnSubmit" });
+        }
+
+        string EnterOtp()
+        {
+            string otp = Regex.Matches(server.Output, @"your WaLoan code is (\d{6})").Last().Groups[1].Value;
+            return Run(otp.Select((digit, i) => $"type OTP{i + 1} {digit}").Append("tap FinalApply").ToArray());
+        }
+
         [Fact]
         public void L4_ListedCompanyLeadsToTheGuarantor()
         {
-            StaffApplicant();
+            Assert.StartsWith("page LoanApplyGuarantor", Employee());
+        }
 
-            var screen = Run("type txtCompanyName Yang", "item txtCompanyName 0", "type txtEnrollNo 1234", "date txtDateOfJoin 2020-01-01", "type txtSalary 500000",
-                "type txtCurrentDesignation Clerk", "pick pickerState Yangon", "pick pickerTownship Bahan", "type txtCompanyAddress Hlaing Tharyar",
-                "photo CameraBtn.png", "photo CameraBtn.png", "tap btnNext1");
+        [Fact]
+        public void L6_SalaryAdvanceComputesTheDailyRateAndLeadsToTheConfirmation()
+        {
+            Apply("Kyo Htoke", null, 3);
+            Applicant();
+            Run("photo imgFrontNrcPhoto", "photo imgBackNrcPhoto", "photo imgSelcaNrcPhoto", "tap btnPreview", "type txtCompanyCode YGC", "tap imgCompanyCode");
 
-            Assert.StartsWith("page LoanApplyGuarantor", screen);
+            var screen = Run("date txtDateOfJoin 2020-01-01", "type txtSalary 300000", "type txtCurrentDesignation Clerk", "pick pickerDepartment Sewing");
+            Assert.Contains("Label txtCName: Yangon Garment Co., Ltd.", screen);
+            Assert.Contains("Label txtDailyRate: 10000", screen);
+
+            screen = Run("photo CameraBtn.png", "photo CameraBtn.png", "tap btnNext1");
+            Assert.StartsWith("page LoanApplyConfirm", screen);
+        }
+
+        [Fact]
+        public void L8_GuarantorLeadsToTheFamilyMembers()
+        {
+            Assert.StartsWith("page FamilyMemberInfoPage", Guarantor());
+        }
+
+        [Fact]
+        public void L9_FamilyMemberIsListedAndLeadsToTheConfirmation()
+        {
+            Assert.Contains("Label: 13/တကနNRC citizen222333", FamilyMember());
+
+            Assert.StartsWith("page LoanApplyConfirm", Run("tap btnNext"));
+        }
+
+        [Fact]
+        public void L10_ConfirmationSendsTheOneTimePassword()
+        {
+            FamilyMember();
+            Run("tap btnNext");
+
+            var screen = Confirm("500000");
+
+            Assert.Contains("alert: WaLoan: We have sent a one-time password", screen);
+            Assert.StartsWith("page ZALMENIXOneTimePage", Run("answer OK"));
+            Assert.Matches(@"your WaLoan code is \d{6}", server.Output);
+        }
+
+        [Fact]
+        public void L11_OneTimePasswordSubmitsTheLoanWhichIsThenPending()
+        {
+            FamilyMember();
+            Run("tap btnNext");
+            Confirm("500000");
+            Run("answer OK");
+
+            Assert.Contains("alert: WaLoan: Staff LoanYou have applied", EnterOtp());
+
+            var screen = Run("answer OK", "menu Pending list");
+            Assert.StartsWith("page ZALMENIXPendingList1", screen);
+            Assert.Contains("Label: Staff Loan", screen);
         }
     }
 }

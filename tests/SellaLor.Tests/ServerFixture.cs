@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using SellaLor.Util;
 
 namespace SellaLor.Tests
@@ -9,6 +10,13 @@ namespace SellaLor.Tests
     public sealed class ServerFixture : IDisposable
     {
         readonly Process server;
+        readonly StringBuilder output = new StringBuilder();
+
+        // What the server printed so far (one-time passwords as the SMS would carry them).
+        public string Output
+        {
+            get { lock (output) return output.ToString(); }
+        }
 
         public ServerFixture()
         {
@@ -23,6 +31,8 @@ namespace SellaLor.Tests
             listener.Stop();
             string dll = Directory.GetFiles(Path.Combine(root.FullName, "stubs", "Server", "bin"), "Server.dll", SearchOption.AllDirectories).First();
             server = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" --urls http://127.0.0.1:{port}") { RedirectStandardOutput = true });
+            server.OutputDataReceived += (sender, e) => { lock (output) output.AppendLine(e.Data); };
+            server.BeginOutputReadLine();
             Rest_API_CONSTANT.API_URL = $"http://127.0.0.1:{port}/";
             using var client = new HttpClient();
             for (int i = 0; i < 100; i++)
