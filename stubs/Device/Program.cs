@@ -143,7 +143,10 @@ public static class Program
     {
         var visible = Shown().SelectMany(Visible).ToList();
         visible.AddRange(visible.OfType<TabbedPage>().SelectMany(t => t.Children).Except(visible).ToList());
-        return visible.FirstOrDefault(e => e.StyleId == key) ?? visible.FirstOrDefault(e => Value(e) == key)
+        // KEY#N: the N-th of that name or text (tabs of one title, repeated links)
+        int hash = key.LastIndexOf('#'), skip = hash > 0 && int.TryParse(key.Substring(hash + 1), out int nth) ? nth - 1 : 0;
+        key = skip > 0 || key.EndsWith("#1") ? key.Substring(0, hash) : key;
+        return visible.Where(e => e.StyleId == key).Skip(skip).FirstOrDefault() ?? visible.Where(e => Value(e) == key).Skip(skip).FirstOrDefault()
             ?? visible.FirstOrDefault(e => e is Page && e.GetType().Name == key)
             // a page built in code: its field of that name, as x:Name gives one
             ?? visible.OfType<Page>().Select(p => p.GetType().GetField(key, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(p)).OfType<Element>().FirstOrDefault(visible.Contains)

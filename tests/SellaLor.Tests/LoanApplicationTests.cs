@@ -39,14 +39,14 @@ namespace SellaLor.Tests
             return Program.Screen();
         }
 
-        // A new customer registers and logs in, chooses the plan of the tile (and the period if it has several), and answers the eligibility questions with Yes.
-        string Apply(string tile, string period, int questions)
+        // A new customer registers and logs in, goes to the plan, applies and answers the eligibility questions with Yes.
+        string Apply(int questions, params string[] toPlan)
         {
             string phone = "9" + (700000000 + Interlocked.Increment(ref customers));
             Run("tap btnRegister", "photo imgUserPhoto", "type txtUserName Aung Aung", "pick pickerNrcState 12", "pick pickerNrcTownship 0", "pick pickerNrcStatus 0",
                 "type txtNrcNo 1" + phone.Substring(5), "type txtUserPhone " + phone, "type txtPasscode 123456", "type txtRePasscode 123456", "tap BtnContinue", "answer OK",
-                "tap btnLogin", "type PhoneNo2 " + phone, "tap BtnContinue", "type Passcode 123456", "tap btnContinue", "tap " + tile);
-            Run(period == null ? new string[0] : new[] { "tap " + period });
+                "tap btnLogin", "type PhoneNo2 " + phone, "tap BtnContinue", "type Passcode 123456", "tap btnContinue");
+            Run(toPlan);
             Run("tap Apply1", "answer Yes");
             for (int i = 0; i < questions; i++)
             {
@@ -61,9 +61,8 @@ namespace SellaLor.Tests
                 "pick pickerHighestEducation Graduate", "pick pickerState Yangon", "pick pickerTownship Bahan", "type txtAddress No 1 Road", "photo imgHouseHoldPhoto", "tap lblNext");
         }
 
-        string StaffApplicant()
+        string Details()
         {
-            Apply("Staff Loan", "6 months", 3);
             Applicant();
             return Run("photo imgFrontNrcPhoto", "photo imgBackNrcPhoto", "photo imgSelcaNrcPhoto", "pick pickerHouseOwned 0", "pick pickerHouseType 0", "tap btnPreview");
         }
@@ -71,7 +70,7 @@ namespace SellaLor.Tests
         [Fact]
         public void L1_EligibilityAnsweredYesAsksToConfirmThePhone()
         {
-            var screen = Apply("Staff Loan", "6 months", 3);
+            var screen = Apply(3, "tap Staff Loan", "tap 6 months");
 
             Assert.StartsWith("page EligibilityForm", screen);
             Assert.Contains("alert: WaLoan: We have sent a one-time password to your phone.XXXXXXX", screen);
@@ -80,7 +79,7 @@ namespace SellaLor.Tests
         [Fact]
         public void L2_PersonalDetailsLeadToTheNrcPage()
         {
-            Apply("Staff Loan", "6 months", 3);
+            Apply(3, "tap Staff Loan", "tap 6 months");
 
             var screen = Applicant();
 
@@ -91,12 +90,15 @@ namespace SellaLor.Tests
         [Fact]
         public void L3_NrcPhotosAndHomeLeadToTheStaffLoanPage()
         {
-            Assert.StartsWith("page LoanApplyForm", StaffApplicant());
+            Apply(3, "tap Staff Loan", "tap 6 months");
+
+            Assert.StartsWith("page LoanApplyForm", Details());
         }
 
         string Employee()
         {
-            StaffApplicant();
+            Apply(3, "tap Staff Loan", "tap 6 months");
+            Details();
             return Run("type txtCompanyName Yang", "item txtCompanyName 0", "type txtEnrollNo 1234", "date txtDateOfJoin 2020-01-01", "type txtSalary 500000",
                 "type txtCurrentDesignation Clerk", "pick pickerState Yangon", "pick pickerTownship Bahan", "type txtCompanyAddress Hlaing Tharyar",
                 "photo CameraBtn.png", "photo CameraBtn.png", "tap btnNext1");
@@ -143,11 +145,35 @@ namespace SellaLor.Tests
         }
 
         [Fact]
+        public void L5_SmeBusinessWithPhotosLeadsToTheGuarantor()
+        {
+            Apply(3, "tap Choose an institution", "tap See All (2)", "tap Ayeyar Finance", "tap LOAN PLAN#2", "tap SME Growth", "tap 12 months");
+            Details();
+
+            var screen = Run("type txtBusinessName Aung Shop", "type txtBusinessType Retail", "date DPickerStartDate 2015-01-01", "type txtRegNo R-123",
+                "type txtEmpCount 5", "type txtBranch 1", "pick pickerState Yangon", "pick pickerTownship Bahan", "type txtAddress Market Street",
+                "photo imgFlvListPhoto", "photo imgFlvHouseOwnerPhoto", "photo CameraBtn.png#3", "tap btnNext");
+
+            Assert.StartsWith("page LoanApplyGuarantor", screen);
+        }
+
+        [Fact]
+        public void L7_PinkSlipPhotosLeadToTheGuarantor()
+        {
+            Apply(2, "tap Good Citizen Loan", "tap 6 months");
+            Details();
+
+            var screen = Run("photo CameraBtn.png", "photo CameraBtn.png", "tap btnNext");
+
+            Assert.StartsWith("page LoanApplyGuarantor", screen);
+        }
+
+        [Fact]
         public void L6_SalaryAdvanceComputesTheDailyRateAndLeadsToTheConfirmation()
         {
-            Apply("Kyo Htoke", null, 3);
-            Applicant();
-            Run("photo imgFrontNrcPhoto", "photo imgBackNrcPhoto", "photo imgSelcaNrcPhoto", "tap btnPreview", "type txtCompanyCode YGC", "tap imgCompanyCode");
+            Apply(3, "tap Kyo Htoke");
+            Details();
+            Run("type txtCompanyCode YGC", "tap imgCompanyCode");
 
             var screen = Run("date txtDateOfJoin 2020-01-01", "type txtSalary 300000", "type txtCurrentDesignation Clerk", "pick pickerDepartment Sewing");
             Assert.Contains("Label txtCName: Yangon Garment Co., Ltd.", screen);
