@@ -39,7 +39,7 @@ namespace SellaLor.Tests
             return Program.Screen();
         }
 
-        // A new customer registers and logs in, goes to the plan, applies and answers the eligibility questions with Yes.
+        // A new customer registers and logs in, goes to the plan, applies, accepts the institution's townships and answers the eligibility questions with Yes.
         string Apply(int questions, params string[] toPlan)
         {
             string phone = "9" + (700000000 + Interlocked.Increment(ref customers));
@@ -47,7 +47,10 @@ namespace SellaLor.Tests
                 "type txtNrcNo 1" + phone.Substring(5), "type txtUserPhone " + phone, "type txtPasscode 123456", "type txtRePasscode 123456", "tap BtnContinue", "answer OK",
                 "tap btnLogin", "type PhoneNo2 " + phone, "tap BtnContinue", "type Passcode 123456", "tap btnContinue");
             Run(toPlan);
-            Run("tap Apply1", "answer Yes");
+            if (Run("tap Apply1").Contains("alert: "))
+            {
+                Run("answer Yes");
+            }
             for (int i = 0; i < questions; i++)
             {
                 Run("pick No of [Yes, No] Yes");
