@@ -64,10 +64,13 @@ namespace SellaLor.Tests
                 "pick pickerHighestEducation Graduate", "pick pickerState Yangon", "pick pickerTownship Bahan", "type txtAddress No 1 Road", "photo imgHouseHoldPhoto", "tap lblNext");
         }
 
-        string Details()
+        // Both pages of applicant details; a salary advance asks nothing about the house.
+        string Details(bool house = true)
         {
             Applicant();
-            return Run("photo imgFrontNrcPhoto", "photo imgBackNrcPhoto", "photo imgSelcaNrcPhoto", "pick pickerHouseOwned 0", "pick pickerHouseType 0", "tap btnPreview");
+            Run("photo imgFrontNrcPhoto", "photo imgBackNrcPhoto", "photo imgSelcaNrcPhoto");
+            Run(house ? new[] { "pick pickerHouseOwned 0", "pick pickerHouseType 0" } : new string[0]);
+            return Run("tap btnPreview");
         }
 
         [Fact]
@@ -175,7 +178,7 @@ namespace SellaLor.Tests
         public void L6_SalaryAdvanceComputesTheDailyRateAndLeadsToTheConfirmation()
         {
             Apply(3, "tap Kyo Htoke");
-            Details();
+            Details(false);
             Run("type txtCompanyCode YGC", "tap imgCompanyCode");
 
             var screen = Run("date txtDateOfJoin 2020-01-01", "type txtSalary 300000", "type txtCurrentDesignation Clerk", "pick pickerDepartment Sewing");
