@@ -110,22 +110,37 @@ namespace SellaLor.Tests
                 "photo CameraBtn.png", "photo CameraBtn.png", "tap btnNext1");
         }
 
-        string Guarantor()
+        // The guarantor page's common fields and photos, the extra ones of its kind, then Continue.
+        string Guarantor(params string[] extra)
         {
-            Employee();
-            return Run("type txtGuarantor1Name Mya Mya", "type txtGuarantor1FatherName U Hla", "pick pickerMaritalStatus Single", "tap imgLadyTap",
+            Run("type txtGuarantor1Name Mya Mya", "type txtGuarantor1FatherName U Hla", "pick pickerMaritalStatus Single", "tap imgLadyTap",
                 "type txtEmail mya@example.com", "date dpkDateOfBirth 1985-05-05", "pick pickerNrcState 12", "pick pickerNrcTownship 0", "pick pickerNrcStatus 0",
                 "type txtNrcNo 654321", "pick pickerHighestEducation Graduate", "pick pickerHouseOwnership 0", "pick pickerHomeType 0", "pick pickerState Yangon",
                 "pick pickerTownship Bahan", "type txtAddress No 2 Road", "type txtGuarantor1Relationship Sister", "type txtGuarantor1Phone 9450000001",
-                "type txtGuarantor1CompanyName Teacher", "type txtGuarantor1CompanyType Staff", "type txtGuarantor1Salary 400000", "type txtGuarantor1CompanyPhone 9450000002",
+                "type txtGuarantor1CompanyName Teacher", "type txtGuarantor1CompanyType Staff", "type txtGuarantor1CompanyPhone 9450000002",
                 "pick pickerGuarantorCompanyState Yangon", "pick pickerGuarantorCompanyTownship Bahan", "type txtGuarantorCompanyAddress School Road",
-                "photo imgHouseholdPhoto", "photo imgNRCFrontPhoto", "photo imgNRCBackPhoto", "photo imgEmpCardFrontPhoto", "photo imgEmpCardBackPhoto",
-                "photo imgPayslipPhoto", "photo imgNRCSelfiePhoto", "tap btnNext");
+                "photo imgHouseholdPhoto", "photo imgNRCFrontPhoto", "photo imgNRCBackPhoto");
+            return Run(extra.Append("tap btnNext").ToArray());
+        }
+
+        string StaffGuarantor()
+        {
+            Employee();
+            return Guarantor("type txtGuarantor1Salary 400000", "photo imgEmpCardFrontPhoto", "photo imgEmpCardBackPhoto", "photo imgPayslipPhoto", "photo imgNRCSelfiePhoto");
+        }
+
+        string Business()
+        {
+            Apply(3, "tap Choose an institution", "tap See All (2)", "tap Ayeyar Finance", "tap LOAN PLAN#2", "tap SME Growth", "tap 12 months");
+            Details();
+            return Run("type txtBusinessName Aung Shop", "type txtBusinessType Retail", "date DPickerStartDate 2015-01-01", "type txtRegNo R-123",
+                "type txtEmpCount 5", "type txtBranch 1", "pick pickerState Yangon", "pick pickerTownship Bahan", "type txtAddress Market Street",
+                "photo imgFlvListPhoto", "photo imgFlvHouseOwnerPhoto", "photo CameraBtn.png#3", "tap btnNext");
         }
 
         string FamilyMember()
         {
-            Guarantor();
+            StaffGuarantor();
             return Run("type txtFamilyMemberName Hla Hla", "tap imgLadyTap", "date dpkDateOfBirth 1992-02-02", "pick pickerNrcState 12", "pick pickerNrcTownship 0",
                 "pick pickerNrcStatus 0", "type txtNrcNo 222333", "pick pickerEconomicRelation 0", "type txtFamilyMemberOccupation Student",
                 "type txtFamilyMemberRelationship Sister", "type txtFamilyMemberPhone 9450000003", "tap btnAdd");
@@ -153,14 +168,7 @@ namespace SellaLor.Tests
         [Fact]
         public void L5_SmeBusinessWithPhotosLeadsToTheGuarantor()
         {
-            Apply(3, "tap Choose an institution", "tap See All (2)", "tap Ayeyar Finance", "tap LOAN PLAN#2", "tap SME Growth", "tap 12 months");
-            Details();
-
-            var screen = Run("type txtBusinessName Aung Shop", "type txtBusinessType Retail", "date DPickerStartDate 2015-01-01", "type txtRegNo R-123",
-                "type txtEmpCount 5", "type txtBranch 1", "pick pickerState Yangon", "pick pickerTownship Bahan", "type txtAddress Market Street",
-                "photo imgFlvListPhoto", "photo imgFlvHouseOwnerPhoto", "photo CameraBtn.png#3", "tap btnNext");
-
-            Assert.StartsWith("page LoanApplyGuarantor", screen);
+            Assert.StartsWith("page LoanApplyGuarantor \"", Business());
         }
 
         [Fact]
@@ -192,6 +200,15 @@ namespace SellaLor.Tests
         [Fact]
         public void L8_GuarantorLeadsToTheFamilyMembers()
         {
+            Assert.StartsWith("page FamilyMemberInfoPage", StaffGuarantor());
+        }
+
+        [Fact]
+        public void L8_SmeBusinessGuarantorAndSecondGuarantorLeadToTheFamilyMembers()
+        {
+            Business();
+
+            Assert.StartsWith("page LoanApplyGuarantorPage2", Guarantor("photo imgEmpCardFrontPhoto", "photo imgEmpCardBackPhoto"));
             Assert.StartsWith("page FamilyMemberInfoPage", Guarantor());
         }
 
