@@ -1,0 +1,251 @@
+using Xunit;
+
+namespace SellaLor.Tests
+{
+    // Jobs L1–L11: a logged-in customer applies for a loan through the pages the server lists for the plan, as the device does it.
+    [Collection("Device")]
+    public class LoanApplicationTests : IDisposable, IClassFixture<ServerFixture>
+    {
+        static int customers;
+        readonly ServerFixture server;
+        string phone;
+        readonly string photo = Path.Combine(Directory.CreateTempSubdirectory().FullName, "photo.png");
+
+        public LoanApplicationTests(ServerFixture server)
+        {
+            this.server = server;
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory().FullName);
+            App._DB = null;
+            File.WriteAllBytes(photo, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC"));
+            Program.Start();
+        }
+
+        public void Dispose()
+        {
+            Program.Stop();
+        }
+
+        // "photo NAME": the camera gets the photo, then NAME is tapped.
+        string Run(params string[] commands)
+        {
+            foreach (var command in commands)
+            {
+                if (command.StartsWith("photo "))
+                {
+                    Program.Run("camera " + photo);
+                }
+                Program.Run(command.StartsWith("photo ") ? "tap " + command.Substring(6) : command);
+            }
+            return Program.Screen();
+        }
+
+        // A new customer registers and logs in, goes to the plan, applies, accepts the institution's townships and answers the eligibility questions with Yes.
+        string Apply(int questions, params string[] toPlan)
+        {
+            phone = "9" + (700000000 + Interlocked.Increment(ref customers));
+            Run("tap btnRegister", "photo imgUserPhoto", "type txtUserName Aung Aung", "pick pickerNrcState 12", "pick pickerNrcTownship 0", "pick pickerNrcStatus 0",
+                "type txtNrcNo 1" + phone.Substring(5), "type txtUserPhone " + phone, "type txtPasscode 123456", "type txtRePasscode 123456", "tap BtnContinue", "answer OK",
+                "tap btnLogin", "type PhoneNo2 " + phone, "tap BtnContinue", "type Passcode 123456", "tap btnContinue");
+            Run(toPlan);
+            if (Run("tap Apply1").Contains("alert: "))
+            {
+                Run("answer Yes");
+            }
+            for (int i = 0; i < questions; i++)
+            {
+                Run("pick No of [Yes, No] Yes");
+            }
+            return Run("tap btnEligibility");
+        }
+
+        string Applicant()
+        {
+            return Run("answer OK", "type txtFatherName U Ba", "pick pickerMaritalStatus Single", "type txtEmail aung@example.com", "date dpkDateOfBirth 1990-01-01",
+                "pick pickerHighestEducation Graduate", "pick pickerState Yangon", "pick pickerTownship Bahan", "type txtAddress No 1 Road", "photo imgHouseHoldPhoto", "tap lblNext");
+        }
+
+        // Both pages of applicant details; a salary advance asks nothing about the house.
+        string Details(bool house = true)
+        {
+            Applicant();
+            Run("photo imgFrontNrcPhoto", "photo imgBackNrcPhoto", "photo imgSelcaNrcPhoto");
+            Run(house ? new[] { "pick pickerHouseOwned 0", "pick pickerHouseType 0" } : new string[0]);
+            return Run("tap btnPreview");
+        }
+
+        [Fact]
+        public void L1_EligibilityAnsweredYesAsksToConfirmThePhone()
+        {
+            var screen = Apply(3, "tap Staff Loan", "tap 6 months");
+
+            Assert.StartsWith("page EligibilityForm", screen);
+            Assert.Contains("alert: WaLoan: We have sent a one-time password to your phone.XXXXXXX", screen);
+        }
+
+        [Fact]
+        public void L2_PersonalDetailsLeadToTheNrcPage()
+        {
+            Apply(3, "tap Staff Loan", "tap 6 months");
+
+            var screen = Applicant();
+
+            Assert.StartsWith("page UserBasicInformation2", screen);
+            Assert.Contains("Label txtNIRC: 13/", screen);
+        }
+
+        [Fact]
+        public void L3_NrcPhotosAndHomeLeadToTheStaffLoanPage()
+        {
+            Apply(3, "tap Staff Loan", "tap 6 months");
+
+            Assert.StartsWith("page LoanApplyForm", Details());
+        }
+
+        string Employee()
+        {
+            Apply(3, "tap Staff Loan", "tap 6 months");
+            Details();
+            return Run("type txtCompanyName Yang", "item txtCompanyName 0", "type txtEnrollNo 1234", "date txtDateOfJoin 2020-01-01", "type txtSalary 500000",
+                "type txtCurrentDesignation Clerk", "pick pickerState Yangon", "pick pickerTownship Bahan", "type txtCompanyAddress Hlaing Tharyar",
+                "photo CameraBtn.png", "photo CameraBtn.png", "tap btnNext1");
+        }
+
+        // The guarantor page's common fields and photos, the extra ones of its kind, then Continue.
+        string Guarantor(params string[] extra)
+        {
+            Run("type txtGuarantor1Name Mya Mya", "type txtGuarantor1FatherName U Hla", "pick pickerMaritalStatus Single", "tap imgLadyTap",
+                "type txtEmail mya@example.com", "date dpkDateOfBirth 1985-05-05", "pick pickerNrcState 12", "pick pickerNrcTownship 0", "pick pickerNrcStatus 0",
+                "type txtNrcNo 654321", "pick pickerHighestEducation Graduate", "pick pickerHouseOwnership 0", "pick pickerHomeType 0", "pick pickerState Yangon",
+                "pick pickerTownship Bahan", "type txtAddress No 2 Road", "type txtGuarantor1Relationship Sister", "type txtGuarantor1Phone 9450000001",
+                "type txtGuarantor1CompanyName Teacher", "type txtGuarantor1CompanyType Staff", "type txtGuarantor1CompanyPhone 9450000002",
+                "pick pickerGuarantorCompanyState Yangon", "pick pickerGuarantorCompanyTownship Bahan", "type txtGuarantorCompanyAddress School Road",
+                "photo imgHouseholdPhoto", "photo imgNRCFrontPhoto", "photo imgNRCBackPhoto");
+            return Run(extra.Append("tap btnNext").ToArray());
+        }
+
+        string StaffGuarantor()
+        {
+            Employee();
+            return Guarantor("type txtGuarantor1Salary 400000", "photo imgEmpCardFrontPhoto", "photo imgEmpCardBackPhoto", "photo imgPayslipPhoto", "photo imgNRCSelfiePhoto");
+        }
+
+        string Business()
+        {
+            Apply(3, "tap Choose an institution", "tap See All (2)", "tap Ayeyar Finance", "tap LOAN PLAN#2", "tap SME Growth", "tap 12 months");
+            Details();
+            return Run("type txtBusinessName Aung Shop", "type txtBusinessType Retail", "date DPickerStartDate 2015-01-01", "type txtRegNo R-123",
+                "type txtEmpCount 5", "type txtBranch 1", "pick pickerState Yangon", "pick pickerTownship Bahan", "type txtAddress Market Street",
+                "photo imgFlvListPhoto", "photo imgFlvHouseOwnerPhoto", "photo CameraBtn.png#3", "tap btnNext");
+        }
+
+        string FamilyMember()
+        {
+            StaffGuarantor();
+            return Run("type txtFamilyMemberName Hla Hla", "tap imgLadyTap", "date dpkDateOfBirth 1992-02-02", "pick pickerNrcState 12", "pick pickerNrcTownship 0",
+                "pick pickerNrcStatus 0", "type txtNrcNo 222333", "pick pickerEconomicRelation 0", "type txtFamilyMemberOccupation Student",
+                "type txtFamilyMemberRelationship Sister", "type txtFamilyMemberPhone 9450000003", "tap btnAdd");
+        }
+
+        // The customer confirms the amount and asks for the one-time password, which the server sends.
+        string Confirm(string amount, params string[] bank)
+        {
+            Run(bank);
+            return Run(new[] { "type txtApplyAmount " + amount, "type txtLoanReason Repair the house", "check telShareCheckbox on", "check telCheckbox on", "tap btnSubmit" });
+        }
+
+        string EnterOtp()
+        {
+            string otp = server.LastCode("95" + phone);
+            return Run(otp.Select((digit, i) => $"type OTP{i + 1} {digit}").Append("tap FinalApply").ToArray());
+        }
+
+        [Fact]
+        public void L4_ListedCompanyLeadsToTheGuarantor()
+        {
+            Assert.StartsWith("page LoanApplyGuarantor", Employee());
+        }
+
+        [Fact]
+        public void L5_SmeBusinessWithPhotosLeadsToTheGuarantor()
+        {
+            Assert.StartsWith("page LoanApplyGuarantor \"", Business());
+        }
+
+        [Fact]
+        public void L7_PinkSlipPhotosLeadToTheGuarantor()
+        {
+            Apply(2, "tap Good Citizen Loan", "tap 6 months");
+            Details();
+
+            var screen = Run("photo CameraBtn.png", "photo CameraBtn.png", "tap btnNext");
+
+            Assert.StartsWith("page LoanApplyGuarantor", screen);
+        }
+
+        [Fact]
+        public void L6_SalaryAdvanceComputesTheDailyRateAndLeadsToTheConfirmation()
+        {
+            Apply(3, "tap Kyo Htoke");
+            Details(false);
+            Run("type txtCompanyCode YGC", "tap imgCompanyCode");
+
+            var screen = Run("date txtDateOfJoin 2020-01-01", "type txtSalary 300000", "type txtCurrentDesignation Clerk", "pick pickerDepartment Sewing");
+            Assert.Contains("Label txtCName: Yangon Garment Co., Ltd.", screen);
+            Assert.Contains("Label txtDailyRate: 10000", screen);
+
+            screen = Run("photo CameraBtn.png", "photo CameraBtn.png", "tap btnNext1");
+            Assert.StartsWith("page LoanApplyConfirm", screen);
+        }
+
+        [Fact]
+        public void L8_GuarantorLeadsToTheFamilyMembers()
+        {
+            Assert.StartsWith("page FamilyMemberInfoPage", StaffGuarantor());
+        }
+
+        [Fact]
+        public void L8_SmeBusinessGuarantorAndSecondGuarantorLeadToTheFamilyMembers()
+        {
+            Business();
+
+            Assert.StartsWith("page LoanApplyGuarantorPage2", Guarantor("photo imgEmpCardFrontPhoto", "photo imgEmpCardBackPhoto"));
+            Assert.StartsWith("page FamilyMemberInfoPage", Guarantor());
+        }
+
+        [Fact]
+        public void L9_FamilyMemberIsListedAndLeadsToTheConfirmation()
+        {
+            Assert.Contains("Label: 13/တကနNRC citizen222333", FamilyMember());
+
+            Assert.StartsWith("page LoanApplyConfirm", Run("tap btnNext"));
+        }
+
+        [Fact]
+        public void L10_ConfirmationSendsTheOneTimePassword()
+        {
+            FamilyMember();
+            Run("tap btnNext");
+
+            var screen = Confirm("500000");
+
+            Assert.Contains("alert: WaLoan: We have sent a one-time password", screen);
+            Assert.StartsWith("page ZALMENIXOneTimePage", Run("answer OK"));
+            Assert.Matches(@"^\d{6}$", server.LastCode("95" + phone));
+        }
+
+        [Fact]
+        public void L11_OneTimePasswordSubmitsTheLoanWhichIsThenPending()
+        {
+            FamilyMember();
+            Run("tap btnNext");
+            Confirm("500000");
+            Run("answer OK");
+
+            Assert.Contains("alert: WaLoan: Staff LoanYou have applied", EnterOtp());
+
+            var screen = Run("answer OK", "menu Pending list");
+            Assert.StartsWith("page ZALMENIXPendingList1", screen);
+            Assert.Contains("Label: Staff Loan", screen);
+        }
+    }
+}
