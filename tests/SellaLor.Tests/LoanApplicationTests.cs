@@ -155,7 +155,7 @@ namespace SellaLor.Tests
 
         string EnterOtp()
         {
-            string otp = server.LastCode("95" + phone);
+            string otp = server.LastCode("959" + phone);
             return Run(otp.Select((digit, i) => $"type OTP{i + 1} {digit}").Append("tap FinalApply").ToArray());
         }
 
@@ -230,7 +230,7 @@ namespace SellaLor.Tests
 
             Assert.Contains("alert: WaLoan: We have sent a one-time password", screen);
             Assert.StartsWith("page ZALMENIXOneTimePage", Run("answer OK"));
-            Assert.Matches(@"^\d{6}$", server.LastCode("95" + phone));
+            Assert.Matches(@"^\d{6}$", server.LastCode("959" + phone));
         }
 
         [Fact]
