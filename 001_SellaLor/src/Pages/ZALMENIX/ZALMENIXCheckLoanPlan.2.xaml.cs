@@ -268,10 +268,6 @@ namespace SellaLor.Pages.ZALMENIX
             disclaimerStack.Children.Add(disclaimerMsg);
             mainStack.Children.Add(disclaimerStack);
 
-            // the names XAML gives its named elements (x:Name), for the controls the user works
-            loan_amount.StyleId = nameof(loan_amount);
-            btnReset.StyleId = nameof(btnReset);
-            btnCalculate.StyleId = nameof(btnCalculate);
             Content = mainStack;
         }
 

@@ -113,7 +113,6 @@ namespace SellaLor.Pages.GroupLoan
 
             group_id = new Editor
             {
-                StyleId = "group_id",
                 FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Editor)),
                 Placeholder = "Enter Group ID...",
                 MaxLength = 13,
@@ -229,7 +228,6 @@ namespace SellaLor.Pages.GroupLoan
 
             passcode = new Entry
             {
-                StyleId = "passcode",
                 Margin = new Thickness(0, 13, 0, -3),
                 FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Entry)),
                 HeightRequest = 40,
@@ -303,7 +301,6 @@ namespace SellaLor.Pages.GroupLoan
 
             telCheckbox = new Telerik.XamarinForms.Primitives.RadCheckBox
             {
-                StyleId = "telCheckbox",
                 VerticalOptions = LayoutOptions.Center
             };
             telCheckbox.SetDynamicResource(Telerik.XamarinForms.Primitives.RadCheckBox.UncheckedColorProperty, "ActivityIndicatorColor");

@@ -158,7 +158,6 @@ namespace SellaLor.Pages.ZALMENIX.PendingList
 
             pickerAdditional = new CustomPicker
             {
-                StyleId = "pickerAdditional",
                 FontFamily = "Avenir-Light",
                 HeightRequest = 45,
                 HorizontalOptions = LayoutOptions.FillAndExpand
@@ -196,7 +195,6 @@ namespace SellaLor.Pages.ZALMENIX.PendingList
 
             txtTitleText = new Entry
             {
-                StyleId = "txtTitleText",
                 Margin = new Thickness(15, 3),
                 FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Entry)),
                 HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -215,7 +213,6 @@ namespace SellaLor.Pages.ZALMENIX.PendingList
 
             txtTitleDescription = new Entry
             {
-                StyleId = "txtTitleDescription",
                 Margin = new Thickness(15, 3),
                 FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Entry)),
                 HeightRequest = 50,

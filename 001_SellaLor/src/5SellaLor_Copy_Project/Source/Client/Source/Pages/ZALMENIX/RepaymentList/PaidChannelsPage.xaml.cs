@@ -87,7 +87,6 @@ namespace SellaLor.Pages.ZALMENIX.RepaymentList
             lblPaymentDate = CreateInfoLabel();
             dpkDateOfPayment = new DatePicker
             {
-                StyleId = "dpkDateOfPayment",
                 HeightRequest = Device.RuntimePlatform == Device.Android ? 40 : Device.RuntimePlatform == Device.iOS ? 36.5 : -1,
                 Margin = new Thickness(15, 0),
                 HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -107,7 +106,6 @@ namespace SellaLor.Pages.ZALMENIX.RepaymentList
 
             lblPaymentPaidAmount = CreateInfoLabel();
             txtPaymentPaidAmount = CreatePaymentEntry(9, Keyboard.Numeric);
-            txtPaymentPaidAmount.StyleId = "txtPaymentPaidAmount";
             var amountStack = new StackLayout { Children = { lblPaymentPaidAmount, CreateEntryFrame(txtPaymentPaidAmount) } };
 
             var paymentGrid = CreateTwoColumnGrid(75);
@@ -125,7 +123,6 @@ namespace SellaLor.Pages.ZALMENIX.RepaymentList
             lblPaymentServiceList = CreateInfoLabel();
             pickerPaymentService = new CustomPicker
             {
-                StyleId = "pickerPaymentService",
                 HeightRequest = 40,
                 Margin = new Thickness(15, 0),
                 HorizontalOptions = LayoutOptions.FillAndExpand
@@ -152,7 +149,6 @@ namespace SellaLor.Pages.ZALMENIX.RepaymentList
 
             lblLoanOfficerName = CreateInfoLabel();
             txtLoanOfficerName = CreatePaymentEntry(60, Keyboard.Default);
-            txtLoanOfficerName.StyleId = "txtLoanOfficerName";
             stkLoanOfficer = new StackLayout
             {
                 Padding = new Thickness(0, 5, 0, 0),
@@ -161,7 +157,6 @@ namespace SellaLor.Pages.ZALMENIX.RepaymentList
 
             lblPaidTransactionID = CreateInfoLabel();
             txtPaidTransactionID = CreatePaymentEntry(30, Keyboard.Default);
-            txtPaidTransactionID.StyleId = "txtPaidTransactionID";
             stkPaidTransactionID = new StackLayout
             {
                 Padding = new Thickness(0, 5, 0, 0),
