@@ -49,12 +49,12 @@ namespace SellaLor.Tests
         [Fact]
         public void TappedNotificationOpensTheNamedPage()
         {
-            Program.Run("notify title=WaLoan body=News page_name=SellaLor.Pages.Notification.TermsAndConditionsPage ZALMENIXLoanID=7");
-            Assert.Contains("notification: WaLoan: News", Program.Screen());
+            Program.Run("notify title=WaLoan body=Invitation page_name=SellaLor.Pages.GroupLoan.JoinGroup ZALMENIXLoanID=7");
+            Assert.Contains("notification: WaLoan: Invitation", Program.Screen());
 
             Program.Run("open-notification");
 
-            Assert.StartsWith("page TermsAndConditionsPage", Program.Screen());
+            Assert.StartsWith("page JoinGroup", Program.Screen());
             Assert.Equal("7", App._MFILOAN_ID);
         }
 

@@ -135,7 +135,7 @@ namespace SellaLor.Droid
                 try
                 {
                     Type pageType = Type.GetType(page + ",SellaLor");
-                    Page obj = (pageType.GetConstructor(new[] { typeof(string) }) != null ? Activator.CreateInstance(pageType, new System.Object[] { "" }) : Activator.CreateInstance(pageType)) as Page;
+                    Page obj = Activator.CreateInstance(pageType, new System.Object[] { "" }) as Page;
                     Page currentPage = (Xamarin.Forms.Application.Current.MainPage as SellaLor.Pages.RootPage).CurrentPage;
                     await currentPage.Navigation.PushAsync(obj);
                 }
