@@ -68,7 +68,7 @@ namespace SellaLor.ViewModels.Pages
             try
             {
                 BankList.Clear();
-                var productList = await _RepaymentService.GetPaymentServiceList(zalmenixId.ToString(), 2);
+                var productList = await _RepaymentService.GetPaymentServiceList("10", 2);
                 if (isZawGyi == "unicode")
                 {
                     foreach (var repayment in productList)
