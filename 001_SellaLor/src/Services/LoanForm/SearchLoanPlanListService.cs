@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 
 [assembly: Xamarin.Forms.Dependency(typeof(SellaLor.Services.LoanForm.SearchLoanPlanListService))]
-[assembly: Dependency(typeof(SellaLor.Services.LoanForm.SearchLoanPlanListService))]
 namespace SellaLor.Services.LoanForm
 {
     internal class SearchLoanPlanListService : ISearchLoanPlanListService

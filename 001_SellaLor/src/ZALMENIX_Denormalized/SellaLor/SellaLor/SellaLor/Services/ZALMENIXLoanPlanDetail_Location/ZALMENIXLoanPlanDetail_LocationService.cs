@@ -9,7 +9,6 @@ using Xamarin.Forms;
 using SellaLor.Models;
 
 [assembly: Xamarin.Forms.Dependency(typeof(SellaLor.Services.ZALMENIXLoanPlanDetail_Location.ZALMENIXLoanPlanDetail_LocationService))]
-[assembly: Dependency(typeof(SellaLor.Services.ZALMENIXLoanPlanDetail_Location.ZALMENIXLoanPlanDetail_LocationService))]
 namespace SellaLor.Services.ZALMENIXLoanPlanDetail_Location
 {
     public class ZALMENIXLoanPlanDetail_LocationService : IMFILoanPlanDetail_LocationService
