@@ -1,3 +1,4 @@
+using SellaLor.Database;
 using SellaLor.Models;
 using SellaLor.Statics;
 using SellaLor.Util;

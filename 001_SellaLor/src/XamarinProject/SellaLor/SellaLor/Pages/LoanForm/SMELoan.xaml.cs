@@ -1,3 +1,6 @@
+using SellaLor.Constants;
+using SellaLor.LocalData.Repositories;
+using SellaLor.Models.Response.Customer;
 using SellaLor.Statics;
 using SellaLor.Util;
 using SellaLor.Models;
