@@ -25,11 +25,6 @@ namespace SellaLor.Util
             set { WriteAppSetting("fontsetting", value); }
         }
 
-        public static string GetUserLanguage()
-        {
-            return isZawGyi;
-        }
-
         public static string ReadAppSetting(string key)
         {
             string value = App.DB.GetSettingValue(key);
