@@ -21,7 +21,7 @@ namespace SellaLor.Tests
         }
 
         // A registered customer: the phone as typed after "09", and the session the registration opened.
-        sealed record Customer(string Phone, string Token);
+        internal sealed record Customer(string Phone, string Token);
 
         static JObject Post(string path, object body, Customer who = null)
         {
@@ -39,7 +39,7 @@ namespace SellaLor.Tests
             return new Customer(phone, (string)data["AccessToken"]);
         }
 
-        static Customer LogIn(string name)
+        internal static Customer LogIn(string name)
         {
             var who = Register(name);
             Run("tap btnLogin", "type PhoneNo2 " + who.Phone, "tap BtnContinue", "type Passcode 123456", "tap btnContinue");

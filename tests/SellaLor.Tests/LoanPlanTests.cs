@@ -79,7 +79,8 @@ namespace SellaLor.Tests
         [Fact]
         public void LoanTypeTileOpensThePlanOfThatType()
         {
-            var screen = Run("notify title=WaLoan body=Plans page_name=SellaLor.Pages.ZALMENIX.LoanType", "open-notification", "tap Kyo Htoke");
+            GroupAndRepaymentTests.LogIn("Aung Aung");
+            var screen = Run("tap Kyo Htoke");
 
             Assert.StartsWith("page ZALMENIXLoanRule \"Kyo Htoke Salary Advance\"", screen);
         }
@@ -87,7 +88,8 @@ namespace SellaLor.Tests
         [Fact]
         public void CategoryListLeadsToTheInstitution()
         {
-            var screen = Run("notify title=WaLoan body=Plans page_name=SellaLor.Pages.ZALMENIX.MFICViewList", "open-notification", "tap See All (2)", "tap Ayeyar Finance");
+            GroupAndRepaymentTests.LogIn("Aung Aung");
+            var screen = Run("tap Choose an institution", "tap See All (2)", "tap Ayeyar Finance");
 
             Assert.StartsWith("page ZALMENIXDetail_About", screen);
             Assert.Contains("Ayeyar Finance serves SMEs", screen);
