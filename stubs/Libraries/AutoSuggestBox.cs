@@ -1,7 +1,6 @@
-// Stand-in for dotMorten.Xamarin.Forms.AutoSuggestBox: a text box that offers suggestions and reports typing, choosing and submitting.
+// Stand-in for dotMorten.Xamarin.Forms.AutoSuggestBox: a text box that offers suggestions and reports typing and choosing.
 using System;
 using System.Collections;
-using System.Linq;
 using Xamarin.Forms;
 
 namespace dotMorten.Xamarin.Forms
@@ -77,9 +76,6 @@ namespace dotMorten.Xamarin.Forms
             set => SetValue(ItemsSourceProperty, value);
         }
 
-        /// <summary>The suggestions as the list shows them (DisplayMemberPath of each item).</summary>
-        public string[] Suggestions => (ItemsSource ?? new object[0]).Cast<object>().Select(item => Member(item, DisplayMemberPath)).ToArray();
-
         public event EventHandler<AutoSuggestBoxTextChangedEventArgs> TextChanged;
 
         public event EventHandler<AutoSuggestBoxQuerySubmittedEventArgs> QuerySubmitted;
@@ -96,12 +92,6 @@ namespace dotMorten.Xamarin.Forms
             var item = ItemsSource[index];
             Change(Member(item, TextMemberPath), AutoSuggestionBoxTextChangeReason.SuggestionChosen);
             QuerySubmitted?.Invoke(this, new AutoSuggestBoxQuerySubmittedEventArgs(Text, item));
-        }
-
-        /// <summary>The user presses enter without choosing.</summary>
-        public void Submit()
-        {
-            QuerySubmitted?.Invoke(this, new AutoSuggestBoxQuerySubmittedEventArgs(Text, null));
         }
 
         void Change(string text, AutoSuggestionBoxTextChangeReason why)

@@ -1,6 +1,5 @@
-// Stand-in for Xamarin.Essentials: connectivity the device switches, preferences in memory, device platform.
+// Stand-in for Xamarin.Essentials: connectivity the device switches, device platform.
 using System;
-using System.Collections.Generic;
 
 namespace Xamarin.Essentials
 {
@@ -14,27 +13,6 @@ namespace Xamarin.Essentials
     {
         /// <summary>Internet unless the device says `network off`, which sets it to None.</summary>
         public static NetworkAccess NetworkAccess { get; set; } = NetworkAccess.Internet;
-    }
-
-    public static class Preferences
-    {
-        static readonly Dictionary<string, string> values = new Dictionary<string, string>();
-
-        public static string Get(string key, string defaultValue)
-        {
-            lock (values)
-            {
-                return values.TryGetValue(key, out var value) ? value : defaultValue;
-            }
-        }
-
-        public static void Set(string key, string value)
-        {
-            lock (values)
-            {
-                values[key] = value;
-            }
-        }
     }
 
     public enum DevicePlatform

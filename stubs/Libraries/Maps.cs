@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Forms.Maps: a map that holds its pins and the region it shows; a pin click raises Clicked.
+// Stand-in for Xamarin.Forms.Maps: a map that holds its pins; positions, distances and the region asked for.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -55,9 +55,6 @@ namespace Xamarin.Forms.Maps
         public Position Position { get; set; }
 
         public event EventHandler Clicked;
-
-        /// <summary>The user taps the pin's marker.</summary>
-        public void SendMarkerClick() => Clicked?.Invoke(this, EventArgs.Empty);
     }
 
     public class Map : View
@@ -80,12 +77,8 @@ namespace Xamarin.Forms.Maps
 
         public override IEnumerable<Element> LogicalChildren => Pins.ToList();
 
-        public MapSpan VisibleRegion { get; private set; }
-
         public void MoveToRegion(MapSpan mapSpan)
         {
-            VisibleRegion = mapSpan;
-            OnPropertyChanged(nameof(VisibleRegion));
         }
     }
 }

@@ -19,7 +19,6 @@ namespace Rg.Plugins.Popup.Contracts
         IReadOnlyList<PopupPage> PopupStack { get; }
         Task PushAsync(PopupPage page, bool animate = true);
         Task PopAsync(bool animate = true);
-        Task PopAllAsync(bool animate = true);
     }
 }
 
@@ -62,14 +61,6 @@ namespace Rg.Plugins.Popup.Services
             }
             page.SendDisappearing();
             return Task.CompletedTask;
-        }
-
-        public async Task PopAllAsync(bool animate = true)
-        {
-            while (PopupStack.Count > 0)
-            {
-                await PopAsync(animate);
-            }
         }
     }
 }

@@ -444,36 +444,6 @@ namespace Telerik.XamarinForms.Input.AutoComplete
     }
 }
 
-namespace Telerik.XamarinForms.Input.AutoCompleteView
-{
-    /// <summary>A suggestion's text (UnformattedText) with the typed part (HighlightText) marked in HighlightTextColor.</summary>
-    public class SuggestionItemLabel : Label
-    {
-        public static readonly BindableProperty UnformattedTextProperty = BindableProperty.Create(nameof(UnformattedText), typeof(string), typeof(SuggestionItemLabel), null,
-            propertyChanged: (bindable, oldValue, newValue) => ((Label)bindable).Text = (string)newValue);
-        public static readonly BindableProperty HighlightTextProperty = BindableProperty.Create(nameof(HighlightText), typeof(string), typeof(SuggestionItemLabel));
-        public static readonly BindableProperty HighlightTextColorProperty = BindableProperty.Create(nameof(HighlightTextColor), typeof(Color), typeof(SuggestionItemLabel), Color.Default);
-
-        public string UnformattedText
-        {
-            get => (string)GetValue(UnformattedTextProperty);
-            set => SetValue(UnformattedTextProperty, value);
-        }
-
-        public string HighlightText
-        {
-            get => (string)GetValue(HighlightTextProperty);
-            set => SetValue(HighlightTextProperty, value);
-        }
-
-        public Color HighlightTextColor
-        {
-            get => (Color)GetValue(HighlightTextColorProperty);
-            set => SetValue(HighlightTextColorProperty, value);
-        }
-    }
-}
-
 namespace Telerik.XamarinForms.Common.DataAnnotations
 {
     [AttributeUsage(AttributeTargets.Property)]
