@@ -469,12 +469,6 @@ Post("publicapi/zalmenix/GetZALMENIXList", r =>
 
 Post("publicapi/zalmenix/GetGroupLoanZALMENIXList", r => D(1, ("list", new JArray(MfisOfType(r.Has("GroupType") ? r.I("GroupType") : 1).Select(S.Mfi)))));
 
-Post("publicapi/zalmenix/GetZALMENIXDetail", r =>
-{
-    var m = S.Institution(r.L("zalmenix_id"));
-    return m == null ? Msg(0, "Not found") : D(1, ("list", S.Mfi(m)));
-});
-
 Post("publicapi/zalmenix/GetLicenseAreaTownship", r =>
 {
     var m = S.Institution(r.L("zalmenix_id"));
