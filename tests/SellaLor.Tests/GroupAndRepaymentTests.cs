@@ -93,7 +93,7 @@ namespace SellaLor.Tests
             var name = "Bees " + LogIn("Mya Mya").Phone;
 
             var screen = Run("menu Your groups", "tap btnCreateGroup", "type groupname " + name, "type passcode 246810", "pick pickerGroupType Staff loan", "tap btnCreateGroup", "answer Yes");
-            Assert.Contains($"alert: WaLoan: You '{name}'The group has been created.", screen);
+            Assert.Matches($@"alert: WaLoan: You are now in '{name}', the group you created\. Its group ID is '\d+' - note it and the passcode to invite members\. \[OK\]", screen);
 
             screen = Run("answer OK");
             Assert.StartsWith("page GroupList", screen);
@@ -111,7 +111,7 @@ namespace SellaLor.Tests
             Assert.Contains("Label: " + group["customer_group_name"], screen);
 
             screen = Run("type passcode 246810", "check telCheckbox on", "tap Join Group", "answer Yes");
-            Assert.Contains($"alert: WaLoan: You '{group["customer_group_name"]}' You have joined the group.", screen);
+            Assert.Contains($"alert: WaLoan: You are now in '{group["customer_group_name"]}' as a member. [OK]", screen);
             Assert.Contains("Label: (Member)", Run("answer OK"));
         }
 
@@ -145,7 +145,7 @@ namespace SellaLor.Tests
             var guest = Register("Hla Hla");
 
             var screen = Run("menu Your groups", "tap Members", "tap btnInvite", "type InvitePhone " + guest.Phone, "tap BtnInviteGroup");
-            Assert.Contains($"alert: WaLoan: Do you want to invite  '09-{guest.Phone}'  to the group?", screen);
+            Assert.Contains($"alert: WaLoan: Do you want to invite '09-{guest.Phone}' to the group? [Yes] [No]", screen);
 
             Assert.Contains("alert: WaLoan: The invitation has been sent.", Run("answer Yes"));
         }
@@ -153,10 +153,17 @@ namespace SellaLor.Tests
         [Fact]
         public void LeaderChoosesThePlanOfTheGroup()
         {
-            Group(LogIn("Mya Mya"), Register("Aung Aung"));
+            var group = Group(LogIn("Mya Mya"));
 
-            var screen = Run("menu Your groups", "tap Choose loan", "item loanlist 0", "tap 6 months", "tap Apply1", "answer Yes");
-            Assert.Contains("alert: Velle lin: You have chosen this. 'Staff Group Loan'", screen);
+            var screen = Run("menu Your groups", "tap Choose loan", "item loanlist 0", "tap 6 months", "tap Apply1");
+            Assert.Contains("alert: WaLoan: This loan plan is for groups of 2 members and  up to 5 members. [OK]", screen);
+
+            Post("mobileapi/CustomerGroup/JoinGroup", new { customer_groupid = (long)group["customer_groupid"], passcode = "246810" }, Register("Aung Aung"));
+            screen = Run("answer OK", "back", "back", "tap Choose loan", "item loanlist 0", "tap 6 months", "tap Apply1");
+            Assert.Contains("alert: WaLoan: Staff Group Loan - are you sure you want to choose it as the loan plan for your group? [Yes] [No]", screen);
+
+            screen = Run("answer Yes");
+            Assert.Contains("alert: WaLoan: You have chosen 'Staff Group Loan' as the loan plan of your group. [OK]", screen);
 
             screen = Run("answer OK");
             Assert.StartsWith("page GroupList", screen);
@@ -182,6 +189,18 @@ namespace SellaLor.Tests
             Assert.Contains("Button Apply1: Apply", screen);
 
             Assert.StartsWith("page EligibilityForm", Run("tap Apply1"));
+
+            // Eligibility, the applicant's two pages and the staff loan page lead to the guarantors from the group.
+            Run("answer Yes", "pick No of [Yes, No] Yes", "pick No of [Yes, No] Yes", "pick No of [Yes, No] Yes", "tap btnEligibility", "answer OK",
+                "type txtFatherName U Ba", "pick pickerMaritalStatus Single", "type txtEmail aung@example.com", "date dpkDateOfBirth 1990-01-01",
+                "pick pickerHighestEducation Graduate", "pick pickerState Yangon", "pick pickerTownship Bahan", "type txtAddress No 1 Road",
+                "camera " + Photo(), "tap imgHouseHoldPhoto", "tap lblNext", "camera " + Photo(), "tap imgFrontNrcPhoto", "camera " + Photo(), "tap imgBackNrcPhoto",
+                "camera " + Photo(), "tap imgSelcaNrcPhoto", "pick pickerHouseOwned 0", "pick pickerHouseType 0", "tap btnPreview");
+            screen = Run("type txtCompanyName Yang", "item txtCompanyName 0", "type txtEnrollNo 1234", "date txtDateOfJoin 2020-01-01", "type txtSalary 500000",
+                "type txtCurrentDesignation Clerk", "pick pickerState Yangon", "pick pickerTownship Bahan", "type txtCompanyAddress Hlaing Tharyar",
+                "camera " + Photo(), "tap CameraBtn.png", "camera " + Photo(), "tap CameraBtn.png", "tap btnNext1");
+            Assert.StartsWith("page GuarantorMemberPage", screen);
+            Assert.Contains("Label GuarantorCountText: Choose (1) guarantor(s) from the members below.", screen);
         }
 
         [Fact]
@@ -253,7 +272,7 @@ namespace SellaLor.Tests
 
             screen = Run("pick pickerAdditional Title and description", "type txtTitleText Payslip May", "type txtTitleDescription Salary 900000", "tap Add to list");
             Assert.Contains("Label: Payslip May", screen);
-            Assert.Contains("alert: Velle lin: The additional information has been sent.", Run("tap Submit", "answer Yes"));
+            Assert.Contains("alert: WaLoan: The additional information has been sent.", Run("tap Submit", "answer Yes"));
         }
 
         [Fact]

@@ -79,7 +79,7 @@ namespace SellaLor.Tests
             var screen = Apply(3, "tap Staff Loan", "tap 6 months");
 
             Assert.StartsWith("page EligibilityForm", screen);
-            Assert.Contains("alert: WaLoan: We have sent a one-time password to your phone.XXXXXXX", screen);
+            Assert.Contains($"alert: WaLoan: We have sent a one-time password to XXXXXXX{phone.Substring(7)}. Please enter it within the time given.", screen);
         }
 
         [Fact]
@@ -241,7 +241,7 @@ namespace SellaLor.Tests
             Confirm("500000");
             Run("answer OK");
 
-            Assert.Contains("alert: WaLoan: Staff LoanYou have applied", EnterOtp());
+            Assert.Contains("alert: WaLoan: Staff Loan - your application has been sent. [OK]", EnterOtp());
 
             var screen = Run("answer OK", "menu Pending list");
             Assert.StartsWith("page ZALMENIXPendingList1", screen);
