@@ -93,7 +93,7 @@ namespace SellaLor.Tests
             var name = "Bees " + LogIn("Mya Mya").Phone;
 
             var screen = Run("menu Your groups", "tap btnCreateGroup", "type groupname " + name, "type passcode 246810", "pick pickerGroupType Staff loan", "tap btnCreateGroup", "answer Yes");
-            Assert.Matches($@"alert: WaLoan: You are now in '{name}', the group you created\. Its group ID is '\d+' - note it and the passcode to invite members\. \[OK\]", screen);
+            Assert.Matches($@"alert: WaLoan: You: '{name}' - you have created this group\. Its group ID is '\d+' - note it and the passcode to invite members\. \[OK\]", screen);
 
             screen = Run("answer OK");
             Assert.StartsWith("page GroupList", screen);
@@ -111,7 +111,7 @@ namespace SellaLor.Tests
             Assert.Contains("Label: " + group["customer_group_name"], screen);
 
             screen = Run("type passcode 246810", "check telCheckbox on", "tap Join Group", "answer Yes");
-            Assert.Contains($"alert: WaLoan: You are now in '{group["customer_group_name"]}' as a member. [OK]", screen);
+            Assert.Contains($"alert: WaLoan: You: '{group["customer_group_name"]}' - you have joined this group as a member. [OK]", screen);
             Assert.Contains("Label: (Member)", Run("answer OK"));
         }
 
