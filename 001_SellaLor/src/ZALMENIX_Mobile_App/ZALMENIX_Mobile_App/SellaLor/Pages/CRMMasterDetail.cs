@@ -21,7 +21,7 @@ namespace SellaLor.Pages
         private ObservableCollection<ApplicationMenuGroup> AppMenu;
         private string ZALMENIX_List, Forget_Password, User_Registeration, User_Login, Change_MyPhone, Font_Setting;
         private string Log_out, Warning, Yes, No, Logout_Msg;
-        public Page CurrentPage { get; set; }
+        public Page CurrentPage { get => Detail; set => Detail = value; }
         private IDictionary<string, Page> opened_menu_lsit = new Dictionary<string, Page>();
         JObject userdata = new JObject();
         private string Loan_Search, Group_Menu, Notification_List, User_Profile, Terms_and_Conditions;
