@@ -1,25 +1,36 @@
 // Stand-in for Xamarin.Firebase.Iid / Xamarin.Firebase.Messaging and Google Play services base (GoogleApiAvailability).
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Android.App;
 using Android.Content;
 
 namespace Firebase.Iid
 {
-    /// <summary>The app instance's push token: setting FIREBASE_TOKEN, else one made at first use.</summary>
+    /// <summary>The app instance's push token, kept on the phone: issued at first use (setting FIREBASE_TOKEN, else a new one).</summary>
     public class FirebaseInstanceId
     {
         public static FirebaseInstanceId Instance { get; } = new FirebaseInstanceId();
 
-        string token = Environment.GetEnvironmentVariable("FIREBASE_TOKEN");
+        static string TokenFile => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "firebase-token");
 
-        public string Token => token ?? (token = Guid.NewGuid().ToString("N"));
+        public string Token
+        {
+            get
+            {
+                if (!File.Exists(TokenFile))
+                {
+                    Refresh(Environment.GetEnvironmentVariable("FIREBASE_TOKEN") ?? Guid.NewGuid().ToString("N"));
+                }
+                return File.ReadAllText(TokenFile);
+            }
+        }
 
         /// <summary>Firebase issues a new token: the app's service for INSTANCE_ID_EVENT is told.</summary>
         public static void Refresh(string newToken)
         {
-            Instance.token = newToken;
+            File.WriteAllText(TokenFile, newToken);
             Service.Deliver<FirebaseInstanceIdService>("com.google.firebase.INSTANCE_ID_EVENT", s => s.OnTokenRefresh());
         }
     }

@@ -17,16 +17,22 @@ namespace SellaLor.Tests
     [Collection("Device")]
     public class AndroidHeadTests : IDisposable, IClassFixture<ServerFixture>
     {
+        // What the app logged (Android's Log writes to stderr).
+        readonly StringWriter log = new StringWriter();
+        readonly TextWriter stderr = Console.Error;
+
         public AndroidHeadTests(ServerFixture server)
         {
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory().FullName);
             App._DB = null;
+            Console.SetError(log);
             Program.Start();
         }
 
         public void Dispose()
         {
             Program.Stop();
+            Console.SetError(stderr);
         }
 
         static string Shown(string text)
@@ -82,6 +88,7 @@ namespace SellaLor.Tests
         [Fact]
         public void PushTokenReachesTheApp()
         {
+            Assert.Contains("Refreshed token: " + FirebaseInstanceId.Instance.Token, log.ToString());
             Assert.Equal(FirebaseInstanceId.Instance.Token, App._NOTI_TOKEN);
 
             FirebaseInstanceId.Refresh("refreshed-token");
