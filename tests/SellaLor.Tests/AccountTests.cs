@@ -199,6 +199,11 @@ namespace SellaLor.Tests
             Assert.Contains("Button btnLogout: Log out", screen);
 
             Assert.StartsWith("page NotificationPage", Run("tap btnNoti"));
+
+            screen = Run("back", "back", "tap btnLogout", "answer Yes", "menu");
+            Assert.StartsWith("page AskLogin", screen);
+            Assert.Contains("User login", screen);
+            Assert.DoesNotContain("Log out", screen);
         }
 
         [Fact]

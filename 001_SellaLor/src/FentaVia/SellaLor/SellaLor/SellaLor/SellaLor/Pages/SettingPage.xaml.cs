@@ -119,6 +119,9 @@ namespace SellaLor.Pages
                     GlobalFunction.WriteAppSetting("IsLogin", "No");
                     GlobalFunction.WriteAppSetting("forgetpass", "No");
 
+                    var menuPage = new MenuPage(new RootPage());
+                    menuPage.LogoutFunction(new System.Collections.ObjectModel.ObservableCollection<Models.Local.ApplicationMenuGroup>());
+
                     var mp = (MasterDetailPage)Application.Current.MainPage;
 
                     await Navigation.PopToRootAsync();
