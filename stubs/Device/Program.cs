@@ -100,6 +100,7 @@ public static class Program
                 else ((dynamic)Find(name)).IsChecked = value == "on";
                 break;
             case "item": ((dynamic)Find(name)).SendItemTapped(int.Parse(value)); break;
+            case "swipe": ((dynamic)Find(name)).SwipeItem(int.Parse(value)); break;
             case "answer": Alert.Current.Answer(rest); break;
             case "back": CrossCurrentActivity.Current.Activity.OnBackPressed(); break;
             case "menu":
@@ -176,6 +177,7 @@ public static class Program
         Switch s => s.IsToggled ? "on" : "off",
         CheckBox c => c.IsChecked ? "on" : "off",
         Image i => i.Source?.ToString(),
+        Button b when string.IsNullOrEmpty(b.Text) => b.ImageSource?.ToString(),
         Label l when l.FormattedText != null => l.FormattedText.ToString(),
         InputView v when string.IsNullOrEmpty(v.Text) => v.Placeholder == null ? null : "(" + v.Placeholder + ")",
         _ => e.GetType().GetProperties().FirstOrDefault(p => p.Name == "Text")?.GetValue(e) as string

@@ -127,14 +127,18 @@ namespace SellaLor.Tests
         }
 
         [Fact]
-        public void LeaderDeletesTheGroup()
+        public void LeaderRemovesAMemberAndDeletesTheGroup()
         {
             var group = Group(LogIn("Mya Mya"), Register("Aung Aung"));
 
             var screen = Run("menu Your groups", "tap Members");
             Assert.Contains("Label: Aung Aung", screen);
 
-            screen = Run("tap btnDelete", "answer Yes", "answer OK");
+            screen = Run("swipe ItemsListView 1", "tap remove_user", "answer Yes");
+            Assert.Contains("alert: WaLoan: The member has been removed.", screen);
+            Assert.DoesNotContain("Label: Aung Aung", screen);
+
+            screen = Run("answer OK", "tap btnDelete", "answer Yes", "answer OK");
             Assert.DoesNotContain((string)group["customer_group_name"], Run("menu Your groups"));
         }
 
