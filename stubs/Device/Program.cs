@@ -10,7 +10,9 @@ using Android.App;
 using Android.Content;
 using Firebase.Messaging;
 using Plugin.CurrentActivity;
+using Plugin.LatestVersion;
 using Plugin.Media;
+using Plugin.Messaging;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -19,6 +21,7 @@ using Application = Xamarin.Forms.Application;
 public static class Program
 {
     static Context System => Android.App.Application.Context;
+    static int storeOpenings;
 
     public static void Main()
     {
@@ -216,6 +219,19 @@ public static class Program
                 screen.AppendLine($"alert: {alert.Title}: {alert.Message} [{string.Join("] [", alert.Buttons)}]");
             Android.Widget.Toast.Shown.ForEach(t => screen.AppendLine("toast: " + t));
             Android.Widget.Toast.Shown.Clear();
+            // what opened outside the app: a link, the app's store page, the dialler
+            lock (Device.OpenedUris)
+            {
+                Device.OpenedUris.ForEach(u => screen.AppendLine("opened: " + u));
+                Device.OpenedUris.Clear();
+            }
+            for (; storeOpenings < LatestVersionImplementation.StoreOpenings; storeOpenings++)
+                screen.AppendLine("opened: the app's store page");
+            lock (PhoneCallTask.Calls)
+            {
+                PhoneCallTask.Calls.ForEach(n => screen.AppendLine("call: " + n));
+                PhoneCallTask.Calls.Clear();
+            }
             foreach (var n in ((NotificationManager)System.GetSystemService(Context.NotificationService)).Notifications)
                 screen.AppendLine($"notification: {n.Title}: {n.Text}");
             lock (UiLoop.Errors)

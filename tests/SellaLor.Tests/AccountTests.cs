@@ -182,9 +182,7 @@ namespace SellaLor.Tests
             Assert.StartsWith("page TermsAndConditionsPage", screen);
             Assert.Contains("1. The information you give must be true and complete.", screen);
 
-            Run("tap lblwebsite");
-
-            Assert.Contains(new Uri("https://website.example/"), Xamarin.Forms.Device.OpenedUris);
+            Assert.Contains("opened: https://website.example/", Run("tap lblwebsite"));
         }
 
         [Fact]
@@ -221,14 +219,12 @@ namespace SellaLor.Tests
         public void NewerStoreVersionOffersTheUpdate()
         {
             LatestVersionImplementation.StoreVersion = "1.0.9";
-            int openings = LatestVersionImplementation.StoreOpenings;
 
             var screen = LogIn(Register());
 
             Assert.StartsWith("page LoanType", screen);
             Assert.Contains($"alert: WaLoan: {TextResources.NewVersionAvaliable_Msg} [Yes] [No]", screen);
-            Run("answer Yes");
-            Assert.Equal(openings + 1, LatestVersionImplementation.StoreOpenings);
+            Assert.Contains("opened: the app's store page", Run("answer Yes"));
         }
     }
 }

@@ -91,6 +91,7 @@ namespace SellaLor.Tests
 
             Assert.StartsWith("page ZALMENIXDetail_About", screen);
             Assert.Contains("Ayeyar Finance serves SMEs", screen);
+            Assert.Contains("call: 09421000011", Run("tap Fill_179.png"));
         }
 
         [Fact]
