@@ -182,9 +182,7 @@ namespace SellaLor.Tests
             Assert.StartsWith("page TermsAndConditionsPage", screen);
             Assert.Contains("1. The information you give must be true and complete.", screen);
 
-            Run("tap lblwebsite");
-
-            Assert.Contains(new Uri("https://website.example/"), Xamarin.Forms.Device.OpenedUris);
+            Assert.Contains("opened: https://website.example/", Run("tap lblwebsite"));
         }
 
         [Fact]
@@ -199,6 +197,11 @@ namespace SellaLor.Tests
             Assert.Contains("Button btnLogout: Log out", screen);
 
             Assert.StartsWith("page NotificationPage", Run("tap btnNoti"));
+
+            screen = Run("back", "back", "tap btnLogout", "answer Yes", "menu");
+            Assert.StartsWith("page AskLogin", screen);
+            Assert.Contains("User login", screen);
+            Assert.DoesNotContain("Log out", screen);
         }
 
         [Fact]
@@ -216,14 +219,12 @@ namespace SellaLor.Tests
         public void NewerStoreVersionOffersTheUpdate()
         {
             LatestVersionImplementation.StoreVersion = "1.0.9";
-            int openings = LatestVersionImplementation.StoreOpenings;
 
             var screen = LogIn(Register());
 
             Assert.StartsWith("page LoanType", screen);
             Assert.Contains($"alert: WaLoan: {TextResources.NewVersionAvaliable_Msg} [Yes] [No]", screen);
-            Run("answer Yes");
-            Assert.Equal(openings + 1, LatestVersionImplementation.StoreOpenings);
+            Assert.Contains("opened: the app's store page", Run("answer Yes"));
         }
     }
 }
