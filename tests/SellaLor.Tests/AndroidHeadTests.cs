@@ -1,7 +1,6 @@
 using Android.App;
 using Android.Graphics;
 using Firebase.Iid;
-using Newtonsoft.Json.Linq;
 using SellaLor.Converters;
 using SellaLor.Localization;
 using SellaLor.Pages;
@@ -65,24 +64,15 @@ namespace SellaLor.Tests
             Assert.Equal("7", App._MFILOAN_ID);
 
             // logged in, on the home page: the page opens over the home
-            var phone = "6" + Random.Shared.Next(10000000, 99999999);
-            var customer = Post("CheckPhoneRegisterWithoutOTP", new { phone = "959" + phone, nrc = "12/ABC(N)" + phone })["data"]["CustomerID"];
-            Post("SaveCustomerWithoutOTP", new { CustomerId = (long)customer, Name = "Aung", Password = "123456" });
+            var phone = GroupAndRepaymentTests.Register("Aung").Phone;
             foreach (var command in new[] { "menu User login", "type PhoneNo2 " + phone, "tap BtnContinue", "type Passcode 123456", "tap btnContinue" })
             {
                 Program.Run(command);
             }
             Assert.StartsWith("page LoanType", Program.Screen());
-            Program.Run("notify title=WaLoan body=News page_name=SellaLor.Pages.Notification.TermsAndConditionsPage");
+            Program.Run("notify title=WaLoan body=Invitation page_name=SellaLor.Pages.GroupLoan.JoinGroup");
             Program.Run("open-notification");
-            Assert.StartsWith("page TermsAndConditionsPage", Program.Screen());
-        }
-
-        static JObject Post(string path, object body)
-        {
-            using var client = new HttpClient();
-            var answer = client.PostAsync(Rest_API_CONSTANT.API_URL + "publicapi/ZALMENIXOneTimePassword/" + path, new StringContent(JObject.FromObject(body).ToString())).Result;
-            return JObject.Parse(answer.Content.ReadAsStringAsync().Result);
+            Assert.StartsWith("page JoinGroup", Program.Screen());
         }
 
         [Fact]

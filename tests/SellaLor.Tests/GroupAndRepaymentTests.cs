@@ -31,7 +31,7 @@ namespace SellaLor.Tests
             return JObject.Parse(client.Send(request).Content.ReadAsStringAsync().Result);
         }
 
-        static Customer Register(string name)
+        internal static Customer Register(string name)
         {
             var phone = "7" + Random.Shared.Next(10000000, 99999999);
             var data = Post("publicapi/ZALMENIXOneTimePassword/CheckPhoneRegisterWithoutOTP", new { phone = "959" + phone, nrc = "12/ABC(N)" + phone })["data"];
