@@ -90,7 +90,7 @@ namespace SellaLor.Tests
             var screen = Applicant();
 
             Assert.StartsWith("page UserBasicInformation2", screen);
-            Assert.Contains("Label txtNIRC: 13/", screen);
+            Assert.Contains("Label: 13/တကနNRC citizen1" + phone.Substring(5), screen);
         }
 
         [Fact]
