@@ -85,12 +85,17 @@ namespace SellaLor.Tests
         }
 
         [Fact]
-        public void CategoryListLeadsToTheInstitution()
+        public void CategoryListsLeadToTheInstitutionAndThePlan()
         {
             var screen = Run("notify title=WaLoan body=Plans page_name=SellaLor.Pages.ZALMENIX.MFICViewList", "open-notification", "tap See All (2)", "tap Ayeyar Finance");
 
             Assert.StartsWith("page ZALMENIXDetail_About", screen);
             Assert.Contains("Ayeyar Finance serves SMEs", screen);
+
+            // the cards of the categories themselves: an institution, a plan
+            Assert.Contains("Ayeyar Finance serves SMEs", Run("back", "back", "tap Ayeyar Finance"));
+            screen = Run("notify title=WaLoan body=Plans page_name=SellaLor.Pages.ZALMENIX.LoanPlanCViewList", "open-notification", "tap Salary Staff Loan");
+            Assert.StartsWith("page ZALMENIXLoanRule \"Salary Staff Loan\"", screen);
         }
 
         [Fact]
