@@ -330,8 +330,9 @@ namespace WaLoanServer
                 {
                     return Fail(7, $"The amount must not be more than {Money(advMax)} Kyats.");
                 }
-                // A payslip QR names the company by its verification id (-1 when typed by hand).
-                var verification = all["EmployeeInfo"]?["CompanyVerificationID"]?.ToString();
+                // The company by its verification id (-1 when typed by hand); a scanned payslip names it in QRresult, before "|".
+                var qr = all["EmployeeInfo"]?["QRresult"]?.ToString();
+                var verification = string.IsNullOrEmpty(qr) ? all["EmployeeInfo"]?["CompanyVerificationID"]?.ToString() : qr.Split('|')[0];
                 if (!string.IsNullOrEmpty(verification) && verification != "-1" && !S.Data["companies"].Any(c =>
                     (string)c["CompanyVerificationID"] == verification && !(bool)c["BlackListStatus"] && c["mfis"].Values<long>().Contains(mfi)))
                 {

@@ -462,6 +462,8 @@ namespace Xamarin.Forms
             SelectedIndex = -1;
             if (SelectedItem != null && now != null && now.Contains(SelectedItem))
                 ItemChanged(SelectedItem);
+            else
+                SelectedItem = null;
         }
 
         void OnSourceCollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => ClampIndex();

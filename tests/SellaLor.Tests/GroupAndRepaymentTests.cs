@@ -4,7 +4,7 @@ using Xunit;
 
 namespace SellaLor.Tests
 {
-    // Jobs G1–G8, G10 and R1–R5: loan groups, the pending list and repayments, as the device does them.
+    // Jobs G1–G10 and R1–R5: loan groups, the pending list and repayments, as the device does them.
     [Collection("Device")]
     public class GroupAndRepaymentTests : IDisposable, IClassFixture<ServerFixture>
     {
@@ -173,7 +173,7 @@ namespace SellaLor.Tests
         }
 
         [Fact]
-        public void MemberAppliesWithThePlanTheLeaderChose()
+        public void MemberAppliesWithThePlanTheLeaderChoseAndAnotherMemberAsGuarantor()
         {
             GroupWithPlan();
 
@@ -181,7 +181,14 @@ namespace SellaLor.Tests
             Assert.StartsWith("page ZALMENIXLoanRule \"Staff Group Loan\"", screen);
             Assert.Contains("Button Apply1: Apply", screen);
 
-            Assert.StartsWith("page EligibilityForm", Run("tap Apply1"));
+            Assert.StartsWith("page EligibilityForm", LoanApplicationTests.Eligible(3));
+            LoanApplicationTests.Details();
+            screen = LoanApplicationTests.Company();
+            Assert.StartsWith("page GuarantorMemberPage", screen);
+
+            screen = Run("tap Mya Mya");
+            Assert.Contains("RadCheckBox checkBox: on", screen);
+            Assert.StartsWith("page FamilyMemberInfoPage", Run("tap lblNext"));
         }
 
         [Fact]

@@ -1,3 +1,6 @@
+using SellaLor.Localization;
+using SixLabors.ImageSharp;
+using SixLabors.ImageSharp.PixelFormats;
 using Xunit;
 
 namespace SellaLor.Tests
@@ -9,14 +12,18 @@ namespace SellaLor.Tests
         static int customers;
         readonly ServerFixture server;
         string phone;
-        readonly string photo = Path.Combine(Directory.CreateTempSubdirectory().FullName, "photo.png");
+        static readonly string photo = Path.Combine(Directory.CreateTempSubdirectory().FullName, "photo.png");
+
+        static LoanApplicationTests()
+        {
+            File.WriteAllBytes(photo, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC"));
+        }
 
         public LoanApplicationTests(ServerFixture server)
         {
             this.server = server;
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory().FullName);
             App._DB = null;
-            File.WriteAllBytes(photo, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC"));
             Program.Start();
         }
 
@@ -26,7 +33,7 @@ namespace SellaLor.Tests
         }
 
         // "photo NAME": the camera gets the photo, then NAME is tapped.
-        string Run(params string[] commands)
+        internal static string Run(params string[] commands)
         {
             foreach (var command in commands)
             {
@@ -39,7 +46,7 @@ namespace SellaLor.Tests
             return Program.Screen();
         }
 
-        // A new customer registers and logs in, goes to the plan, applies, accepts the institution's townships and answers the eligibility questions with Yes.
+        // A new customer registers and logs in, goes to the plan and applies.
         string Apply(int questions, params string[] toPlan)
         {
             phone = "9" + (700000000 + Interlocked.Increment(ref customers));
@@ -47,6 +54,12 @@ namespace SellaLor.Tests
                 "type txtNrcNo 1" + phone.Substring(5), "type txtUserPhone " + phone, "type txtPasscode 123456", "type txtRePasscode 123456", "tap BtnContinue", "answer OK",
                 "tap btnLogin", "type PhoneNo2 " + phone, "tap BtnContinue", "type Passcode 123456", "tap btnContinue");
             Run(toPlan);
+            return Eligible(questions);
+        }
+
+        // Applying from the plan shown: the institution's townships accepted, the first eligibility questions answered Yes.
+        internal static string Eligible(int questions)
+        {
             if (Run("tap Apply1").Contains("alert: "))
             {
                 Run("answer Yes");
@@ -58,14 +71,16 @@ namespace SellaLor.Tests
             return Run("tap btnEligibility");
         }
 
-        string Applicant()
+        // The applicant's personal details, with or without the township.
+        static string Applicant(bool township = true)
         {
-            return Run("answer OK", "type txtFatherName U Ba", "pick pickerMaritalStatus Single", "type txtEmail aung@example.com", "date dpkDateOfBirth 1990-01-01",
-                "pick pickerHighestEducation Graduate", "pick pickerState Yangon", "pick pickerTownship Bahan", "type txtAddress No 1 Road", "photo imgHouseHoldPhoto", "tap lblNext");
+            return Run(new[] { "answer OK", "type txtFatherName U Ba", "pick pickerMaritalStatus Single", "type txtEmail aung@example.com", "date dpkDateOfBirth 1990-01-01",
+                "pick pickerHighestEducation Graduate", "pick pickerState Yangon", "pick pickerTownship Bahan", "type txtAddress No 1 Road", "photo imgHouseHoldPhoto", "tap lblNext" }
+                .Where(command => township || !command.StartsWith("pick pickerTownship")).ToArray());
         }
 
         // Both pages of applicant details; a salary advance asks nothing about the house.
-        string Details(bool house = true)
+        internal static string Details(bool house = true)
         {
             Applicant();
             Run("photo imgFrontNrcPhoto", "photo imgBackNrcPhoto", "photo imgSelcaNrcPhoto");
@@ -87,7 +102,12 @@ namespace SellaLor.Tests
         {
             Apply(3, "tap Staff Loan", "tap 6 months");
 
-            var screen = Applicant();
+            // the state chosen, its township not: the page asks for the township
+            var screen = Applicant(false);
+            Assert.Contains("alert: WaLoan: " + TextResources.Your + TextResources.Current + TextResources.Township + TextResources.Please_Fill, screen);
+            Assert.StartsWith("page UserBasicInformation1", screen);
+
+            screen = Run("answer OK", "pick pickerTownship Bahan", "tap lblNext");
 
             Assert.StartsWith("page UserBasicInformation2", screen);
             Assert.Contains("Label txtNIRC: 13/", screen);
@@ -105,6 +125,12 @@ namespace SellaLor.Tests
         {
             Apply(3, "tap Staff Loan", "tap 6 months");
             Details();
+            return Company();
+        }
+
+        // The staff loan page with a company chosen from the institution's list.
+        internal static string Company()
+        {
             return Run("type txtCompanyName Yang", "item txtCompanyName 0", "type txtEnrollNo 1234", "date txtDateOfJoin 2020-01-01", "type txtSalary 500000",
                 "type txtCurrentDesignation Clerk", "pick pickerState Yangon", "pick pickerTownship Bahan", "type txtCompanyAddress Hlaing Tharyar",
                 "photo CameraBtn.png", "photo CameraBtn.png", "tap btnNext1");
@@ -123,9 +149,13 @@ namespace SellaLor.Tests
             return Run(extra.Append("tap btnNext").ToArray());
         }
 
-        string StaffGuarantor()
+        // From the start, or from the guarantor page.
+        string StaffGuarantor(bool fromStart = true)
         {
-            Employee();
+            if (fromStart)
+            {
+                Employee();
+            }
             return Guarantor("type txtGuarantor1Salary 400000", "photo imgEmpCardFrontPhoto", "photo imgEmpCardBackPhoto", "photo imgPayslipPhoto", "photo imgNRCSelfiePhoto");
         }
 
@@ -138,9 +168,9 @@ namespace SellaLor.Tests
                 "photo imgFlvListPhoto", "photo imgFlvHouseOwnerPhoto", "photo CameraBtn.png#3", "tap btnNext");
         }
 
-        string FamilyMember()
+        string FamilyMember(bool fromStart = true)
         {
-            StaffGuarantor();
+            StaffGuarantor(fromStart);
             return Run("type txtFamilyMemberName Hla Hla", "tap imgLadyTap", "date dpkDateOfBirth 1992-02-02", "pick pickerNrcState 12", "pick pickerNrcTownship 0",
                 "pick pickerNrcStatus 0", "type txtNrcNo 222333", "pick pickerEconomicRelation 0", "type txtFamilyMemberOccupation Student",
                 "type txtFamilyMemberRelationship Sister", "type txtFamilyMemberPhone 9450000003", "tap btnAdd");
@@ -159,10 +189,31 @@ namespace SellaLor.Tests
             return Run(otp.Select((digit, i) => $"type OTP{i + 1} {digit}").Append("tap FinalApply").ToArray());
         }
 
+        // A payslip QR code naming the company by its verification id, as an image for the camera.
+        static string Payslip(string company)
+        {
+            var path = Path.Combine(Directory.CreateTempSubdirectory().FullName, "payslip.png");
+            var qr = new ZXing.BarcodeWriterPixelData { Format = ZXing.BarcodeFormat.QR_CODE, Options = { Width = 300, Height = 300 } }.Write(company + "|" + new string('0', 171));
+            Image.LoadPixelData<Bgra32>(qr.Pixels, qr.Width, qr.Height).SaveAsPng(path);
+            return path;
+        }
+
         [Fact]
-        public void L4_ListedCompanyLeadsToTheGuarantor()
+        public void L4_ListedCompanyOrScannedPayslipLeadsToTheGuarantorAndTheInstitutionMustServeTheCompany()
         {
             Assert.StartsWith("page LoanApplyGuarantor", Employee());
+
+            // back to scan instead the payslip of a company this institution doesn't serve: the phone takes it, the server refuses it
+            var screen = Run("back", "camera " + Payslip("STE0000004"), "tap imgScanQRcodeCamera");
+            Assert.Contains("Label: " + TextResources.You_Have_Scanned_QRCode, screen);
+            screen = Run("photo CameraBtn.png", "photo CameraBtn.png", "type txtCurrentDesignation Clerk", "type txtCompanyAddress Hlaing Tharyar", "tap btnNext1");
+            Assert.StartsWith("page LoanApplyGuarantor", screen);
+            FamilyMember(false);
+            Run("tap btnNext");
+            Confirm("500000");
+            Run("answer OK");
+
+            Assert.Contains("alert: WaLoan: " + TextResources.QRWrong, EnterOtp());
         }
 
         [Fact]
