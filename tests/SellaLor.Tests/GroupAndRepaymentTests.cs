@@ -116,6 +116,20 @@ namespace SellaLor.Tests
         }
 
         [Fact]
+        public void WrongPasscodeOrNoAgreementKeepsTheCustomerOut()
+        {
+            var group = Group(Register("Mya Mya"));
+            LogIn("Aung Aung");
+
+            var screen = Run("menu Your groups", "tap btnJoinGroup", "type group_id " + group["groupid"], "tap Search", "type passcode 135790", "tap Join Group");
+            Assert.Contains("alert: WaLoan: I agree the terms and conditions of this group.", screen);
+
+            screen = Run("answer OK", "check telCheckbox on", "tap Join Group");
+            Assert.Contains("Label: Wrong password.", screen);
+            Assert.DoesNotContain((string)group["customer_group_name"], Run("back"));
+        }
+
+        [Fact]
         public void LeaderSavesTheGroupPhoto()
         {
             Group(LogIn("Mya Mya"));

@@ -183,9 +183,9 @@ namespace SellaLor.Tests
             return Run(new[] { "type txtApplyAmount " + amount, "type txtLoanReason Repair the house", "check telShareCheckbox on", "check telCheckbox on", "tap btnSubmit" });
         }
 
-        string EnterOtp()
+        string EnterOtp(string otp = null)
         {
-            string otp = server.LastCode("959" + phone);
+            otp ??= server.LastCode("959" + phone);
             return Run(otp.Select((digit, i) => $"type OTP{i + 1} {digit}").Append("tap FinalApply").ToArray());
         }
 
@@ -282,6 +282,25 @@ namespace SellaLor.Tests
             Assert.Contains("alert: WaLoan: We have sent a one-time password", screen);
             Assert.StartsWith("page ZALMENIXOneTimePage", Run("answer OK"));
             Assert.Matches(@"^\d{6}$", server.LastCode("959" + phone));
+        }
+
+        // The alerts on the way: an eligibility question answered No, an amount outside the plan's range, a wrong one-time password.
+        [Fact]
+        public void EligibilityNoAmountOutOfRangeAndWrongOtpAreEachNamed()
+        {
+            Assert.Contains("alert: WaLoan: Repay your other loans first.", Apply(2, "tap Staff Loan", "tap 6 months"));
+            Assert.Contains("alert: WaLoan: We have sent a one-time password", Run("answer OK", "pick No of [Yes, No] Yes", "tap btnEligibility"));
+            Details();
+            Company();
+            FamilyMember(false);
+            Run("tap btnNext");
+
+            Assert.Contains(TextResources.Between_LoanAmount_Msg + " [OK]", Confirm("100000"));
+            Assert.Contains("alert: WaLoan: We have sent a one-time password", Run("answer OK", "type txtApplyAmount 500000", "tap btnSubmit"));
+
+            Run("answer OK");
+            var wrong = new string(server.LastCode("959" + phone).Select(d => d == '9' ? '0' : (char)(d + 1)).ToArray());
+            Assert.Contains("alert: WaLoan: " + TextResources.Invalid_OTP, EnterOtp(wrong));
         }
 
         [Fact]
