@@ -4,7 +4,7 @@ using Xunit;
 
 namespace SellaLor.Tests
 {
-    // Jobs G1–G8, G10 and R1–R5: loan groups, the pending list and repayments, as the device does them.
+    // Jobs G1–G10 and R1–R5: loan groups, the pending list and repayments, as the device does them.
     [Collection("Device")]
     public class GroupAndRepaymentTests : IDisposable, IClassFixture<ServerFixture>
     {
@@ -116,6 +116,20 @@ namespace SellaLor.Tests
         }
 
         [Fact]
+        public void WrongPasscodeOrNoAgreementKeepsTheCustomerOut()
+        {
+            var group = Group(Register("Mya Mya"));
+            LogIn("Aung Aung");
+
+            var screen = Run("menu Your groups", "tap btnJoinGroup", "type group_id " + group["groupid"], "tap Search", "type passcode 135790", "tap Join Group");
+            Assert.Contains("alert: WaLoan: I agree the terms and conditions of this group.", screen);
+
+            screen = Run("answer OK", "check telCheckbox on", "tap Join Group");
+            Assert.Contains("Label: Wrong password.", screen);
+            Assert.DoesNotContain((string)group["customer_group_name"], Run("back"));
+        }
+
+        [Fact]
         public void LeaderSavesTheGroupPhoto()
         {
             Group(LogIn("Mya Mya"));
@@ -184,7 +198,7 @@ namespace SellaLor.Tests
         }
 
         [Fact]
-        public void MemberAppliesWithThePlanTheLeaderChose()
+        public void MemberAppliesWithThePlanTheLeaderChoseAndAnotherMemberAsGuarantor()
         {
             GroupWithPlan();
 
@@ -192,19 +206,15 @@ namespace SellaLor.Tests
             Assert.StartsWith("page ZALMENIXLoanRule \"Staff Group Loan\"", screen);
             Assert.Contains("Button Apply1: Apply", screen);
 
-            Assert.StartsWith("page EligibilityForm", Run("tap Apply1"));
-
-            // Eligibility, the applicant's two pages and the staff loan page lead to the guarantors from the group.
-            Run("answer Yes", "pick No of [Yes, No] Yes", "pick No of [Yes, No] Yes", "pick No of [Yes, No] Yes", "tap btnEligibility", "answer OK",
-                "type txtFatherName U Ba", "pick pickerMaritalStatus Single", "type txtEmail aung@example.com", "date dpkDateOfBirth 1990-01-01",
-                "pick pickerHighestEducation Graduate", "pick pickerState Yangon", "pick pickerTownship Bahan", "type txtAddress No 1 Road",
-                "camera " + Photo(), "tap imgHouseHoldPhoto", "tap lblNext", "camera " + Photo(), "tap imgFrontNrcPhoto", "camera " + Photo(), "tap imgBackNrcPhoto",
-                "camera " + Photo(), "tap imgSelcaNrcPhoto", "pick pickerHouseOwned 0", "pick pickerHouseType 0", "tap btnPreview");
-            screen = Run("type txtCompanyName Yang", "item txtCompanyName 0", "type txtEnrollNo 1234", "date txtDateOfJoin 2020-01-01", "type txtSalary 500000",
-                "type txtCurrentDesignation Clerk", "pick pickerState Yangon", "pick pickerTownship Bahan", "type txtCompanyAddress Hlaing Tharyar",
-                "camera " + Photo(), "tap CameraBtn.png", "camera " + Photo(), "tap CameraBtn.png", "tap btnNext1");
+            Assert.StartsWith("page EligibilityForm", LoanApplicationTests.Eligible(3));
+            LoanApplicationTests.Details();
+            screen = LoanApplicationTests.Company();
             Assert.StartsWith("page GuarantorMemberPage", screen);
             Assert.Contains("Label GuarantorCountText: Choose (1) guarantor(s) from the members below.", screen);
+
+            screen = Run("tap Mya Mya");
+            Assert.Contains("RadCheckBox checkBox: on", screen);
+            Assert.StartsWith("page FamilyMemberInfoPage", Run("tap lblNext"));
         }
 
         [Fact]

@@ -86,7 +86,7 @@ namespace SellaLor.Tests
         }
 
         [Fact]
-        public void CategoryListLeadsToTheInstitution()
+        public void CategoryListsLeadToTheInstitutionAndThePlan()
         {
             GroupAndRepaymentTests.LogIn("Aung Aung");
             var screen = Run("tap Choose an institution", "tap See All (2)", "tap Ayeyar Finance");
@@ -94,6 +94,11 @@ namespace SellaLor.Tests
             Assert.StartsWith("page ZALMENIXDetail_About", screen);
             Assert.Contains("Ayeyar Finance serves SMEs", screen);
             Assert.Contains("call: 09421000011", Run("tap Fill_179.png"));
+
+            // the cards of the categories themselves: an institution, a plan
+            Assert.Contains("Ayeyar Finance serves SMEs", Run("back", "back", "tap Ayeyar Finance"));
+            screen = Run("back", "tap Choose loan type#2", "tap Salary Staff Loan");
+            Assert.StartsWith("page ZALMENIXLoanRule \"Salary Staff Loan\"", screen);
         }
 
         [Fact]
