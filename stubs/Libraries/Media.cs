@@ -41,7 +41,7 @@ namespace Plugin.Media
 
     class MediaImplementation : IMedia
     {
-        public static string PicturesFolder => System.IO.Path.Combine(System.IO.Path.GetTempPath(), "SellaLor", "Pictures");
+        public static string PicturesFolder => System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Pictures");
 
         public Task<bool> Initialize() => Task.FromResult(true);
 

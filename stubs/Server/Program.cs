@@ -11,6 +11,8 @@ if (string.IsNullOrEmpty(builder.Configuration["urls"]) && string.IsNullOrEmpty(
 }
 builder.Logging.SetMinimumLevel(LogLevel.Warning);
 var app = builder.Build();
+// A backend across the network answers after some milliseconds; the app's pages start loads side by side that rely on it.
+app.Use(async (ctx, next) => { await Task.Delay(30); await next(); });
 var S = new Store(Path.Combine(AppContext.BaseDirectory, "data.json"));
 
 // ---- plumbing: every path is a POST with a JSON body (or a multipart file); mobileapi/ needs a login token ----

@@ -418,7 +418,7 @@ namespace Xamarin.Forms
         }
 
         // Where Properties are kept between runs; the host may point it elsewhere before the app starts.
-        public static string PropertiesPath { get; set; } = Path.Combine(Path.GetTempPath(), "SellaLor", "properties.txt");
+        public static string PropertiesPath { get; set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "properties.txt");
 
         public INavigation Navigation { get; }
 
