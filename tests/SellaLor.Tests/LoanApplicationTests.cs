@@ -136,11 +136,12 @@ namespace SellaLor.Tests
                 "photo CameraBtn.png", "photo CameraBtn.png", "tap btnNext1");
         }
 
-        // The guarantor page's common fields and photos, the extra ones of its kind, then Continue.
+        // The guarantor page's common fields and photos, the extra ones of its kind, then Continue. Its NRC townships (and the
+        // family page's) come from the phone's database, in the order the app's unawaited inserts landed: picked by name.
         string Guarantor(params string[] extra)
         {
             Run("type txtGuarantor1Name Mya Mya", "type txtGuarantor1FatherName U Hla", "pick pickerMaritalStatus Single", "tap imgLadyTap",
-                "type txtEmail mya@example.com", "date dpkDateOfBirth 1985-05-05", "pick pickerNrcState 12", "pick pickerNrcTownship 0", "pick pickerNrcStatus 0",
+                "type txtEmail mya@example.com", "date dpkDateOfBirth 1985-05-05", "pick pickerNrcState 12", "pick pickerNrcTownship တကန", "pick pickerNrcStatus 0",
                 "type txtNrcNo 654321", "pick pickerHighestEducation Graduate", "pick pickerHouseOwnership 0", "pick pickerHomeType 0", "pick pickerState Yangon",
                 "pick pickerTownship Bahan", "type txtAddress No 2 Road", "type txtGuarantor1Relationship Sister", "type txtGuarantor1Phone 9450000001",
                 "type txtGuarantor1CompanyName Teacher", "type txtGuarantor1CompanyType Staff", "type txtGuarantor1CompanyPhone 9450000002",
@@ -171,7 +172,7 @@ namespace SellaLor.Tests
         string FamilyMember(bool fromStart = true)
         {
             StaffGuarantor(fromStart);
-            return Run("type txtFamilyMemberName Hla Hla", "tap imgLadyTap", "date dpkDateOfBirth 1992-02-02", "pick pickerNrcState 12", "pick pickerNrcTownship 0",
+            return Run("type txtFamilyMemberName Hla Hla", "tap imgLadyTap", "date dpkDateOfBirth 1992-02-02", "pick pickerNrcState 12", "pick pickerNrcTownship တကန",
                 "pick pickerNrcStatus 0", "type txtNrcNo 222333", "pick pickerEconomicRelation 0", "type txtFamilyMemberOccupation Student",
                 "type txtFamilyMemberRelationship Sister", "type txtFamilyMemberPhone 9450000003", "tap btnAdd");
         }
