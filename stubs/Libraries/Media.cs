@@ -100,26 +100,17 @@ namespace Plugin.Media.Abstractions
         Medium
     }
 
-    public enum CameraDevice
-    {
-        Rear,
-        Front
-    }
-
     public class PickMediaOptions
     {
         public PhotoSize PhotoSize { get; set; } = PhotoSize.Full;
         public int CompressionQuality { get; set; } = 100;
-        public bool SaveMetaData { get; set; } = true;
     }
 
     public class StoreCameraMediaOptions
     {
         public string Directory { get; set; }
         public string Name { get; set; }
-        public bool AllowCropping { get; set; }
         public int CompressionQuality { get; set; } = 100;
-        public CameraDevice DefaultCamera { get; set; }
         public PhotoSize PhotoSize { get; set; } = PhotoSize.Full;
         public bool SaveToAlbum { get; set; }
     }

@@ -50,9 +50,7 @@ namespace Xamarin.Forms
 
     public class PanGestureRecognizer : GestureRecognizer
     {
-        public int TouchPoints { get; set; } = 1;
         public event EventHandler<PanUpdatedEventArgs> PanUpdated;
-        public void SendPan(View sender, GestureStatus status, double x, double y) => PanUpdated?.Invoke(sender, new PanUpdatedEventArgs(status, 0, x, y));
     }
 
     public class MenuItem : Element
@@ -62,7 +60,6 @@ namespace Xamarin.Forms
         public string Text { get => Get<string>(); set => Set(value); }
         public ImageSource IconImageSource { get => Get<ImageSource>(); set => Set(value); }
         public FileImageSource Icon { get => IconImageSource as FileImageSource; set => IconImageSource = value; }
-        public bool IsDestructive { get => Get<bool>(); set => Set(value); }
         public bool IsEnabled { get => Get(true); set => Set(value); }
         public ICommand Command { get => (ICommand)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
         public object CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
@@ -90,7 +87,6 @@ namespace Xamarin.Forms
 
     public abstract class Cell : Element
     {
-        public const int DefaultCellHeight = 40;
         public double Height { get => Get(-1.0); set => Set(value); }
         public bool IsEnabled { get => Get(true); set => Set(value); }
         public event EventHandler Tapped;
@@ -117,7 +113,6 @@ namespace Xamarin.Forms
         public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
         public string Detail { get => (string)GetValue(DetailProperty); set => SetValue(DetailProperty, value); }
         public Color TextColor { get => Get<Color>(); set => Set(value); }
-        public Color DetailColor { get => Get<Color>(); set => Set(value); }
         public ICommand Command { get => Get<ICommand>(); set => Set(value); }
         public object CommandParameter { get => Get<object>(); set => Set(value); }
 
@@ -411,10 +406,5 @@ namespace Xamarin.Forms
     public static class VisualStateManager
     {
         public static readonly BindableProperty VisualStateGroupsProperty = BindableProperty.CreateAttached("VisualStateGroups", typeof(VisualStateGroupList), typeof(VisualElement), null);
-
-
-        public static IList<VisualStateGroup> GetVisualStateGroups(VisualElement e) => (IList<VisualStateGroup>)e.GetValue(VisualStateGroupsProperty);
-        public static void SetVisualStateGroups(VisualElement e, VisualStateGroupList value) => e.SetValue(VisualStateGroupsProperty, value);
-
     }
 }

@@ -14,8 +14,6 @@ namespace Xamarin.Forms.Internals
     [System.AttributeUsage(System.AttributeTargets.All)]
     public sealed class PreserveAttribute : System.Attribute
     {
-        public bool AllMembers;
-        public bool Conditional;
     }
 }
 

@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
-using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -67,7 +65,6 @@ namespace Xamarin.Forms
         public async Task<bool> DisplayAlert(string title, string message, string accept, string cancel)
             => await Alert.Show(title, message, accept, cancel, null, null) == accept && accept != null;
 
-        public Task<string> DisplayActionSheet(string title, string cancel, string destruction, params string[] buttons) => Alert.Show(title, null, null, cancel, destruction, buttons);
 
     }
 
@@ -138,7 +135,6 @@ namespace Xamarin.Forms
         public static readonly BindableProperty HasBackButtonProperty = BindableProperty.CreateAttached("HasBackButton", typeof(bool), typeof(NavigationPage), true);
         public static readonly BindableProperty TitleViewProperty = BindableProperty.CreateAttached("TitleView", typeof(View), typeof(NavigationPage), null,
             propertyChanged: (b, o, n) => ((Element)b).Adopt((Element)n));
-        public static readonly BindableProperty BackButtonTitleProperty = BindableProperty.CreateAttached("BackButtonTitle", typeof(string), typeof(NavigationPage));
         public static readonly BindableProperty BarBackgroundColorProperty = BindableProperty.Create("BarBackgroundColor", typeof(Color), typeof(NavigationPage), Color.Default);
         public static readonly BindableProperty BarTextColorProperty = BindableProperty.Create("BarTextColor", typeof(Color), typeof(NavigationPage), Color.Default);
 
@@ -152,14 +148,8 @@ namespace Xamarin.Forms
         internal IReadOnlyList<Page> Stack => stack;
 
 
-        public static bool GetHasNavigationBar(BindableObject page) => (bool)page.GetValue(HasNavigationBarProperty);
         public static void SetHasNavigationBar(BindableObject page, bool value) => page.SetValue(HasNavigationBarProperty, value);
-        public static bool GetHasBackButton(Page page) => (bool)page.GetValue(HasBackButtonProperty);
         public static void SetHasBackButton(Page page, bool value) => page.SetValue(HasBackButtonProperty, value);
-        public static View GetTitleView(BindableObject bindable) => (View)bindable.GetValue(TitleViewProperty);
-        public static void SetTitleView(BindableObject bindable, View value) => bindable.SetValue(TitleViewProperty, value);
-        public static string GetBackButtonTitle(BindableObject page) => (string)page.GetValue(BackButtonTitleProperty);
-        public static void SetBackButtonTitle(BindableObject page, string value) => page.SetValue(BackButtonTitleProperty, value);
 
         internal override IEnumerable<Page> ShownChildren => stack.Count > 0 ? new[] { CurrentPage } : Enumerable.Empty<Page>();
         public override IEnumerable<Element> LogicalChildren => base.LogicalChildren.Concat(stack);
@@ -402,7 +392,6 @@ namespace Xamarin.Forms
         static Application current;
         Page mainPage;
         ResourceDictionary resources;
-        IDictionary<string, object> properties;
         internal readonly List<Page> Modals = new List<Page>();
 
         public Application()
@@ -416,9 +405,6 @@ namespace Xamarin.Forms
             get => current;
             set => current = value;
         }
-
-        // Where Properties are kept between runs; the host may point it elsewhere before the app starts.
-        public static string PropertiesPath { get; set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "properties.txt");
 
         public INavigation Navigation { get; }
 
@@ -449,32 +435,8 @@ namespace Xamarin.Forms
 
         public override IEnumerable<Element> LogicalChildren => new Element[] { mainPage }.Concat(Modals).Where(p => p != null);
 
-        public IDictionary<string, object> Properties => properties ?? (properties = LoadProperties());
-
-        static IDictionary<string, object> LoadProperties()
-        {
-            var d = new Dictionary<string, object>();
-            if (!File.Exists(PropertiesPath))
-                return d;
-            foreach (var line in File.ReadAllLines(PropertiesPath))
-            {
-                var p = line.Split('\t');
-                if (p.Length == 3)
-                    d[Unescape(p[0])] = TypeConversion.FromString(Unescape(p[2]), Type.GetType(p[1]) ?? typeof(string));
-            }
-            return d;
-        }
-
-        public Task SavePropertiesAsync()
-        {
-            Directory.CreateDirectory(Path.GetDirectoryName(PropertiesPath));
-            File.WriteAllLines(PropertiesPath, Properties.Where(kv => kv.Value != null).Select(kv =>
-                Escape(kv.Key) + "\t" + kv.Value.GetType().FullName + "\t" + Escape(Convert.ToString(kv.Value, CultureInfo.InvariantCulture))));
-            return Task.CompletedTask;
-        }
-
-        static string Escape(string s) => s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
-        static string Unescape(string s) => s.Replace("\\r", "\r").Replace("\\n", "\n").Replace("\\t", "\t").Replace("\\\\", "\\");
+        // The app keeps its settings elsewhere (its database) and sets no Properties: there is nothing to save.
+        public Task SavePropertiesAsync() => Task.CompletedTask;
 
         protected virtual void OnStart() { }
         protected virtual void OnSleep() { }

@@ -38,20 +38,6 @@ namespace Xamarin.Forms
                 UiLoop.Post(action);
         }
 
-
-        // Calls back on the UI loop every interval while the callback returns true.
-        public static void StartTimer(TimeSpan interval, Func<bool> callback)
-        {
-            Timer timer = null;
-            timer = new Timer(_ => UiLoop.Post(() =>
-            {
-                if (callback())
-                    timer.Change(interval, Timeout.InfiniteTimeSpan);
-                else
-                    timer.Dispose();
-            }), null, interval, Timeout.InfiniteTimeSpan);
-        }
-
         public static double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes = false)
         {
             switch (size)
@@ -301,7 +287,6 @@ namespace Xamarin.Forms
         public event EventHandler CanExecuteChanged;
         public bool CanExecute(object parameter) => canExecute == null || canExecute(parameter);
         public void Execute(object parameter) => execute(parameter);
-        public void ChangeCanExecute() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
     }
 
     public sealed class Command<T> : Command

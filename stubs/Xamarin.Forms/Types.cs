@@ -30,7 +30,6 @@ namespace Xamarin.Forms
         public static readonly Color Silver = FromRgb(192, 192, 192);
         public static readonly Color Red = FromRgb(255, 0, 0);
         public static readonly Color Green = FromRgb(0, 128, 0);
-        public static readonly Color Blue = FromRgb(0, 0, 255);
         public static readonly Color Orange = FromRgb(255, 165, 0);
 
         public static Color FromRgb(int r, int g, int b) => new Color(r / 255.0, g / 255.0, b / 255.0);
@@ -219,8 +218,6 @@ namespace Xamarin.Forms
     public sealed class UriImageSource : ImageSource
     {
         public Uri Uri { get; set; }
-        public bool CachingEnabled { get; set; } = true;
-        public TimeSpan CacheValidity { get; set; }
         public override string ToString() => Uri?.ToString();
     }
 

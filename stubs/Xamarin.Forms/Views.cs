@@ -107,14 +107,8 @@ namespace Xamarin.Forms
         public double ColumnSpacing { get => Get(6.0); set => Set(value); }
         public new IGridList<View> Children { get => (IGridList<View>)base.Children; private set => base.Children = value; }
 
-        public static int GetRow(BindableObject b) => (int)b.GetValue(RowProperty);
         public static void SetRow(BindableObject b, int value) => b.SetValue(RowProperty, value);
-        public static int GetColumn(BindableObject b) => (int)b.GetValue(ColumnProperty);
         public static void SetColumn(BindableObject b, int value) => b.SetValue(ColumnProperty, value);
-        public static int GetRowSpan(BindableObject b) => (int)b.GetValue(RowSpanProperty);
-        public static void SetRowSpan(BindableObject b, int value) => b.SetValue(RowSpanProperty, value);
-        public static int GetColumnSpan(BindableObject b) => (int)b.GetValue(ColumnSpanProperty);
-        public static void SetColumnSpan(BindableObject b, int value) => b.SetValue(ColumnSpanProperty, value);
 
         public interface IGridList<T> : IList<T> where T : View
         {
@@ -139,9 +133,7 @@ namespace Xamarin.Forms
         public static readonly BindableProperty LayoutBoundsProperty = BindableProperty.CreateAttached("LayoutBounds", typeof(Rectangle), typeof(AbsoluteLayout), new Rectangle(0, 0, -1, -1));
         public static readonly BindableProperty LayoutFlagsProperty = BindableProperty.CreateAttached("LayoutFlags", typeof(AbsoluteLayoutFlags), typeof(AbsoluteLayout), AbsoluteLayoutFlags.None);
 
-        public static Rectangle GetLayoutBounds(BindableObject b) => (Rectangle)b.GetValue(LayoutBoundsProperty);
         public static void SetLayoutBounds(BindableObject b, Rectangle bounds) => b.SetValue(LayoutBoundsProperty, bounds);
-        public static AbsoluteLayoutFlags GetLayoutFlags(BindableObject b) => (AbsoluteLayoutFlags)b.GetValue(LayoutFlagsProperty);
         public static void SetLayoutFlags(BindableObject b, AbsoluteLayoutFlags flags) => b.SetValue(LayoutFlagsProperty, flags);
     }
 
@@ -193,7 +185,6 @@ namespace Xamarin.Forms
         public TextAlignment HorizontalTextAlignment { get => Get<TextAlignment>(); set => Set(value); }
         public TextAlignment VerticalTextAlignment { get => Get<TextAlignment>(); set => Set(value); }
         public LineBreakMode LineBreakMode { get => Get(LineBreakMode.WordWrap); set => Set(value); }
-        public int MaxLines { get => Get(-1); set => Set(value); }
     }
 
     [ContentProperty("Spans")]
@@ -290,8 +281,6 @@ namespace Xamarin.Forms
         public event EventHandler<TextChangedEventArgs> TextChanged;
         public event EventHandler Completed;
 
-        // The user presses the keyboard's done/return key.
-        public void SendCompleted() => Completed?.Invoke(this, EventArgs.Empty);
     }
 
     public class Entry : InputView
@@ -483,8 +472,6 @@ namespace Xamarin.Forms
             propertyChanged: (b, o, n) => ((DatePicker)b).DateSelected?.Invoke(b, new DateChangedEventArgs((DateTime)o, (DateTime)n)),
             coerceValue: (b, v) => ((DateTime)v).Date);
         public DateTime Date { get => (DateTime)GetValue(DateProperty); set => SetValue(DateProperty, value); }
-        public DateTime MinimumDate { get => Get(new DateTime(1900, 1, 1)); set => Set(value); }
-        public DateTime MaximumDate { get => Get(new DateTime(2100, 12, 31)); set => Set(value); }
         public string Format { get => Get("d"); set => Set(value); }
         public Color TextColor { get => Get<Color>(); set => Set(value); }
         public double FontSize { get => Get(14.0); set => Set(value); }
