@@ -132,6 +132,7 @@ namespace SellaLor.ViewModels.Pages
                { "UserProfilePhotoPath", UserProfilePhotoPath }
             };
 
+            result = null;
             if (UserProfilePhotoPath != "")
             {
                 result = await _DataClient.SaveUserPhoto(UserPhotoParameter);
@@ -165,7 +166,7 @@ namespace SellaLor.ViewModels.Pages
             }
             dynamic resultInformalRecordsModel = await _DataClient.SaveUserProfile(userInformationparameter);
             if (resultInformalRecordsModel["data"]["statuscode"].ToString() == "1" ||
-                result["data"]["statuscode"].ToString() == "1")
+                (result != null && result["data"]["statuscode"].ToString() == "1"))
             {
                 await myPage.DisplayAlert(Waloan, Update_User_Profile, OK);
             }
