@@ -171,8 +171,6 @@ namespace SellaLor.Pages.RequestPassword
 
             });
 
-            GlobalFunction.WriteAppSetting("forgetpass", "No");
-
 
 
         }
