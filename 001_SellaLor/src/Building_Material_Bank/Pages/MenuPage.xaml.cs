@@ -20,6 +20,7 @@ namespace SellaLor.Pages
         ObservableCollection<ApplicationMenuGroup> AppMenu;
         public static ApplicationMenuListPageViewModel _ApplicationMenuListModel = new ApplicationMenuListPageViewModel();
         private ViewCell lastCell;
+        private EventHandler<SelectedItemChangedEventArgs> menuItemSelected;
         string ZALMENIX_List;
         string Forget_Password;
         string User_Registeration;
@@ -156,7 +157,8 @@ namespace SellaLor.Pages
                     ListViewMenu.ItemsSource = _ApplicationMenuListModel._ApplicationMenuList;
                     ListViewMenu.EndRefresh();
 
-                    ListViewMenu.ItemSelected += async (sender, e) =>
+                    ListViewMenu.ItemSelected -= menuItemSelected;
+                    menuItemSelected = async (sender, e) =>
                     {
                         if (ListViewMenu.SelectedItem == null)
                             return;
@@ -164,6 +166,7 @@ namespace SellaLor.Pages
                         await root.NavigateAsync_ZALMENIX(((ApplicationMenu)ListViewMenu.SelectedItem).MenuName);
                         ListViewMenu.SelectedItem = null;
                     };
+                    ListViewMenu.ItemSelected += menuItemSelected;
                 }
                 catch (Exception ex)
                 {
@@ -249,7 +252,8 @@ namespace SellaLor.Pages
                     ListViewMenu.ItemsSource = _ApplicationMenuListModel._ApplicationMenuList;
                     ListViewMenu.EndRefresh();
 
-                    ListViewMenu.ItemSelected += async (sender, e) =>
+                    ListViewMenu.ItemSelected -= menuItemSelected;
+                    menuItemSelected = async (sender, e) =>
                     {
                         if (ListViewMenu.SelectedItem == null)
                             return;
@@ -257,6 +261,7 @@ namespace SellaLor.Pages
                         await root.NavigateAsync_ZALMENIX(((ApplicationMenu)ListViewMenu.SelectedItem).MenuName);
 
                     };
+                    ListViewMenu.ItemSelected += menuItemSelected;
                 }
                 catch (Exception ex)
                 {
@@ -340,7 +345,8 @@ namespace SellaLor.Pages
                     ListViewMenu.ItemsSource = _ApplicationMenuListModel._ApplicationMenuList;
                     ListViewMenu.EndRefresh();
 
-                    ListViewMenu.ItemSelected += async (sender, e) =>
+                    ListViewMenu.ItemSelected -= menuItemSelected;
+                    menuItemSelected = async (sender, e) =>
                     {
                         if (ListViewMenu.SelectedItem == null)
                             return;
@@ -348,6 +354,7 @@ namespace SellaLor.Pages
                         await root.NavigateAsync_ZALMENIX(((ApplicationMenu)ListViewMenu.SelectedItem).MenuName);
 
                     };
+                    ListViewMenu.ItemSelected += menuItemSelected;
                 }
                 catch (Exception ex)
                 {
