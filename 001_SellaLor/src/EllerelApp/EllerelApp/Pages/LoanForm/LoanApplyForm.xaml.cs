@@ -198,7 +198,7 @@ namespace SellaLor.Pages.LoanForm
             {
                 try
                 {
-                    await LoanApplyFormViewModel.ExecuteGetEligibleRuleListItemsCommand(LoanPlanID, EligibleValueType.File).ConfigureAwait(false);
+                    await LoanApplyFormViewModel.ExecuteGetEligibleRuleListItemsCommand(LoanPlanID, EligibleValueType.File);
                     if (LoanApplyFormViewModel.LoanEligibleModel.Count > 0)
                     {
                         _reLoadEligibleRuleList = false;
@@ -222,14 +222,14 @@ namespace SellaLor.Pages.LoanForm
 
                     LoanApplyFormViewModel.PublicCompanyModelList.Clear();
 
-                    await LoanApplyFormViewModel.ExecuteLoadCompanyItemsCommand(zalmenixId).ConfigureAwait(false);
+                    await LoanApplyFormViewModel.ExecuteLoadCompanyItemsCommand(zalmenixId);
                     _Company = LoanApplyFormViewModel.CompanyModelList;
                     foreach (var i in _Company)
                     {
                         LoanApplyFormViewModel.PublicCompanyModelList.Add(i);
                     }
 
-                    await LoanApplyFormViewModel.ExecuteLoadCustomerItemsCommand(customerId, phoneno).ConfigureAwait(false);
+                    await LoanApplyFormViewModel.ExecuteLoadCustomerItemsCommand(customerId, phoneno);
                     if (LoanApplyFormViewModel.CustomerModel.Count > 0)
                     {
                         CustomerModel = LoanApplyFormViewModel.CustomerModel[0];
@@ -414,7 +414,7 @@ namespace SellaLor.Pages.LoanForm
                     NCFlag = loanRuleData.zalmenix_waloanverifycompanystatus;
                     LoanPlanID = loanRuleData.option_id;
 
-                    await LoanApplyFormViewModel.ExecuteGetEligibleRuleListItemsCommand(LoanPlanID, EligibleValueType.File).ConfigureAwait(false);
+                    await LoanApplyFormViewModel.ExecuteGetEligibleRuleListItemsCommand(LoanPlanID, EligibleValueType.File);
                     if (LoanApplyFormViewModel.LoanEligibleModel.Count > 0)
                     {
                         _reLoadEligibleRuleList = false;
@@ -436,14 +436,14 @@ namespace SellaLor.Pages.LoanForm
                     LoanApplyFormViewModel.phone_no = phoneno;
                     LoanApplyFormViewModel.PublicCompanyModelList.Clear();
 
-                    await LoanApplyFormViewModel.ExecuteLoadCompanyItemsCommand(zalmenixId).ConfigureAwait(false);
+                    await LoanApplyFormViewModel.ExecuteLoadCompanyItemsCommand(zalmenixId);
                     _Company = LoanApplyFormViewModel.CompanyModelList;
                     foreach (var i in _Company)
                     {
                         LoanApplyFormViewModel.PublicCompanyModelList.Add(i);
                     }
 
-                    await LoanApplyFormViewModel.ExecuteLoadCustomerItemsCommand(customerId, phoneno).ConfigureAwait(false);
+                    await LoanApplyFormViewModel.ExecuteLoadCustomerItemsCommand(customerId, phoneno);
                     if (LoanApplyFormViewModel.CustomerModel.Count > 0)
                     {
                         CustomerModel = LoanApplyFormViewModel.CustomerModel[0];
@@ -453,7 +453,7 @@ namespace SellaLor.Pages.LoanForm
                     State = await App.DB.GetStateListAsync();
                     if (State.ToList().Count <= 0)
                     {
-                        await LoanApplyFormViewModel.ExecuteLoadAllStateItemsCommand().ConfigureAwait(false);
+                        await LoanApplyFormViewModel.ExecuteLoadAllStateItemsCommand();
                         if (LoanApplyFormViewModel.State.ToList().Count > 0)
                         {
                             State = LoanApplyFormViewModel.State.ToList();
