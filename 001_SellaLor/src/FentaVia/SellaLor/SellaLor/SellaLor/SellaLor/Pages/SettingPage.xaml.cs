@@ -66,7 +66,7 @@ namespace SellaLor.Pages
         async void ZALMENIXDetail_Tapped(object sender, EventArgs e)
         {
             Loading.IsVisible = true;
-            await MFICViewListViewModel.ExecuteLoadZALMENIXDetailItemsCommand().ConfigureAwait(false);
+            await MFICViewListViewModel.ExecuteLoadZALMENIXDetailItemsCommand();
             await Navigation.PushAsync(new ZALMENIXDetail(MFICViewListViewModel.ZALMENIXDetail));
             Loading.IsVisible = false;
         }
