@@ -163,7 +163,7 @@ namespace SellaLor.Pages.LoanForm
 
                         FamilyMemberModelList.Add(FamilyMemberModel);
 
-                        await FamilyMemberInfoViewModel.ExecuteLoadSendFamilyMemberInfoListCommand(FamilyMemberModelList).ConfigureAwait(false);
+                        await FamilyMemberInfoViewModel.ExecuteLoadSendFamilyMemberInfoListCommand(FamilyMemberModelList);
 
                         listViewFamilyInfo.IsVisible = true;
                         stkFamilyMember.IsVisible = true;
