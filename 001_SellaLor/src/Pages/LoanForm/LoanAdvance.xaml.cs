@@ -176,8 +176,7 @@ namespace SellaLor.Pages.LoanForm
 
                  try
                  {
-                     await LoanApplyFormViewModel.ExecuteGetEligibleRuleListItemsCommand(LoanPlanID, EligibleValueType.File)
-                     .ConfigureAwait(false);
+                     await LoanApplyFormViewModel.ExecuteGetEligibleRuleListItemsCommand(LoanPlanID, EligibleValueType.File);
 
                      if (LoanApplyFormViewModel.LoanEligibleModel.Count > 0)
                      {
@@ -197,7 +196,10 @@ namespace SellaLor.Pages.LoanForm
                      await UserBasicInfoViewModel.ExecuteLoadCustomerItemsCommand(customerId, phoneno);
                      _Customer = UserBasicInfoViewModel.CustomerModel;
 
-                     CustomerModel = _Customer[0];
+                     if (_Customer.Count > 0)
+                     {
+                         CustomerModel = _Customer[0];
+                     }
 
                      if (!String.IsNullOrWhiteSpace(CustomerModel.Name))
                      {
@@ -567,8 +569,7 @@ namespace SellaLor.Pages.LoanForm
                     pickerDepartment.IsEnabled = true;
                     LoanApplyFormViewModel.PublicDepartmentModelList.Clear();
 
-                    await LoanApplyFormViewModel.ExecuteLoadDepartmentItemsCommand(zalmenixId, companyid)
-                    .ConfigureAwait(false);
+                    await LoanApplyFormViewModel.ExecuteLoadDepartmentItemsCommand(zalmenixId, companyid);
                     _Department = LoanApplyFormViewModel.DepartmentModelList;
                     foreach (var x in _Department)
                     {
