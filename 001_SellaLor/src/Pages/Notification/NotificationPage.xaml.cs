@@ -68,7 +68,7 @@ namespace SellaLor.Pages.Notification
                         { "customerid", customerId }
                     };
                     notificationPageViewModel.PostDataObject = PostData;
-                    await notificationPageViewModel.ExecuteNotificationListCommand().ConfigureAwait(false);
+                    await notificationPageViewModel.ExecuteNotificationListCommand();
                     ItemsListView.ItemsSource = notificationPageViewModel.NotificationSource;
                 });
             }
