@@ -69,7 +69,7 @@ namespace SellaLor.Pages.ZALMENIX
             base.OnAppearing();
             Loading.IsVisible = true;
             Count = 0;
-            await MFICViewListViewModel.ExecuteLoadPristineListItemsCommand().ConfigureAwait(false);
+            await MFICViewListViewModel.ExecuteLoadPristineListItemsCommand();
 
             #region - AppVersion Checking -
             Loading.IsVisible = false;
@@ -108,7 +108,7 @@ namespace SellaLor.Pages.ZALMENIX
         async void ZALMENIXDetail_Tapped(object sender, EventArgs e)
         {
             Loading.IsVisible = true;
-            await MFICViewListViewModel.ExecuteLoadZALMENIXDetailItemsCommand().ConfigureAwait(false);
+            await MFICViewListViewModel.ExecuteLoadZALMENIXDetailItemsCommand();
             await Navigation.PushAsync(new ZALMENIXDetail(MFICViewListViewModel.ZALMENIXDetail));
             Loading.IsVisible = false;
         }
