@@ -408,7 +408,7 @@ namespace SellaLor.Pages.ZALMENIX.PendingList
                             SendAddInfo.HeightRequest = SendAdditionalInfoList.Count * 50;
 
                             await AdditionalInfoPageViewModel.
-                                    ExecuteLoadSendAdditionalListCommand(SendAdditionalInfoList).ConfigureAwait(false);
+                                    ExecuteLoadSendAdditionalListCommand(SendAdditionalInfoList);
 
                             stkAddInfoGrid.IsVisible = true;
                             btnSubmit.IsEnabled = true;
