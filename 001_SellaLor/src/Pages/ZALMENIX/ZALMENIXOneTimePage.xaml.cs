@@ -192,6 +192,7 @@ namespace SellaLor.Pages.ZALMENIX
                                     catch (Exception ex)
                                     {
                                         string msg = ex.Message;
+                                        await DisplayAlert(Waloan, FailToApplyLoan, OK);
                                     }
                                     apply.IsEnabled = true;
                                     loading.IsVisible = false;
@@ -354,6 +355,12 @@ namespace SellaLor.Pages.ZALMENIX
                 await DisplayAlert(Waloan, ex.Message, OK);
                 loading.IsVisible = false;
                 apply.IsEnabled = true;
+                OTP1.IsEnabled = true;
+                OTP2.IsEnabled = true;
+                OTP3.IsEnabled = true;
+                OTP4.IsEnabled = true;
+                OTP5.IsEnabled = true;
+                OTP6.IsEnabled = true;
             }
         }
     }
