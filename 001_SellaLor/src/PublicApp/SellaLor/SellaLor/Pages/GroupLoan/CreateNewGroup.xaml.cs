@@ -139,7 +139,7 @@ namespace SellaLor.Pages.GroupLoan
                     else
                     {
                         ZalmenixTownshipFlag = false;
-                        await EligibilityFormViewModel.ExecuteGetEligibleTownshipListItemsCommand(10).ConfigureAwait(false);
+                        await EligibilityFormViewModel.ExecuteGetEligibleTownshipListItemsCommand(10);
                         townshipname = "";
                         long i = 0;   
                         if(EligibilityFormViewModel.ZALMENIXLicenseArea.Count > 0)
@@ -211,6 +211,8 @@ namespace SellaLor.Pages.GroupLoan
                 catch (Exception ee)
                 {
                     Console.WriteLine(ee.Message.ToString());
+                    btnCreateGroup.IsEnabled = true;
+                    await DisplayAlert(Waloan, PleaseTryAgain, OK);
                 } return;
             });              
         }
