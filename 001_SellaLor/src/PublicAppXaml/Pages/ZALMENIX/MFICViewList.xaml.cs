@@ -485,8 +485,8 @@ namespace SellaLor.Pages.ZALMENIX
 
                     Loading.IsVisible = true;
 
-                    await MFICViewListViewModel.ExecuteLoadZALMENIXLoanPlanListItemsCommand().ConfigureAwait(false);
-                    await MFICViewListViewModel.ExecuteLoadZALMENIXListItemsCommand().ConfigureAwait(false);
+                    await MFICViewListViewModel.ExecuteLoadZALMENIXLoanPlanListItemsCommand();
+                    await MFICViewListViewModel.ExecuteLoadZALMENIXListItemsCommand();
 
                     DynamicUI();
 
@@ -508,7 +508,7 @@ namespace SellaLor.Pages.ZALMENIX
                         }
                     }
 
-                    await ZALMENIXViewModel.ExecuteLoadVersion().ConfigureAwait(false);
+                    await ZALMENIXViewModel.ExecuteLoadVersion();
                     var getversion = new Version(ZALMENIXViewModel.Version.ToString().Trim());
 
                     if (installedVersion < getversion)
