@@ -36,11 +36,11 @@ namespace SellaLor.DataBase
                    string CompanyVerificationID =  row.CompanyVerificationID;
                     if (database.Table<CompanyModel>().Where(i => i.CompanyVerificationID == CompanyVerificationID).FirstOrDefaultAsync().Result == null)
                     {
-                        database.InsertAsync(row);
+                        database.InsertAsync(row).Wait();
                     }
                     else
                     {
-                        database.UpdateAsync(row);
+                        database.UpdateAsync(row).Wait();
 
                     }
                 }
@@ -68,11 +68,11 @@ namespace SellaLor.DataBase
                     int.TryParse(did, out zalmenixID);
                     if (database.Table<ZALMENIXModel>().Where(i => i.zalmenix_id == zalmenixID).FirstOrDefaultAsync().Result == null)
                     {
-                        database.InsertAsync(row);
+                        await database.InsertAsync(row);
                     }
                     else
                     {
-                        database.UpdateAsync(row);
+                        await database.UpdateAsync(row);
 
                     }
                 }
@@ -118,7 +118,7 @@ namespace SellaLor.DataBase
                     var todeletelist = database.Table<ZALMENIXModel>().ToListAsync().Result;
                     foreach (var l in todeletelist)
                     {
-                       database.DeleteAsync(l);
+                       database.DeleteAsync(l).Wait();
                       
                     }
                 }
@@ -134,7 +134,7 @@ namespace SellaLor.DataBase
                         {
                             l.isactive = false;
                         }
-                        database.UpdateAsync(l);
+                        database.UpdateAsync(l).Wait();
 
                     }
                    
@@ -224,11 +224,11 @@ namespace SellaLor.DataBase
                     long nrc_id = row.nrc_id;
                     if (database.Table<NrcModel>().Where(i => i.nrc_id == nrc_id).FirstOrDefaultAsync().Result == null)
                     {
-                        database.InsertAsync(row);
+                        database.InsertAsync(row).Wait();
                     }
                     else
                     {
-                        database.UpdateAsync(row);
+                        database.UpdateAsync(row).Wait();
 
                     }
                 }
@@ -255,11 +255,11 @@ namespace SellaLor.DataBase
                     long state_id = row.stateid;
                     if (database.Table<StateModel>().Where(i => i.stateid == state_id).FirstOrDefaultAsync().Result == null)
                     {
-                        database.InsertAsync(row);
+                        database.InsertAsync(row).Wait();
                     }
                     else
                     {
-                        database.UpdateAsync(row);
+                        database.UpdateAsync(row).Wait();
 
                     }
                 }
@@ -286,11 +286,11 @@ namespace SellaLor.DataBase
                     long township_id = row.townshipid;
                     if (database.Table<TownshipModel>().Where(i => i.townshipid == township_id).FirstOrDefaultAsync().Result == null)
                     {
-                        database.InsertAsync(row);
+                        database.InsertAsync(row).Wait();
                     }
                     else
                     {
-                        database.UpdateAsync(row);
+                        database.UpdateAsync(row).Wait();
 
                     }
                 }
