@@ -389,7 +389,7 @@ namespace SellaLor.Pages.LoanForm
 
                     SendAdditionalInfoList.Remove(first);
 
-                    await LoanApplyFormViewModel.ExecuteLoadSendAddFlvListCommand(SendAdditionalInfoList).ConfigureAwait(false);
+                    await LoanApplyFormViewModel.ExecuteLoadSendAddFlvListCommand(SendAdditionalInfoList);
 
                     i--;
 
@@ -423,7 +423,7 @@ namespace SellaLor.Pages.LoanForm
 
                     SendHouseOwnerInfoList.Remove(first);
 
-                    await LoanApplyFormViewModel.ExecuteLoadSendAddHouseOwnerCommand(SendHouseOwnerInfoList).ConfigureAwait(false);
+                    await LoanApplyFormViewModel.ExecuteLoadSendAddHouseOwnerCommand(SendHouseOwnerInfoList);
 
                     k--;
 
@@ -445,7 +445,7 @@ namespace SellaLor.Pages.LoanForm
         {
             try
             {
-                var photo = await TakeAttachFilePhoto().ConfigureAwait(true);
+                var photo = await TakeAttachFilePhoto();
 
                 if (photo == null)
                     return;
@@ -462,7 +462,7 @@ namespace SellaLor.Pages.LoanForm
                     SendAdditionalInfoListModel.SendTitle = (lblFlvList).Text;
                     SendAdditionalInfoListModel.ImagePath = imgAddFlvPath;
                     SendAdditionalInfoList.Add(SendAdditionalInfoListModel);
-                    await LoanApplyFormViewModel.ExecuteLoadSendAddFlvListCommand(SendAdditionalInfoList).ConfigureAwait(false);
+                    await LoanApplyFormViewModel.ExecuteLoadSendAddFlvListCommand(SendAdditionalInfoList);
 
                     var num = i - 1;
                     if (num % 3 == 0)
@@ -482,7 +482,7 @@ namespace SellaLor.Pages.LoanForm
         {
             try
             {
-                var photo = await TakeAttachFilePhoto().ConfigureAwait(true);
+                var photo = await TakeAttachFilePhoto();
 
                 if (photo == null)
                     return;
@@ -499,7 +499,7 @@ namespace SellaLor.Pages.LoanForm
                     SendHouseOwnerInfoListModel.SendTitle = (lblFlvList).Text;
                     SendHouseOwnerInfoListModel.ImagePath = imgAddFlvPath;
                     SendHouseOwnerInfoList.Add(SendHouseOwnerInfoListModel);
-                    await LoanApplyFormViewModel.ExecuteLoadSendAddHouseOwnerCommand(SendHouseOwnerInfoList).ConfigureAwait(false);
+                    await LoanApplyFormViewModel.ExecuteLoadSendAddHouseOwnerCommand(SendHouseOwnerInfoList);
 
                     var num = k - 1;
                     if (num % 3 == 0)
