@@ -167,7 +167,7 @@ namespace SellaLor.Pages.LoanForm
 
 			Device.BeginInvokeOnMainThread(async () => {
 				try {
-					await LoanApplyFormViewModel.ExecuteGetEligibleRuleListItemsCommand(LoanPlanID, EligibleValueType.File).ConfigureAwait(false);
+					await LoanApplyFormViewModel.ExecuteGetEligibleRuleListItemsCommand(LoanPlanID, EligibleValueType.File);
 					if (LoanApplyFormViewModel.LoanEligibleModel.Count > 0) {
 						_reLoadEligibleRuleList = false;
 						_eligibleData = new JObject();
@@ -179,7 +179,7 @@ namespace SellaLor.Pages.LoanForm
 							stackEmp.IsVisible = false;
 						}
 					}
-					await LoanApplyFormViewModel.ExecuteLoadCustomerItemsCommand(customerId, phoneno).ConfigureAwait(false);
+					await LoanApplyFormViewModel.ExecuteLoadCustomerItemsCommand(customerId, phoneno);
 					if (LoanApplyFormViewModel.CustomerModel.Count > 0) {
 						LoanApplyForm.CustomerModel = LoanApplyFormViewModel.CustomerModel[0];
                     }
