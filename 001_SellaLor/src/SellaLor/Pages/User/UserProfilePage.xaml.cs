@@ -227,9 +227,9 @@ namespace SellaLor.Pages.User
                 imgUserPhoto.Source = ImageSource.FromFile(file.Path);
                 imgUserProfilePath = file.Path;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                throw;
+                System.Console.WriteLine(ex.Message);
             }
         }
 
