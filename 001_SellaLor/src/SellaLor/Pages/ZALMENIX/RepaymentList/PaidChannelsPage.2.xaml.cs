@@ -187,7 +187,7 @@ namespace SellaLor.Pages.ZALMENIX.RepaymentList
                 imgPaymentReceiptPhoto.Source = ImageSource.FromFile(objPhoto.Path);
                 imgPaymentReceiptPath = objPhoto.Path;
                 imgPaymentReceiptExtension = Path.GetExtension(objPhoto.Path);
-                imgPaymentReceiptName = PhotoName.AddInfoImage + imgPaymentReceiptExtension;
+                imgPaymentReceiptName = PhotoName.PaymentReceiptImage + imgPaymentReceiptExtension;
                 var plaintTestByte = Encoding.UTF8.GetBytes(imgPaymentReceiptName);
                 imgPaymentReceiptName = Convert.ToBase64String(plaintTestByte);
             }
