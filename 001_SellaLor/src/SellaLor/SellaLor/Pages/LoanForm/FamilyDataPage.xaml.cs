@@ -206,12 +206,12 @@ namespace SellaLor.Pages.LoanForm
         {
             if (ConnectionData.HasInternetConnection)
             {
-                stkNetworkStatus.Style = (Style)Resources["NetworkStatusStyle"];
+                stkNetworkStatus.Style = GetResourceStyle("NetworkStatusStyle");
                 lblNetwork.Text = "Network Available";
             }
             else
             {
-                stkNetworkStatus.Style = (Style)Resources["GrayBoxView"];
+                stkNetworkStatus.Style = GetResourceStyle("NetworkStatusStyle");
                 lblNetwork.Text = "Network Not Available";
             }
         }
