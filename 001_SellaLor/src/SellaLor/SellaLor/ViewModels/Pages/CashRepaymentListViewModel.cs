@@ -107,8 +107,9 @@ namespace SellaLor.ViewModels.Pages
                     LoanRepaymentModelList.Add(rs);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                await Application.Current.MainPage.DisplayAlert("Error", ex.Message, "OK");
 
             }
             finally
