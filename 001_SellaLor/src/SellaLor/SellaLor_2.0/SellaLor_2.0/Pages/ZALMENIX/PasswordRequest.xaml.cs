@@ -174,7 +174,12 @@ namespace SellaLor.Pages.ZALMENIX
                     btnContinue.IsVisible = true;
 
                 }
-                catch (Exception) { }
+                catch (Exception)
+                {
+                    loading.IsVisible = false;
+                    btnContinue.IsVisible = true;
+                    await DisplayAlert(Waloan, Please_Try_Again, OK);
+                }
             });
 
         }
