@@ -51,12 +51,13 @@ namespace SellaLor.Services.MFISMS
                 if (att_req_json["message"] !=null && att_req_json["message"].ToString() == "Unauthorized Access")
                 {
                     resultText = TextResources.SomethingWentWrong_PleaseLoginAgain;
+                    return resultText;
                 }
                 MFIotp objOTP = JsonConvert.DeserializeObject<MFIotp>(att_req_json["data"].ToString());
                 var TOKEN = GlobalFunction.ReadAppSetting("accesstoken");
 
                
-                if (objOTP.status == "Success")
+                if (objOTP.status == "Success" && (objOTP.message == null || !objOTP.message.Contains("DeliveryImpossible")))
                 {
                     GlobalFunction.WriteAppSetting("CustomerID", objOTP.CustomerID);
                     GlobalFunction.WriteAppSetting("Success", "Success");
