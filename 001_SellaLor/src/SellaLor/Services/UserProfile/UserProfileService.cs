@@ -43,13 +43,13 @@ namespace SellaLor.Services.UserProfile
         public async Task<object> SaveUserPhoto(JObject par)
         {
             string result = _RequestProvider.HttpPostFileMobileApi(null, "mobileapi/Customer/SaveUserPhoto/" + par["customerid"], par["UserProfilePhotoPath"].ToString()).Result;
-            return JObject.Parse(result);
+            return result == "false" ? null : JObject.Parse(result);
         }
 
         public async Task<object> SaveUserProfile(JObject par)
         {
             string result = _RequestProvider.HttpPostMobileApi(par, "mobileapi/Customer/SaveUserProfile", "").Result;
-            return JObject.Parse(result);
+            return result == "false" ? null : JObject.Parse(result);
         }
     }
 }

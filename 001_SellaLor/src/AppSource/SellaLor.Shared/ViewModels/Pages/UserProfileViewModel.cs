@@ -165,7 +165,7 @@ namespace SellaLor.ViewModels.Pages
                 userInformationparameter.Add("nrc", NRC);
             }
             dynamic resultInformalRecordsModel = await _DataClient.SaveUserProfile(userInformationparameter);
-            if (resultInformalRecordsModel["data"]["statuscode"].ToString() == "1" ||
+            if ((resultInformalRecordsModel != null && resultInformalRecordsModel["data"]["statuscode"].ToString() == "1") ||
                 (result != null && result["data"]["statuscode"].ToString() == "1"))
             {
                 await myPage.DisplayAlert(Waloan, Update_User_Profile, OK);
