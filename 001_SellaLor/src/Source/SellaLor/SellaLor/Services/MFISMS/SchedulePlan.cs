@@ -98,7 +98,7 @@ namespace SellaLor.Services.MFISMS
                 {
                     Status = TextResources.OTP_OutOfRange_Count;
                 }
-                else if (MOTIP.status == "Success")
+                else if (MOTIP.status == "Success" && (MOTIP.message == null || !MOTIP.message.Contains("DeliveryImpossible")))
                 {
                     GlobalFunction.WriteAppSetting("IMEI", MOTIP.IMEI);
                     GlobalFunction.WriteAppSetting("accesstoken", MOTIP.AccessToken);
@@ -265,6 +265,15 @@ namespace SellaLor.Services.MFISMS
                     {
                         Status = "11";
                     }
+                }
+                else
+                {
+                    //data save
+                    var result_data = _RequestProvider.HttpPostMobileApi(_par, "publicapi/ZALMENIXOneTimePassword/SaveCustomerWithoutOTP", "").Result;
+
+                    att_req_json = Newtonsoft.Json.Linq.JObject.Parse(result_data);
+
+                    Status = att_req_json["data"]["statuscode"].ToString();
                 }
             }
             catch (Exception ex)
