@@ -53,7 +53,7 @@ namespace SellaLor.ViewModels.Pages
                     return;
 
                 IsBusy = true;
-                var items = await this._DataClient.GetList(zalmenix_id, loan_type).ConfigureAwait(false);
+                var items = await this._DataClient.GetList(zalmenix_id, loan_type);
 
                 if(isZawGyi=="unicode")
                 {
