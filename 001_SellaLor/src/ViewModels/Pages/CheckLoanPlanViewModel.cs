@@ -214,7 +214,7 @@ namespace SellaLor.ViewModels.Pages
             interestMethod = item.interest_type;
 
             if (loanAmount != "")
-                convertedLoanAmount = Convert.ToDouble(loanAmount);
+                double.TryParse(loanAmount, out convertedLoanAmount);
 
             interest = interest / 100;
             Console.WriteLine("interest:" + interest.ToString());
