@@ -178,7 +178,7 @@ namespace SellaLor.ViewModels.Pages
                 
 			}
             finally { IsBusy = false; }
-            busyLoading = false;
+            BusyLoading = false;
 		}
 
         public async Task ExecuteLoadPendingDetailItemsCommand(string ZALMENIXLoanID) { 
