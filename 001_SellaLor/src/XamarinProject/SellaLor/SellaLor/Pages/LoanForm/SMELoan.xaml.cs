@@ -291,6 +291,8 @@ namespace SellaLor.Pages.LoanForm
         /// <param name="e"></param>
         private async void PickerIndexChanged(object sender, EventArgs e)
         {
+            try
+            {
             if (State[0].Name != pickerState.SelectedItem.ToString() && Township[0].Name != pickerTownship.SelectedItem.ToString())
             {
                 var tmpState = StateUZ.FindIndex(st => st.Description == pickerState.SelectedItem.ToString());
@@ -340,6 +342,11 @@ namespace SellaLor.Pages.LoanForm
 
                 Shell.Current.FlyoutIsPresented = true;
                 Shell.Current.FlyoutIsPresented = false;
+            }
+            }
+            catch (Exception ex)
+            {
+                CommonConstants.MessageAlert(ex.Message);
             }
         }
         #endregion
