@@ -86,6 +86,9 @@ namespace SellaLor.Pages.ZALMENIX.PendingList
                 catch (Exception ex)
                 {
                     Console.WriteLine(ex.Message);
+                    Loading.IsVisible = false;
+                    btnSubmit.IsEnabled = true;
+                    await DisplayAlert(Vellelin, AdditonalInfoFailMsg, OK);
                 }
             });
 
