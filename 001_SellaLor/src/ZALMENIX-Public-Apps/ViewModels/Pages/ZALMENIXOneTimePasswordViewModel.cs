@@ -31,8 +31,13 @@ namespace SellaLor.ViewModels.Pages
            
             mfiotp = new ObservableCollection<MFIotp>();
             Title = "Registration";
-            LoadItemsCommand = _DataClient.CheckOTP(otp).Result;
+            Initialization = InitializeAsync(otp);
 
+        }
+
+        private async Task InitializeAsync(MFIotp otp)
+        {
+            LoadItemsCommand = await _DataClient.CheckOTP(otp);
         }
 
     }
