@@ -86,6 +86,9 @@ namespace SellaLor.ViewModels.Pages
             }
             catch (Exception)
             {
+                String Waloan = isZawGyi == "unicode" ? TextResources.Group_Photo_Save_Fail : Converter.Uni2ZG(TextResources.Group_Photo_Save_Fail);
+                String ok = isZawGyi == "unicode" ? TextResources.OK : Converter.Uni2ZG(TextResources.OK);
+                await myPage.DisplayAlert("Waloan", Waloan, ok);
             }
 
             finally
