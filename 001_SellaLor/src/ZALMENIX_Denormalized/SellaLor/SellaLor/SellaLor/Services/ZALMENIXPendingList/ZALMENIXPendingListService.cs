@@ -30,7 +30,7 @@ namespace SellaLor.Services.ZALMENIXPendingList
         public async Task<IEnumerable<SellaLor.Models.ZALMENIXPending>> GetPendingList(JObject Pend)
         {
             #region "Parameters"
-            List<ZALMENIXPending> ret_object = null;
+            List<ZALMENIXPending> ret_object = new List<ZALMENIXPending>();
             JObject par = new JObject();
             par.Add("customerid", Pend["customerid"]);
             par.Add("Cur_Row", Pend["Cur_Row"]);
@@ -52,7 +52,7 @@ namespace SellaLor.Services.ZALMENIXPendingList
                 if (resultCheck["data"]["status"].ToString() == "success")
                     ret_object = JsonConvert.DeserializeObject<List<ZALMENIXPending>>(att_req_json["data"]["list"].ToString());
                 else
-                    ret_object = JsonConvert.DeserializeObject<List<ZALMENIXPending>>(att_req_json["data"]["message"].ToString());
+                    ret_object = new List<ZALMENIXPending>();
             }
             foreach (ZALMENIXPending item in ret_object)
             {
