@@ -229,7 +229,7 @@ namespace SellaLor.Pages
                         opened_menu_lsit.Add(MenuName, page);
 
                         //remove navigation when login cilck
-                        for (var i = 0; i < Application.Current.MainPage.Navigation.NavigationStack.Count; i++)
+                        for (var i = Application.Current.MainPage.Navigation.NavigationStack.Count - 2; i >= 0; i--)
                         {
                             Application.Current.MainPage.Navigation.RemovePage(Application.Current.MainPage.Navigation.NavigationStack[0]);
                         }
@@ -294,7 +294,7 @@ namespace SellaLor.Pages
                                 AppMenu = new ObservableCollection<ApplicationMenuGroup>();
                                 rootPage.LogoutFunction(AppMenu);
 
-                                for (var i = 0; i < Application.Current.MainPage.Navigation.NavigationStack.Count; i++)
+                                for (var i = Application.Current.MainPage.Navigation.NavigationStack.Count - 2; i >= 0; i--)
                                 {
                                     Application.Current.MainPage.Navigation.RemovePage(Application.Current.MainPage    .Navigation.NavigationStack[0]);
                                 }
