@@ -134,7 +134,7 @@ namespace SellaLor.Pages.ZALMENIX
                                     if (lbl.GestureRecognizers.Count > 0)
                                     {
                                         int loan_type = Convert.ToInt32((((TapGestureRecognizer)lbl.GestureRecognizers[0]).CommandParameter).ToString());
-                                        await MFICViewListViewModel.ExecuteLoadZALMENIXDetailItemsCommand().ConfigureAwait(false);
+                                        await MFICViewListViewModel.ExecuteLoadZALMENIXDetailItemsCommand();
                                         await Navigation.PushAsync(new ZALMENIXDetail(MFICViewListViewModel.ZALMENIXDetail));
                                     }
                                 });
@@ -143,7 +143,8 @@ namespace SellaLor.Pages.ZALMENIX
                             }
                             catch (Exception ex)
                             {
-
+                                disableMultiClick = false;
+                                System.Console.WriteLine(ex.Message);
                             }
                         };
                         tapGestureRecognizer.NumberOfTapsRequired = 1;
@@ -421,8 +422,8 @@ namespace SellaLor.Pages.ZALMENIX
                 await App.ExecuteIfConnected(async () =>
                 {
                     Loading.IsVisible = true;
-                    await MFICViewListViewModel.ExecuteLoadZALMENIXLoanPlanListItemsCommand().ConfigureAwait(false);
-                    await MFICViewListViewModel.ExecuteLoadPristineListItemsCommand().ConfigureAwait(false);
+                    await MFICViewListViewModel.ExecuteLoadZALMENIXLoanPlanListItemsCommand();
+                    await MFICViewListViewModel.ExecuteLoadPristineListItemsCommand();
 
                     DynamicUI();
                     await Task.Delay(100);
@@ -477,7 +478,7 @@ namespace SellaLor.Pages.ZALMENIX
 
                     if (e.Item is ZALMENIXLoanPlanModel)
                     {
-                        await MFICViewListViewModel.ExecuteLoadZALMENIXDetailItemsCommand().ConfigureAwait(false);
+                        await MFICViewListViewModel.ExecuteLoadZALMENIXDetailItemsCommand();
                         await Navigation.PushAsync(new ZALMENIXDetail(MFICViewListViewModel.ZALMENIXDetail));
                     }
                 });
