@@ -285,6 +285,7 @@ namespace SellaLor.Pages.LoanForm
             else
             {
                 CompanyModel item = (CompanyModel)e.ChosenSuggestion;
+                txtCompanyAddress.Text = string.IsNullOrEmpty(item.Address) ? " - " : (isZawGyi == "unicode" ? item.Address : Converter.Uni2ZG(item.Address));
                 verificationID = item.CompanyVerificationID;
                 blackListStatus = item.BlackListStatus;
                 txtCompanyAddress.IsEnabled = true;
