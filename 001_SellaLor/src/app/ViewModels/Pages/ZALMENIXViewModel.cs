@@ -175,7 +175,7 @@ namespace SellaLor.ViewModels.Pages
 
         }
 
-        public void ExecuteLoadCompanyItemsCommandNotWait(int mfiid)
+        public async void ExecuteLoadCompanyItemsCommandNotWait(int mfiid)
         {
             if (IsBusy) return;
 
@@ -183,7 +183,7 @@ namespace SellaLor.ViewModels.Pages
             try
             {
                 CompanyModelList.Clear();
-                var companyCollection = _DataClient.GetCompanyList(mfiid).Result;
+                var companyCollection = await _DataClient.GetCompanyList(mfiid);
                 if (isZawGyi == "unicode")
                 {
                     foreach (var item in companyCollection)
@@ -257,7 +257,7 @@ namespace SellaLor.ViewModels.Pages
             }
         }
 
-        public void ExecuteLoadCustomerItemsCommandNotAwait(int customer_id, string phone_no)
+        public async void ExecuteLoadCustomerItemsCommandNotAwait(int customer_id, string phone_no)
         {
             if (IsBusy)
                 return;
@@ -266,7 +266,7 @@ namespace SellaLor.ViewModels.Pages
             try
             {
                 CustomerModel.Clear();
-                var CustomerCollection = LoanApplyFormService.GetCustomer(customer_id, phone_no).Result;
+                var CustomerCollection = await LoanApplyFormService.GetCustomer(customer_id, phone_no);
                 if (isZawGyi == "unicode")
                 {
                     foreach (var item in CustomerCollection)
@@ -310,7 +310,7 @@ namespace SellaLor.ViewModels.Pages
                     requestData["LoanType"] = isGLoan;
                 }
 
-                var zalmenixCollection = _DataClient.GetList(requestData).Result;
+                var zalmenixCollection = await _DataClient.GetList(requestData);
 
                 if (zalmenixCollection != null)
                 {
@@ -367,7 +367,7 @@ namespace SellaLor.ViewModels.Pages
             }
         }
 
-        public void ExecuteLoadNrcTownshipItemsCommandNotWait()
+        public async void ExecuteLoadNrcTownshipItemsCommandNotWait()
         {
             if (IsBusy)
                 return;
@@ -376,7 +376,7 @@ namespace SellaLor.ViewModels.Pages
             try
             {
                 Nrc.Clear();
-                var stateCollection = _DataClient.GetNrcTownshipAll().Result;
+                var stateCollection = await _DataClient.GetNrcTownshipAll();
 
                 foreach (var item in stateCollection)
                 {
@@ -392,7 +392,7 @@ namespace SellaLor.ViewModels.Pages
             }
         }
 
-        public void ExecuteLoadStateItemsCommandNotWait()
+        public async void ExecuteLoadStateItemsCommandNotWait()
         {
             if (IsBusy)
                 return;
@@ -401,7 +401,7 @@ namespace SellaLor.ViewModels.Pages
             try
             {
                 State.Clear();
-                var stateCollection = _DataClient.GetStateAll().Result;
+                var stateCollection = await _DataClient.GetStateAll();
 
                 foreach (var item in stateCollection)
                 {
@@ -417,7 +417,7 @@ namespace SellaLor.ViewModels.Pages
             }
         }
 
-        public void ExecuteLoadTownshipItemsCommandNotWait()
+        public async void ExecuteLoadTownshipItemsCommandNotWait()
         {
             if (IsBusy)
                 return;
@@ -426,7 +426,7 @@ namespace SellaLor.ViewModels.Pages
             try
             {
                 Township.Clear();
-                var townshipCollection = _DataClient.GetTownshipAll().Result;
+                var townshipCollection = await _DataClient.GetTownshipAll();
 
                 foreach (var item in townshipCollection)
                 {
