@@ -40,7 +40,7 @@ namespace SellaLor.Droid
             Control.Text = reFormattedText;
 
             var lenghtDifference = originalText.Length - reFormattedText.Length;
-            Control.SetSelection(originalSelectionStart - lenghtDifference);
+            Control.SetSelection(System.Math.Max(0, System.Math.Min(originalSelectionStart - lenghtDifference, reFormattedText.Length)));
 
             entry.ShouldReactToTextChanges = true;
         }
