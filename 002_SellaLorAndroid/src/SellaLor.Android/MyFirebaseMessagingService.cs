@@ -21,8 +21,8 @@ namespace SellaLor.Droid
         public override void OnMessageReceived(RemoteMessage message)
         {
             Log.Debug(TAG, "From: " + message.From);
-            var body = message.GetNotification().Body;
-            var title = message.GetNotification().Title;
+            var body = message.GetNotification()?.Body ?? "";
+            var title = message.GetNotification()?.Title ?? "";
 
             Log.Debug(TAG, "Notification Message Body: " + body);
             base.OnMessageReceived(message);
@@ -43,7 +43,7 @@ namespace SellaLor.Droid
             App._MFILOAN_ID = intent.Extras.GetString("ZALMENIXLoanID");
 
 
-            var pendingIntent = PendingIntent.GetActivity(this, MainActivity.NOTIFICATION_ID, intent, PendingIntentFlags.OneShot);
+            var pendingIntent = PendingIntent.GetActivity(this, lastNotiID, intent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
             string strDisplayTitle = "";
             string strDisplayMessage = "";
             if(isZawGyi=="unicode")
