@@ -80,7 +80,7 @@ namespace SellaLor.Services
             if ((int)Build.VERSION.SdkInt > 22)
             {
                 string[] permissions = { Android.Manifest.Permission.AccessCoarseLocation, Android.Manifest.Permission.AccessFineLocation, Android.Manifest.Permission.Camera, Android.Manifest.Permission.ReadPhoneState, Android.Manifest.Permission.WriteExternalStorage, Android.Manifest.Permission.ReadExternalStorage };
-                if (Android.Support.V4.App.ActivityCompat.ShouldShowRequestPermissionRationale(Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity, permissions[permissionIndex]))
+                if (Android.Support.V4.Content.ContextCompat.CheckSelfPermission(Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity, permissions[permissionIndex]) != Android.Content.PM.Permission.Granted)
                 {
                     return false;
                 }
