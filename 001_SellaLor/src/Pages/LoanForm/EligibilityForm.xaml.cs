@@ -111,7 +111,7 @@ namespace SellaLor.Pages.LoanForm
                   if (_reLoadEligibleRuleList)
                   {
                       ZalmenixTownshipFlag = false;
-                      await EligibilityFormViewModel.ExecuteGetEligibleTownshipListItemsCommand(lrData.zalmenix_id).ConfigureAwait(false);
+                      await EligibilityFormViewModel.ExecuteGetEligibleTownshipListItemsCommand(lrData.zalmenix_id);
                       townshipname = "";
                       long stateid = 0;
                       stidlist.Clear();
@@ -151,7 +151,7 @@ namespace SellaLor.Pages.LoanForm
                           ZalmenixTownshipFlag = true;
                       }
 
-                      await EligibilityFormViewModel.ExecuteGetEligibleRuleQuestionListItemsCommand(LoanPlanID, EligibleValueType.Boolean).ConfigureAwait(false);
+                      await EligibilityFormViewModel.ExecuteGetEligibleRuleQuestionListItemsCommand(LoanPlanID, EligibleValueType.Boolean);
                       if (EligibilityFormViewModel.LoanEligibleQuestionModel.Count > 0)
                       {
                           _reLoadEligibleRuleList = false;

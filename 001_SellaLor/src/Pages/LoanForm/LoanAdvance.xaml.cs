@@ -232,8 +232,7 @@ namespace SellaLor.Pages.LoanForm
 
                      LoanApplyFormViewModel.PublicLoanAdvanceCompanyModelList.Clear();
 
-                     await LoanApplyFormViewModel.ExecuteLoadLoanAdvanceCompanyItemsCommand(zalmenixId)
-                     .ConfigureAwait(false);
+                     await LoanApplyFormViewModel.ExecuteLoadLoanAdvanceCompanyItemsCommand(zalmenixId);
                      _Company = LoanApplyFormViewModel.LoanAdvanceCompanyModelList;
                      foreach (var x in _Company)
                      {

@@ -68,7 +68,7 @@ namespace SellaLor.Pages.LoanForm
             {
                 try
                 {
-                    await LoanApplyFormViewModel.ExecuteGetEligibleRuleListItemsCommand(LoanPlanID, EligibleValueType.Value).ConfigureAwait(false);
+                    await LoanApplyFormViewModel.ExecuteGetEligibleRuleListItemsCommand(LoanPlanID, EligibleValueType.Value);
                     if (LoanApplyFormViewModel.LoanEligibleModel.Count > 0)
                     {
                         _reLoadEligibleRuleList = false;
@@ -81,7 +81,7 @@ namespace SellaLor.Pages.LoanForm
                     LoanApplyFormViewModel.customer_id = customerId;
                     LoanApplyFormViewModel.phone_no = phoneno;
                     LoanApplyFormViewModel.PublicCompanyModelList.Clear();
-                    await LoanApplyFormViewModel.ExecuteLoadCompanyItemsCommand(zalmenixId).ConfigureAwait(false);
+                    await LoanApplyFormViewModel.ExecuteLoadCompanyItemsCommand(zalmenixId);
                     LoanApplyForm._Company = LoanApplyFormViewModel.CompanyModelList;
                     foreach(var item in LoanApplyForm._Company)
                     {
@@ -89,7 +89,7 @@ namespace SellaLor.Pages.LoanForm
                     }
                    
 
-                    await LoanApplyFormViewModel.ExecuteLoadCustomerItemsCommand(customerId, phoneno).ConfigureAwait(false);
+                    await LoanApplyFormViewModel.ExecuteLoadCustomerItemsCommand(customerId, phoneno);
                     if (LoanApplyFormViewModel.CustomerModel.Count > 0)
                     {
                         LoanApplyForm.CustomerModel = LoanApplyFormViewModel.CustomerModel[0];

@@ -39,7 +39,7 @@ namespace SellaLor.ViewModels.Pages
 
                 LoanEligibleQuestionModel.Clear();
 
-                var result = await LoanEligibleService.GetEligibleRuleList(LoanPlanID, EligibleValueType).ConfigureAwait(false);                
+                var result = await LoanEligibleService.GetEligibleRuleList(LoanPlanID, EligibleValueType);                
                 if (isZawGyi == "unicode")
                 {
                     foreach (var item in result)
@@ -78,7 +78,7 @@ namespace SellaLor.ViewModels.Pages
 
                 ZALMENIXLicenseArea.Clear();
 
-                var result = await LoanEligibleService.GetZALMENIXLicenseAreaTownship(MFIID).ConfigureAwait(false);
+                var result = await LoanEligibleService.GetZALMENIXLicenseAreaTownship(MFIID);
                 foreach (var item in result)
                 {
                     ZALMENIXLicenseArea.Add(item);

@@ -264,8 +264,7 @@ namespace SellaLor.ViewModels.Pages
             try
             {
                 LoanEligibleModel.Clear();
-                var loanEligible = await LoanEligibleService.GetEligibleRuleList(LoanPlanID, EligibleValueType)
-                    .ConfigureAwait(false);
+                var loanEligible = await LoanEligibleService.GetEligibleRuleList(LoanPlanID, EligibleValueType);
 
                 if (isZawGyi == "unicode")
                 {
