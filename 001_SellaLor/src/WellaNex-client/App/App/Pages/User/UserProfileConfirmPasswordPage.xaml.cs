@@ -179,7 +179,6 @@ namespace SellaLor.Pages.User
                     activity.IsRunning = false;
                 }
             }));
-            GlobalFunction.WriteAppSetting("forgetpass", "No");
         }
     }
 }
