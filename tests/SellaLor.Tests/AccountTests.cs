@@ -90,6 +90,10 @@ namespace SellaLor.Tests
             Assert.Contains("alert: WaLoan: The SMS message has been sent.", Run("tap btnRequestPasword", "type PhoneNo2 " + phone, "tap BtnContinue"));
             Assert.StartsWith("page ZALMENIXOneTimePage", Run("answer Continue"));
             Assert.StartsWith("page RequestPasswordPage", Run(TypeCode(phone)));
+            // passwords that differ save nothing, and the code still has to be followed by a new password
+            Assert.Contains(TextResources.PassNoMatch, Run("type txtPasscode 222222", "type txtRePasscode 333333", "tap changePwd"));
+            Run("answer OK");
+            Assert.Equal("Yes", GlobalFunction.ReadAppSetting("forgetpass"));
             Assert.Contains("Saved successfully.", Run("type txtPasscode 222222", "type txtRePasscode 222222", "tap changePwd"));
             Run("answer OK");
 

@@ -73,6 +73,10 @@ namespace SellaLor.Tests
             Program.Run("notify title=WaLoan body=Invitation page_name=SellaLor.Pages.GroupLoan.JoinGroup");
             Program.Run("open-notification");
             Assert.StartsWith("page JoinGroup", Program.Screen());
+
+            // a message with data only still reaches the app
+            Program.Run("notify page_name=SellaLor.Pages.GroupLoan.JoinGroup ZALMENIXLoanID=9");
+            Assert.Equal("9", App._MFILOAN_ID);
         }
 
         [Fact]

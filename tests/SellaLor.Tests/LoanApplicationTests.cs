@@ -202,7 +202,11 @@ namespace SellaLor.Tests
         [Fact]
         public void L4_ListedCompanyOrScannedPayslipLeadsToTheGuarantorAndTheInstitutionMustServeTheCompany()
         {
-            Assert.StartsWith("page LoanApplyGuarantor", Employee());
+            // a company chosen from the list brings its address
+            Apply(3, "tap Staff Loan", "tap 6 months");
+            Details();
+            Assert.Contains("Editor: Hlaing Tharyar Industrial Zone, Yangon", Run("type txtCompanyName Yang", "item txtCompanyName 0"));
+            Assert.StartsWith("page LoanApplyGuarantor", Company());
 
             // back to scan instead the payslip of a company this institution doesn't serve: the phone takes it, the server refuses it
             var screen = Run("back", "camera " + Payslip("STE0000004"), "tap imgScanQRcodeCamera");
