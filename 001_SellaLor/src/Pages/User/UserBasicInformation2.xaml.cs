@@ -1,344 +1,608 @@
-using Newtonsoft.Json;
-using Plugin.Media;
-using Plugin.Media.Abstractions;
+using SellaLor.Util;
+using SellaLor.ViewModels.Pages;
+using Newtonsoft.Json.Linq;
 using System;
-using System.IO;
-using System.Linq;
-using System.Threading.Tasks;
+
+
+using System.Text;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using CustomPicker = SellaLor.Util.CustomPicker;
+
+using Plugin.Media.Abstractions;
+using SellaLor.Pages.LoanForm;
+using SellaLor.Localization;
+using Xamarin.Essentials;
+using Plugin.Media;
+using SellaLor.Models;
+using System.Collections.ObjectModel;
+using SellaLor.Converters;
 
 namespace SellaLor.Pages.User
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class UserBasicInformation2 : ContentPage
     {
-        //Document
-        string HouseOwnedVal;
-        string HouseTypeVal;
+        UserBasicInformationViewModel UserBasicInfoViewModel;
+        public static CustomerModel CustomerModel;
+        JObject objAllInfo;
+        JObject UserInfo = new JObject();
+        string Waloan, OK, Your, Please_fill, Photo;
+        int PageNo;
+        string isZawGyi = GlobalFunction.isZawGyi;
+        Loan_Rule LoanRuleData;
 
-        public UserBasicInformation2()
+        ObservableCollection<LoanPlanPage> PageList = new ObservableCollection<LoanPlanPage>();
+        public UserBasicInformation2(JObject Data,ObservableCollection<LoanPlanPage> PgList,int PgNo)
         {
             InitializeComponent();
 
-            Title = "Applicant Personal Details";
-        }
+            objAllInfo = Data;
+            PageNo = PgNo;
+            PageList = PgList;
+            CustomerModel = EligibilityForm.Customer;
+            LoanRuleData = EligibilityForm.loanRuleData;
 
-        #region Layout
-        StackLayout stkNetworkStatus, stkHouseOwned, stkHouseType, stkNoOffFamily, stkNoOfFurniture, stkNoOfCar, stkNoOfBike, stkNoOfTvAndOther;
-        Label lblNetwork, lblNIRC, txtNIRC, lblNrcFront, lblNrcBack, lblNrcSelca, lblHouseOwned, lblHouseType;
-        Label lblNoOfFamily, txtNoOfFamily, lblNoOfFurniture, txtNoOfFurniture, lblNoOfCar, txtNoOfCar;
-        Label lblNoOfBike, txtNoOfBike, lblNoOfTvAndOther, txtNoOfTvAndOther, lblLoading;
-        Image imgFrontNrcPhoto, imgBackNrcPhoto, imgSelcaNrcPhoto;
-        CustomPicker pickerHouseOwned, pickerHouseType;
-        Button btnPreview;
-        AbsoluteLayout Loanding;
-
-        private void InitializeComponent()
-        {
-            Title = "Applicant Personal Details";
-            Appearing += ContentPage_Appearing;
-
-            //Network status
-            lblNetwork = new Label { Text = "", Style = StyleOf("NetworkStatusStyle") };
-            stkNetworkStatus = new StackLayout
+            if (objAllInfo["UserInfo"] != null)
             {
-                HorizontalOptions = LayoutOptions.FillAndExpand,
-                Children = { lblNetwork }
-            };
+                UserInfo = JObject.Parse(objAllInfo["UserInfo"].ToString());
+            }
+            //Binding
+            UserBasicInfoViewModel = new UserBasicInformationViewModel();
+            BindingContext = UserBasicInfoViewModel;
 
-            //NIRC
-            lblNIRC = new Label
+            //Hide and Visible user info area
+            if (LoanRuleData.loan_type == 7)
             {
-                HorizontalOptions = LayoutOptions.Start,
-                Text = "NIRC",
-                VerticalOptions = LayoutOptions.CenterAndExpand,
-                Style = StyleOf("InfoLabel")
-            };
-            txtNIRC = new Label
-            {
-                HorizontalOptions = LayoutOptions.Start,
-                VerticalOptions = LayoutOptions.CenterAndExpand,
-                Style = StyleOf("InfoLabel")
-            };
-            var stkNirc = new StackLayout
-            {
-                Padding = new Thickness(0, 5),
-                Orientation = StackOrientation.Horizontal,
-                Children = { lblNIRC, txtNIRC }
-            };
+                stkHouseOwned.IsVisible = false;
+                stkHouseType.IsVisible = false;
+                stkNoOffFamily.IsVisible = false;
+                stkNoOfCar.IsVisible = false;
+                stkNoOfBike.IsVisible = false;
+                stkNoOfFurniture.IsVisible = false;
+                stkNoOfTvAndOther.IsVisible = false;
+                UserBasicInfoViewModel.SelectedHouseOwnedIndex = 0;
+                UserBasicInfoViewModel.SelectedHouseTypeIndex = 0;
+            }
 
-            //NRC photos
-            imgFrontNrcPhoto = NrcImage(btnFrontNrc_Clicked);
-            lblNrcFront = NrcLabel("NRC Front");
-            imgBackNrcPhoto = NrcImage(btnBackNrc_Clicked);
-            lblNrcBack = NrcLabel("NRC Back");
-            imgSelcaNrcPhoto = NrcImage(btnSelcaNrc_Clicked);
-            lblNrcSelca = NrcLabel("Selfie + NRC");
-
-            var grdNrc = new Grid
+            if (isZawGyi== "unicode")
             {
-                RowDefinitions = { new RowDefinition { Height = GridLength.Auto } },
-                ColumnDefinitions =
+
+                txtNIRC.Text = EligibilityForm.Customer.NRC;
+
+
+                Title = TextResources.Applicant_Personal_Details;
+
+                lblLoading.Text = TextResources.Loading;
+
+                lblNIRC.Text = TextResources.NIRC;
+                lblNrcFront.Text = TextResources.NRCFront;
+                lblNrcBack.Text = TextResources.NRCBack;
+                lblNrcSelca.Text = TextResources.SelcaWithNRC;
+
+                lblNoOfFamily.Text = TextResources.NoOfFamily;
+                lblNoOfCar.Text = TextResources.NoOfCar;
+                lblNoOfBike.Text = TextResources.NoOfBike;
+
+                lblNoOfTvAndOther.Text = TextResources.NoOfTvAndOthers;
+
+                if (LoanRuleData.loan_type == 4)
                 {
-                    new ColumnDefinition { Width = new GridLength(33, GridUnitType.Star) },
-                    new ColumnDefinition { Width = new GridLength(33, GridUnitType.Star) },
-                    new ColumnDefinition { Width = new GridLength(33, GridUnitType.Star) }
+                    lblNoOfFurniture.Text = TextResources.NoOfChild;
                 }
-            };
-            grdNrc.Children.Add(NrcColumn(imgFrontNrcPhoto, lblNrcFront), 0, 0);
-            grdNrc.Children.Add(NrcColumn(imgBackNrcPhoto, lblNrcBack), 1, 0);
-            grdNrc.Children.Add(NrcColumn(imgSelcaNrcPhoto, lblNrcSelca), 2, 0);
-
-            var stkNrcPhotos = new StackLayout
-            {
-                Padding = new Thickness(0, 10),
-                Orientation = StackOrientation.Horizontal,
-                Children = { grdNrc }
-            };
-
-            //House owned
-            lblHouseOwned = new Label
-            {
-                HorizontalOptions = LayoutOptions.Start,
-                Style = StyleOf("InfoLabel"),
-                VerticalOptions = LayoutOptions.CenterAndExpand
-            };
-            pickerHouseOwned = HousePicker(HouseOwnedIndexChanged);
-            stkHouseOwned = HouseRow(lblHouseOwned, pickerHouseOwned);
-
-            //House type
-            lblHouseType = new Label
-            {
-                HorizontalOptions = LayoutOptions.Start,
-                VerticalOptions = LayoutOptions.CenterAndExpand,
-                Style = StyleOf("InfoLabel")
-            };
-            pickerHouseType = HousePicker(HomeIndexChanged);
-            stkHouseType = HouseRow(lblHouseType, pickerHouseType);
-
-            //House hold counts
-            lblNoOfFamily = CountTitle(LayoutOptions.Center);
-            txtNoOfFamily = CountValue();
-            stkNoOffFamily = CountSection(new Thickness(0, 10, 0, -10), lblNoOfFamily,
-                CountRow(txtNoOfFamily, LblNoOfChildMinusTap, LblNoOfChildPlusTap, null));
-
-            lblNoOfFurniture = CountTitle(LayoutOptions.CenterAndExpand);
-            txtNoOfFurniture = CountValue();
-            stkNoOfFurniture = CountSection(new Thickness(0, -10), lblNoOfFurniture,
-                CountRow(txtNoOfFurniture, LblNoOfFurnitureMinusTap, LblNoOfFurnitruePlusTap, null));
-
-            lblNoOfCar = CountTitle(LayoutOptions.CenterAndExpand);
-            txtNoOfCar = CountValue();
-            stkNoOfCar = CountSection(new Thickness(0, -10), lblNoOfCar,
-                CountRow(txtNoOfCar, LblNoOfCarMinusTap, LblNoOfCarPlusTap, null));
-
-            lblNoOfBike = CountTitle(LayoutOptions.CenterAndExpand);
-            txtNoOfBike = CountValue();
-            stkNoOfBike = CountSection(new Thickness(0, -10), lblNoOfBike,
-                CountRow(txtNoOfBike, LblNoOfBikeMinusTap, LblNoOfBikePlusTap, null));
-
-            lblNoOfTvAndOther = CountTitle(LayoutOptions.Center);
-            txtNoOfTvAndOther = CountValue();
-            stkNoOfTvAndOther = CountSection(new Thickness(0, -10), lblNoOfTvAndOther,
-                CountRow(txtNoOfTvAndOther, LblNoOfTvAndOtherMinusTap, LblNoOfTvAndOtherPlusTap, LayoutOptions.CenterAndExpand));
-
-            //Preview
-            btnPreview = new Button
-            {
-                Margin = new Thickness(0, 5, 0, 0),
-                CornerRadius = 20,
-                Text = "Preview",
-                WidthRequest = 200,
-                Style = StyleOf("NextButtonStyle")
-            };
-            btnPreview.Clicked += btnPreview_Clicked;
-
-            var stkMain = new StackLayout
-            {
-                Padding = new Thickness(20, 10, 20, 10),
-                Orientation = StackOrientation.Vertical,
-                Children =
+                else
                 {
-                    stkNetworkStatus, stkNirc, stkNrcPhotos, stkHouseOwned, stkHouseType,
-                    stkNoOffFamily, stkNoOfFurniture, stkNoOfCar, stkNoOfBike, stkNoOfTvAndOther,
-                    btnPreview
+                    lblNoOfFurniture.Text = TextResources.NoOfFurniture;
                 }
-            };
 
-            var scroll = new ScrollView
+                btnPreview.Text = TextResources.Continue;
+                Waloan = TextResources.WaLoan;
+                OK = TextResources.OK;
+                Your = TextResources.Your;
+                Please_fill = TextResources.Please_Fill;
+                Photo = TextResources.Photo;
+
+                lblHouseType.Text = TextResources.House_Type;
+                pickerHouseType.Title = TextResources.House_Type;
+                pickerHouseType.Items.Add(TextResources.Timber_House);
+                pickerHouseType.Items.Add(TextResources.Wallpaper_House);
+                pickerHouseType.Items.Add(TextResources.Wall_House);
+                pickerHouseType.Items.Add(TextResources.Landed_House);
+                pickerHouseType.Items.Add(TextResources.Apartment);
+
+                lblHouseOwned.Text = TextResources.Home_Ownership;
+                pickerHouseOwned.Title = TextResources.Home_Ownership;
+                pickerHouseOwned.Items.Add(TextResources.Private);
+                pickerHouseOwned.Items.Add(TextResources.Owned_Parent);
+                pickerHouseOwned.Items.Add(TextResources.Hired_House);
+                pickerHouseOwned.Items.Add(TextResources.Bank_loan);
+                pickerHouseOwned.Items.Add(TextResources.Other);
+            }
+            else
             {
-                HorizontalOptions = LayoutOptions.FillAndExpand,
-                VerticalOptions = LayoutOptions.FillAndExpand,
-                Content = stkMain
-            };
-            AbsoluteLayout.SetLayoutBounds(scroll, new Rectangle(0, 0, 1, 1));
-            AbsoluteLayout.SetLayoutFlags(scroll, AbsoluteLayoutFlags.All);
 
-            //Loading
-            var indicator = new ActivityIndicator { IsRunning = true, IsVisible = true };
-            indicator.SetDynamicResource(ActivityIndicator.ColorProperty, "ActivityIndicatorColor");
-            lblLoading = new Label { Text = "Loading...", Style = StyleOf("LoadingStyle") };
-            var stkLoading = new StackLayout
-            {
-                Orientation = StackOrientation.Vertical,
-                Children = { indicator, lblLoading }
-            };
-            AbsoluteLayout.SetLayoutBounds(stkLoading, new Rectangle(0.5, 0.4, 1, 0.1));
-            AbsoluteLayout.SetLayoutFlags(stkLoading, AbsoluteLayoutFlags.All);
+                txtNIRC.Text = Converter.Uni2ZG(EligibilityForm.Customer.NRC);
 
-            Loanding = new AbsoluteLayout
-            {
-                BackgroundColor = Color.White,
-                Children = { stkLoading }
-            };
-            AbsoluteLayout.SetLayoutBounds(Loanding, new Rectangle(0.5, 0.5, 1, 1));
-            AbsoluteLayout.SetLayoutFlags(Loanding, AbsoluteLayoutFlags.All);
-            Loanding.SetBinding(VisualElement.IsVisibleProperty, "IsBusy");
 
-            Content = new AbsoluteLayout
-            {
-                BackgroundColor = Color.White,
-                HorizontalOptions = LayoutOptions.FillAndExpand,
-                VerticalOptions = LayoutOptions.FillAndExpand,
-                Children = { scroll, Loanding }
-            };
-        }
+                Title = Converter.Uni2ZG(TextResources.Applicant_Personal_Details);
 
-        private static Style StyleOf(string key)
-        {
-            return (Style)Application.Current.Resources[key];
-        }
+                lblLoading.Text = Converter.Uni2ZG(TextResources.Loading);
 
-        private static Image NrcImage(EventHandler tapped)
-        {
-            var image = new Image
-            {
-                Source = Device.RuntimePlatform == Device.Android || Device.RuntimePlatform == Device.iOS
-                    ? ImageSource.FromFile("CameraBtn")
-                    : null,
-                HeightRequest = 80,
-                WidthRequest = 100
-            };
-            var tap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
-            tap.Tapped += tapped;
-            image.GestureRecognizers.Add(tap);
-            return image;
-        }
+                lblNIRC.Text = Converter.Uni2ZG(TextResources.NIRC);
+                lblNrcFront.Text = Converter.Uni2ZG(TextResources.NRCFront);
+                lblNrcBack.Text = Converter.Uni2ZG(TextResources.NRCBack);
+                lblNrcSelca.Text = Converter.Uni2ZG(TextResources.SelcaWithNRC);
 
-        private static Label NrcLabel(string text)
-        {
-            return new Label
-            {
-                HorizontalOptions = LayoutOptions.CenterAndExpand,
-                Text = text,
-                Style = StyleOf("InfoLabel")
-            };
-        }
+                lblNoOfFamily.Text = Converter.Uni2ZG(TextResources.NoOfFamily);
+                lblNoOfCar.Text = Converter.Uni2ZG(TextResources.NoOfCar);
+                lblNoOfBike.Text = Converter.Uni2ZG(TextResources.NoOfBike);
 
-        private static StackLayout NrcColumn(Image image, Label label)
-        {
-            return new StackLayout
-            {
-                HorizontalOptions = LayoutOptions.FillAndExpand,
-                Orientation = StackOrientation.Vertical,
-                Children = { image, label }
-            };
-        }
+                lblNoOfTvAndOther.Text = Converter.Uni2ZG(TextResources.NoOfTvAndOthers);
 
-        private static CustomPicker HousePicker(EventHandler indexChanged)
-        {
-            var picker = new CustomPicker
-            {
-                HeightRequest = 45,
-                FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Picker)),
-                HorizontalOptions = LayoutOptions.FillAndExpand
-            };
-            picker.SetBinding(Picker.SelectedIndexProperty, "SelectedHouseIndex", BindingMode.OneWay);
-            picker.SelectedIndexChanged += indexChanged;
-            return picker;
-        }
-
-        private static StackLayout HouseRow(Label label, CustomPicker picker)
-        {
-            return new StackLayout
-            {
-                Padding = new Thickness(0, 5, 0, 0),
-                Orientation = StackOrientation.Horizontal,
-                Children =
+                if (LoanRuleData.loan_type == 4)
                 {
-                    new StackLayout { WidthRequest = 120, Children = { label } },
-                    new StackLayout
+                    lblNoOfFurniture.Text = Converter.Uni2ZG(TextResources.NoOfChild);
+                }
+                else
+                {
+                    lblNoOfFurniture.Text = Converter.Uni2ZG(TextResources.NoOfFurniture);
+                }
+
+                btnPreview.Text = Converter.Uni2ZG(TextResources.Continue);
+                Waloan = Converter.Uni2ZG(TextResources.WaLoan);
+                OK = Converter.Uni2ZG(TextResources.OK);
+                Your = Converter.Uni2ZG(TextResources.Your);
+                Please_fill = Converter.Uni2ZG(TextResources.Please_Fill);
+                Photo = Converter.Uni2ZG(TextResources.Photo);
+                lblHouseType.Text = Converter.Uni2ZG(TextResources.House_Type);
+                pickerHouseType.Title = Converter.Uni2ZG(TextResources.House_Type);
+                pickerHouseType.Items.Add(Converter.Uni2ZG(TextResources.Timber_House));
+                pickerHouseType.Items.Add(Converter.Uni2ZG(TextResources.Wallpaper_House));
+                pickerHouseType.Items.Add(Converter.Uni2ZG(TextResources.Wall_House));
+                pickerHouseType.Items.Add(Converter.Uni2ZG(TextResources.Landed_House));
+                pickerHouseType.Items.Add(Converter.Uni2ZG(TextResources.Apartment));
+
+                lblHouseOwned.Text = Converter.Uni2ZG(TextResources.Home_Ownership);
+                pickerHouseOwned.Title = Converter.Uni2ZG(TextResources.Home_Ownership);
+                pickerHouseOwned.Items.Add(Converter.Uni2ZG(TextResources.Private));
+                pickerHouseOwned.Items.Add(Converter.Uni2ZG(TextResources.Owned_Parent));
+                pickerHouseOwned.Items.Add(Converter.Uni2ZG(TextResources.Hired_House));
+                pickerHouseOwned.Items.Add(Converter.Uni2ZG(TextResources.Bank_loan));
+                pickerHouseOwned.Items.Add(Converter.Uni2ZG(TextResources.Other));
+            }
+        }
+
+
+        private void ContentPage_Appearing(object sender, EventArgs e)
+        {
+
+            base.OnAppearing();
+            if (Connectivity.NetworkAccess == NetworkAccess.Internet)
+            {
+                lblNetwork.Text = "";
+                stkNetworkStatus.IsVisible = false;
+            }
+            else
+            {
+                lblNetwork.Text = "No Internet Connection...";
+                stkNetworkStatus.IsVisible = true;
+            }
+
+        }
+
+        async void btnFrontNrc_Clicked(object sender, EventArgs e)
+        {
+            try
+            {
+                var mediaFile = await TakeAttachFilePhoto();
+
+                if (mediaFile == null)
+                {
+                    return;
+
+                }
+                else
+                {
+                    imgFrontNrcPhoto.Source = ImageSource.FromFile(mediaFile.Path);
+                    imgFrontNrcPath = mediaFile.Path;
+                    imgFrontNrcExtension = System.IO.Path.GetExtension(mediaFile.Path);
+                    imgFrontNrcName = PhotoName.FrontNrcImage + imgFrontNrcExtension;
+                    byte[] b;
+                    b= Encoding.UTF8.GetBytes(imgFrontNrcName);
+                    imgFrontNrcName = Convert.ToBase64String(b);
+                }
+            }
+            catch (Exception)
+            {
+
+            }
+
+        }
+
+        async void btnBackNrc_Clicked(object sender, EventArgs e)
+        {
+            try
+            {
+                var mediaFile = await TakeAttachFilePhoto();
+
+                if (mediaFile == null)
+                {
+                    return;
+
+                }
+                else
+                {
+                    imgBackNrcPhoto.Source = ImageSource.FromFile(mediaFile.Path);
+                    imgBackNrcPath = mediaFile.Path;
+
+                    imgBackNrcExtension = System.IO.Path.GetExtension(mediaFile.Path);
+                    imgBackNrcName = PhotoName.BackNrcImage + imgBackNrcExtension;
+                    byte[] b;
+                    b = Encoding.UTF8.GetBytes(imgBackNrcName);
+                    imgBackNrcName = Convert.ToBase64String(b);
+
+                }
+            }
+            catch (Exception)
+            {
+
+            }
+
+        }
+
+        async void btnSelcaNrc_Clicked(object sender, EventArgs e)
+        {
+            try
+            {
+                var mediaFile = await TakeAttachFilePhoto();
+
+                if (mediaFile == null)
+                {
+                    return;
+
+                }
+                else
+                {
+                    imgSelcaNrcPhoto.Source = ImageSource.FromFile(mediaFile.Path);
+                    imgSelcaNrcPath = mediaFile.Path;
+                    imgSelcaNrcExtension = System.IO.Path.GetExtension(mediaFile.Path);
+                    imgSelcaNrcName = PhotoName.SelcaNrcImage + imgSelcaNrcExtension;
+                    byte[] b;
+                    b = Encoding.UTF8.GetBytes(imgSelcaNrcName);
+                    imgSelcaNrcName = Convert.ToBase64String(b);
+                }
+            }
+            catch (Exception)
+            {
+
+            }
+
+        }
+
+
+        string imgFrontNrcPath, imgFrontNrcName, imgFrontNrcExtension;
+        string imgBackNrcPath, imgBackNrcName, imgBackNrcExtension;
+        string imgSelcaNrcPath, imgSelcaNrcName, imgSelcaNrcExtension;
+
+        private async System.Threading.Tasks.Task<MediaFile> TakeAttachFilePhoto()
+        {
+            await CrossMedia.Current.Initialize();
+            var file = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreCameraMediaOptions
+            {
+                PhotoSize = Plugin.Media.Abstractions.PhotoSize.Small,
+                CompressionQuality = 60
+            });
+            if (file == null)
+            {
+                return null;
+            }
+            return file;
+
+        }
+
+
+        private void btnBack_Clicked(object sender, EventArgs e)
+        {
+
+            Navigation.PopAsync();
+        }
+        private async void btnPreview_Clicked(object sender, EventArgs e)
+        {
+            try
+            {
+                await App.ExecuteIfConnected(async () => {
+
+                    if (imgFrontNrcPath == null)
                     {
-                        HorizontalOptions = LayoutOptions.FillAndExpand,
-                        Orientation = StackOrientation.Vertical,
-                        Children = { picker }
+                        await DisplayAlert(Waloan, Your + lblNrcFront.Text + Photo + Please_fill, OK);
                     }
+
+                    else if (imgBackNrcPath == null)
+                    {
+                        await DisplayAlert(Waloan, Your + lblNrcBack.Text  + Photo + Please_fill, OK);
+                    }
+                    else if (imgSelcaNrcPath == null)
+                    {
+                        await DisplayAlert(Waloan, Your + lblNrcSelca.Text +  Please_fill, OK);
+                    }
+                    else if (UserBasicInfoViewModel.SelectedHouseOwnedIndex == -1)
+                    {
+                        await DisplayAlert(Waloan, Your + lblHouseOwned.Text + Please_fill, OK);
+                    }
+                    else if (UserBasicInfoViewModel.SelectedHouseTypeIndex == -1)
+                    {
+                        await DisplayAlert(Waloan, Your + lblHouseType.Text + Please_fill, OK);
+                    }
+
+
+                    else
+                    {
+
+                        if (UserInfo["FrontNrcPhotoName"] == null)
+                        {
+                            UserInfo.Add("FrontNrcPhotoName", imgFrontNrcName);
+                        }
+                        else
+                        {
+                            UserInfo["FrontNrcPhotoName"] = imgFrontNrcName;
+                        }
+                        if (UserInfo["FrontNrcPhotoPath"] == null)
+                        {
+                            UserInfo.Add("FrontNrcPhotoPath", imgFrontNrcPath);
+                        }
+                        else
+                        {
+                            UserInfo["FrontNrcPhotoPath"] = imgFrontNrcPath;
+                        }
+
+                        if (UserInfo["BackNrcPhotoName"] == null)
+                        {
+                            UserInfo.Add("BackNrcPhotoName", imgBackNrcName);
+                        }
+                        else
+                        {
+                            UserInfo["BackNrcPhotoName"] = imgBackNrcName;
+                        }
+                        if (UserInfo["BackNrcPhotoPath"] == null)
+                        {
+                            UserInfo.Add("BackNrcPhotoPath", imgBackNrcPath);
+                        }
+                        else
+                        {
+                            UserInfo["BackNrcPhotoPath"] = imgBackNrcPath;
+                        }
+
+                        if (UserInfo["SelcaNrcPhotoName"] == null)
+                        {
+                            UserInfo.Add("SelcaNrcPhotoName", imgSelcaNrcName);
+                        }
+                        else
+                        {
+                            UserInfo["SelcaNrcPhotoName"] = imgSelcaNrcName;
+                        }
+                        if (UserInfo["SelcaNrcPhotoPath"] == null)
+                        {
+                            UserInfo.Add("SelcaNrcPhotoPath", imgSelcaNrcPath);
+                        }
+                        else
+                        {
+                            UserInfo["SelcaNrcPhotoPath"] = imgSelcaNrcPath;
+                        }
+                        if (UserInfo["OwnHouse"] == null)
+                        {
+                            UserInfo.Add("OwnHouse", UserBasicInfoViewModel.SelectedHouseOwnedIndex);
+                        }
+                        else
+                        {
+                            UserInfo["OwnHouse"] = UserBasicInfoViewModel.SelectedHouseOwnedIndex;
+                        }
+
+                        if (UserInfo["HouseType"] == null)
+                        {
+                            UserInfo.Add("HouseType", UserBasicInfoViewModel.SelectedHouseTypeIndex);
+                        }
+                        else
+                        {
+                            UserInfo["HouseType"] = UserBasicInfoViewModel.SelectedHouseTypeIndex;
+                        }
+
+
+                        if (UserInfo["NumberOfChildren"] == null)
+                        {
+                            UserInfo.Add("NumberOfChildren", txtNoOfFamily.Text);
+                        }
+                        else
+                        {
+                            UserInfo["NumberOfChildren"] = txtNoOfFamily.Text;
+                        }
+                        if (UserInfo["OwnCar"] == null)
+                        {
+                            UserInfo.Add("OwnCar", txtNoOfCar.Text);
+                        }
+                        else
+                        {
+                            UserInfo["OwnCar"] = txtNoOfCar.Text;
+                        }
+
+                        if (UserInfo["MotorCycleCount"] == null)
+                        {
+                            UserInfo.Add("MotorCycleCount", txtNoOfBike.Text);
+                        }
+                        else
+                        {
+                            UserInfo["MotorCycleCount"] = txtNoOfBike.Text;
+                        }
+
+                        if (UserInfo["Funiture"] == null)
+                        {
+                            UserInfo.Add("Funiture", txtNoOfFurniture.Text);
+                        }
+                        else
+                        {
+                            UserInfo["Funiture"] = txtNoOfFurniture.Text;
+                        }
+
+                        if (UserInfo["TVAndOtherElectronicDevice"] == null)
+                        {
+                            UserInfo.Add("TVAndOtherElectronicDevice", txtNoOfTvAndOther.Text);
+                        }
+                        else
+                        {
+                            UserInfo["TVAndOtherElectronicDevice"] = txtNoOfTvAndOther.Text;
+                        }
+
+                        if (objAllInfo["UserInfo"] == null)
+                        {
+                            objAllInfo.Add(new JProperty("UserInfo", UserInfo));
+                        }
+                        else
+                        {
+                            objAllInfo["UserInfo"] = UserInfo;
+
+                        }
+
+                        PageDynamic PD = new PageDynamic(Navigation);
+                        PD.NavigatePage(objAllInfo, PageList,PageNo + 1);
+                    }
+                });
+                btnPreview.IsEnabled = true; Loanding.IsVisible = false;
+            }
+            catch (Exception)
+            {
+                btnPreview.IsEnabled = true; Loanding.IsVisible = false;
+            }
+        }
+        private void BackArrow_Tapped(object sender, EventArgs e)
+        {
+            Navigation.PopAsync();
+        }
+
+
+        private void LblNoOfChildMinusTap(object sender, EventArgs e)
+        {
+            try
+            {
+                if (Convert.ToInt16(txtNoOfFamily.Text) > 0)
+                {
+                    int a = Convert.ToInt16(txtNoOfFamily.Text) - 1;
+                    txtNoOfFamily.Text = a.ToString();
                 }
-            };
-        }
-
-        private static Label CountTitle(LayoutOptions verticalOptions)
-        {
-            return new Label
+    
+            }
+            catch (Exception)
             {
-                HorizontalOptions = LayoutOptions.Start,
-                VerticalOptions = verticalOptions,
-                WidthRequest = 200,
-                Style = StyleOf("InfoLabel")
-            };
+            }
         }
-
-        private static Label CountValue()
+        private void LblNoOfChildPlusTap(object sender, EventArgs e)
         {
-            return new Label
+            try
             {
-                HorizontalOptions = LayoutOptions.Center,
-                Text = "0",
-                VerticalOptions = LayoutOptions.CenterAndExpand,
-                WidthRequest = 20,
-                Style = StyleOf("InfoLabel")
-            };
-        }
-
-        private static Label CountButton(string text, EventHandler tapped)
-        {
-            var label = new Label { Text = text, Style = StyleOf("CountLabel") };
-            var tap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
-            tap.Tapped += tapped;
-            label.GestureRecognizers.Add(tap);
-            return label;
-        }
-
-        private static StackLayout CountRow(Label valueLabel, EventHandler minusTapped, EventHandler plusTapped, LayoutOptions? plusVerticalOptions)
-        {
-            var minus = CountButton("-", minusTapped);
-            var plus = CountButton("+", plusTapped);
-            plus.FontSize = 30;
-            if (plusVerticalOptions.HasValue)
-                plus.VerticalOptions = plusVerticalOptions.Value;
-
-            return new StackLayout
+                int a = Convert.ToInt16(txtNoOfFamily.Text) + 1;
+                txtNoOfFamily.Text = a.ToString();
+      
+            }
+            catch (Exception)
             {
-                Padding = new Thickness(10, 5, 5, 5),
-                HorizontalOptions = LayoutOptions.Fill,
-                Orientation = StackOrientation.Horizontal,
-                Children = { minus, valueLabel, plus }
-            };
+            }
         }
 
-        private static StackLayout CountSection(Thickness padding, Label titleLabel, StackLayout countRow)
+        private void LblNoOfCarMinusTap(object sender, EventArgs e)
         {
-            return new StackLayout
+            try
             {
-                Padding = padding,
-                HorizontalOptions = LayoutOptions.Center,
-                Orientation = StackOrientation.Horizontal,
-                VerticalOptions = LayoutOptions.StartAndExpand,
-                Children = { titleLabel, countRow }
-            };
+                if (Convert.ToInt16(txtNoOfCar.Text) > 0)
+                {
+                    int a = Convert.ToInt16(txtNoOfCar.Text) - 1;
+                    txtNoOfCar.Text = a.ToString();
+                }
+               
+            }
+            catch (Exception)
+            {
+            }
         }
-        #endregion
+
+        private void LblNoOfCarPlusTap(object sender, EventArgs e)
+        {
+            try
+            {
+                int a = Convert.ToInt16(txtNoOfCar.Text) + 1;
+                txtNoOfCar.Text = a.ToString();
+       
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        private void LblNoOfBikeMinusTap(object sender, EventArgs e)
+        {
+            try
+            {
+                if (Convert.ToInt16(txtNoOfBike.Text) > 0)
+                {
+                    int a = Convert.ToInt16(txtNoOfBike.Text) - 1;
+                    txtNoOfBike.Text = a.ToString();
+                }
+  
+            }
+            catch (Exception)
+            {
+            }
+        }
+        private void LblNoOfBikePlusTap(object sender, EventArgs e)
+        {
+            try
+            {
+                int a = Convert.ToInt16(txtNoOfBike.Text) + 1;
+                txtNoOfBike.Text = a.ToString();
+
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        private void LblNoOfFurnitureMinusTap(object sender, EventArgs e)
+        {
+            try
+            {
+                if (Convert.ToInt16(txtNoOfFurniture.Text) > 0)
+                {
+                    int a = Convert.ToInt16(txtNoOfFurniture.Text) - 1;
+                    txtNoOfFurniture.Text = a.ToString();
+                }
+
+            }
+            catch (Exception)
+            {
+            }
+        }
+        private void LblNoOfFurnitruePlusTap(object sender, EventArgs e)
+        {
+            try
+            {
+                int a = Convert.ToInt16(txtNoOfFurniture.Text) + 1;
+                txtNoOfFurniture.Text = a.ToString();
+
+            }
+            catch (Exception)
+            {
+            }
+        }
+        private void LblNoOfTvAndOtherMinusTap(object sender, EventArgs e)
+        {
+            try
+            {
+                if (Convert.ToInt16(txtNoOfTvAndOther.Text) > 0)
+                {
+                    int a = Convert.ToInt16(txtNoOfTvAndOther.Text) - 1;
+                    txtNoOfTvAndOther.Text = a.ToString();
+                }
+
+            }
+            catch (Exception)
+            {
+            }
+        }
     }
 }
