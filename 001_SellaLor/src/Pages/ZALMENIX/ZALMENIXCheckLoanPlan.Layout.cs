@@ -235,7 +235,7 @@ namespace SellaLor.Pages.ZALMENIX
             repaymentList.SeparatorVisibility = SeparatorVisibility.None;
             repaymentList.SelectionMode = ListViewSelectionMode.None;
             repaymentList.VerticalOptions = LayoutOptions.Fill;
-            var repaymentTemplate = new nq { root = this };
+            var repaymentTemplate = new RepaymentItemTemplate { root = this };
             repaymentList.ItemTemplate = new DataTemplate(repaymentTemplate.LoadDataTemplate);
             listStack.Children.Add(repaymentList);
             stackShowRepayment.Children.Add(listStack);

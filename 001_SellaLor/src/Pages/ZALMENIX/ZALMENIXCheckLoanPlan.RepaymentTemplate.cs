@@ -11,7 +11,7 @@ namespace SellaLor.Pages.ZALMENIX
             InitializeComponent();
         }
 
-        private sealed partial class nq
+        private sealed partial class RepaymentItemTemplate
         {
             internal ZALMENIXCheckLoanPlan root;
             internal object[] parentValues;

@@ -14,7 +14,7 @@ namespace SellaLor.Pages.ZALMENIX.PendingList
         ListView CustNoti;
         Button btnCancelLoan, btnViewRepayment;
 
-        private sealed partial class sx
+        private sealed partial class NotificationTemplate
         {
             internal ZALMENIXPendingDetail root;
             object[] parentValues;
@@ -203,7 +203,7 @@ namespace SellaLor.Pages.ZALMENIX.PendingList
                 HasUnevenRows = true,
                 SelectionMode = ListViewSelectionMode.None,
                 SeparatorVisibility = SeparatorVisibility.None,
-                ItemTemplate = new DataTemplate(new sx { root = this }.LoadDataTemplate)
+                ItemTemplate = new DataTemplate(new NotificationTemplate { root = this }.LoadDataTemplate)
             };
             CustNoti.SetBinding(ListView.ItemsSourceProperty, "CustomerNotificationList");
 

@@ -7,7 +7,7 @@ namespace SellaLor.Pages.ZALMENIX.PendingList
 {
     public partial class ZALMENIXPendingDetail : ContentPage
     {
-        private sealed partial class sx
+        private sealed partial class NotificationTemplate
         {
             internal object LoadDataTemplate()
             {
