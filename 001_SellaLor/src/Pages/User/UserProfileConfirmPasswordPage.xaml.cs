@@ -127,25 +127,25 @@ namespace SellaLor.Pages.User
                     if (password.Length == 6)
                     {
                         SMSview = new MFISMSViewModel();
-                        string pirst = "";
+                        string passwordCheck = "";
                         await SMSview.ExecuteCheckPasswordCommand(customerId, password);
-                        pirst = SMSview.pwresult;
-                        if (pirst == "2")
+                        passwordCheck = SMSview.pwresult;
+                        if (passwordCheck == "2")
                         {
                             await DisplayAlert(Waloan, Wrong_Password, OK);
                             return;
                         }
-                        else if (pirst == "3")
+                        else if (passwordCheck == "3")
                         {
                             await DisplayAlert(Waloan, Please_Try_Again, OK);
                             return;
                         }
-                        else if (pirst == "4")
+                        else if (passwordCheck == "4")
                         {
                             await DisplayAlert(Waloan, Please_Try_Again, OK);
                             return;
                         }
-                        else if (pirst == "1")
+                        else if (passwordCheck == "1")
                         {
                             Models.MFIotp ZalmenixOTP = new Models.MFIotp();
                             ZalmenixOTP.phone = MyPhone;

@@ -60,7 +60,7 @@ namespace SellaLor.Pages.ZALMENIX
                                 {
                                     var s = new JObject();
                                     s.Add(new JProperty("FinalObject", objAllInfo));
-                                    var applyloan = await ApanapplyService.AddCustomerLoan(s, zalmenix_id);
+                                    var applyloan = await LoanApplyService.AddCustomerLoan(s, zalmenix_id);
                                     dynamic stuff = applyloan;
                                     if (stuff["data"]["statuscode"].ToString() == "1")
                                     {

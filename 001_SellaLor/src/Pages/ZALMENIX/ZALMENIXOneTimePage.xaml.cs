@@ -127,7 +127,7 @@ namespace SellaLor.Pages.ZALMENIX
                                     {
                                         JObject objCheckLoan = new JObject();
                                         objCheckLoan.Add(new JProperty("FinalObject", objAllInfo));
-                                        dynamic result1 = await ApanapplyService.AddCustomerLoan(objCheckLoan, zalmenix_id);
+                                        dynamic result1 = await LoanApplyService.AddCustomerLoan(objCheckLoan, zalmenix_id);
                                         if (result1["data"]["statuscode"].ToString() == "1")
                                         {
                                             if (isZawGyi == "unicode")

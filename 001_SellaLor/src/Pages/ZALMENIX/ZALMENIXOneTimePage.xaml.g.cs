@@ -93,7 +93,7 @@ namespace SellaLor.Pages.ZALMENIX {
 
         private global::SellaLor.Services.ZALMENIXOne_Time_Password.ZALMENIXOne_Time_PasswordService PasswordService;
 
-        private global::SellaLor.Services.LoanForm.LoanApplyConfirmService ApanapplyService;
+        private global::SellaLor.Services.LoanForm.LoanApplyConfirmService LoanApplyService;
         
         #pragma warning disable 0169
         
@@ -204,7 +204,7 @@ namespace SellaLor.Pages.ZALMENIX {
                     apply.IsVisible = false;
                     FinalApply.IsVisible = true;
                 }
-                ApanapplyService = new global::SellaLor.Services.LoanForm.LoanApplyConfirmService();
+                LoanApplyService = new global::SellaLor.Services.LoanForm.LoanApplyConfirmService();
                 OTP1.TextChanged += (s, e) => OTP2.Focus();
                 OTP2.TextChanged += (s, e) => OTP3.Focus();
                 OTP3.TextChanged += (s, e) => OTP4.Focus();
