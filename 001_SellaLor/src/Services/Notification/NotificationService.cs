@@ -35,7 +35,7 @@ namespace SellaLor.Services.Notification
                 }
                 else
                 {
-                    ret_object = JsonConvert.DeserializeObject<List<NotificationModel>>(att_req_json["data"]["message"].ToString());
+                    ret_object = new List<NotificationModel>();
                 }
             }
             catch (Exception e)
