@@ -65,11 +65,6 @@ namespace Android.Support.V4.App
     {
         internal static readonly HashSet<string> Granted = new HashSet<string>();
 
-        public static bool ShouldShowRequestPermissionRationale(Activity activity, string permission)
-        {
-            return false;
-        }
-
         public static void RequestPermissions(Activity activity, string[] permissions, int requestCode)
         {
             Granted.UnionWith(permissions);
