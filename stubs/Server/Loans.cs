@@ -73,7 +73,14 @@ namespace WaLoanServer
             Post(G + "SearchGroup", r =>
             {
                 var g = S.GroupBy(r.S("groupid"));
-                return g == null ? Msg(0, "No group found") : D(1, ("data", GroupOut(g)));
+                if (g == null)
+                {
+                    return Msg(0, "No group found");
+                }
+                // anyone may search: the passcode stays here, JoinGroup checks it
+                var found = GroupOut(g);
+                found.Remove("passcode");
+                return D(1, ("data", found));
             });
 
             Post(G + "SearchGroupByCustGroupID", r =>

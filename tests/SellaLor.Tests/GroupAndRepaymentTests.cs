@@ -124,7 +124,8 @@ namespace SellaLor.Tests
             var screen = Run("menu Your groups", "tap btnJoinGroup", "type group_id " + group["groupid"], "tap Search", "type passcode 135790", "tap Join Group");
             Assert.Contains("alert: WaLoan: I agree the terms and conditions of this group.", screen);
 
-            screen = Run("answer OK", "check telCheckbox on", "tap Join Group");
+            // the passcode is the server's to check: the institution's townships are asked first
+            screen = Run("answer OK", "check telCheckbox on", "tap Join Group", "answer Yes");
             Assert.Contains("Label: Wrong password.", screen);
             Assert.DoesNotContain((string)group["customer_group_name"], Run("back"));
         }

@@ -431,7 +431,7 @@ namespace SellaLor.Pages.GroupLoan
                 ViewModel.result = null;
                 ViewModel.townshipname = "";
                 ViewModel.ZalmenixTownshipFlag = true;
-                if (ViewModel.passcode == ViewModel.CustomerGroupModel.passcode)
+                if (!string.IsNullOrEmpty(ViewModel.passcode))
                 {
                     await EligibilityFormViewModel.ExecuteGetEligibleTownshipListItemsCommand(ViewModel.CustomerGroupModel.mfiid);
                     foreach (var li in EligibilityFormViewModel.ZALMENIXLicenseArea)

@@ -193,14 +193,6 @@ namespace SellaLor.ViewModels.Pages
                     NoPasscodeAlertMsg = noPasscodeAlertMessage;
                     return;
                 }
-                else if (!pCode.Equals(CustomerGroupModel.passcode))
-                {
-
-                    ShowNotMatchPasscodeAlert = true;
-                    ShowNoPasscodeAlert = false;
-                    NotMatchPasscodeAlertMsg = notMatchPasscodeAlertMessage;
-                    return;
-                }
                 else if (!ZalmenixTownshipFlag)
                 {
                     ShowNoPasscodeAlert = false;
@@ -224,6 +216,14 @@ namespace SellaLor.ViewModels.Pages
                     datas.Add("customer_groupid", gID);
                     datas.Add("passcode", pCode);
                     result = await _DataClient.JoinGroup(datas);
+                    // the server checks the passcode; a wrong one (3) is shown under the passcode, not as a result
+                    if (result?.ToString() == "3")
+                    {
+                        ShowNotMatchPasscodeAlert = true;
+                        ShowNoPasscodeAlert = false;
+                        NotMatchPasscodeAlertMsg = notMatchPasscodeAlertMessage;
+                        result = null;
+                    }
                 }
 
             }
