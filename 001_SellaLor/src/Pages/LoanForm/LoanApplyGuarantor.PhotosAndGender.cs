@@ -178,7 +178,7 @@ namespace SellaLor.Pages.LoanForm
                 imgNRCSelfiePhoto.Source = ImageSource.FromFile(photo.Path);
                 imgNRCSelfiePath = photo.Path;
                 imgNRCSelfieExtension = Path.GetExtension(photo.Path);
-                imgNRCSelfieName = PhotoName.GPayslipImage + imgNRCSelfieExtension;
+                imgNRCSelfieName = PhotoName.SelcaNrcImage + imgNRCSelfieExtension;
                 var plainTextBytes = Encoding.UTF8.GetBytes(imgNRCSelfieName);
                 imgNRCSelfieName = Convert.ToBase64String(plainTextBytes);
             }
