@@ -416,9 +416,9 @@ namespace SellaLor.Pages.LoanForm
 
                         loading.IsVisible = false;
                     }
-
-                    btnEligibility.IsEnabled = true;
                 }
+
+                btnEligibility.IsEnabled = true;
             }
             catch (Exception ex)
             {
