@@ -43,9 +43,9 @@ namespace SellaLor.Services.LoanForm
             post_data.Add("QRCodeData", item.qrcode_data);
             string req = _RequestProvider.HttpPostMobileApi(post_data, "mobileapi/QRCodeVerification", "").Result;
             LoanApplyModel obj_result = null;
-            att_req_json = JObject.Parse(req);
             try
             {
+                att_req_json = JObject.Parse(req);
                 obj_result = JsonConvert.DeserializeObject<LoanApplyModel>(att_req_json["message"].ToString());
             }
             catch (Exception ex)
@@ -70,9 +70,9 @@ namespace SellaLor.Services.LoanForm
 
             string req = _RequestProvider.HttpPostMobileApi(post_data, "mobileapi/NonPayrollSoftwareVerification", "").Result;
             LoanApplyModel obj_result = null;
-            att_req_json = JObject.Parse(req);
             try
             {
+                att_req_json = JObject.Parse(req);
                 obj_result = JsonConvert.DeserializeObject<LoanApplyModel>(att_req_json["message"].ToString());
             }
             catch (Exception ex)
