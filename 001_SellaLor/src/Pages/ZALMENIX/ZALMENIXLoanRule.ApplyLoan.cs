@@ -61,9 +61,9 @@ namespace SellaLor.Pages.ZALMENIX
                         await ZALMENIXLoanRuleViewModel.ExecuteFindCurrentLoanItemsCommand(zalmenix_id, cusid, loan, groupid);
                         fc = ZALMENIXLoanRuleViewModel.findCurrentLoanResult;
                         if (isZawGyi == "unicode")
-                            appliedMFIname = fc.zalmenix_name;
+                            appliedMFIname = fc?.zalmenix_name;
                         else
-                            appliedMFIname = Converters.Converter.Uni2ZG(fc.zalmenix_name);
+                            appliedMFIname = Converters.Converter.Uni2ZG(fc?.zalmenix_name);
                         if (fc != null)
                         {
                             if (fc.statusCode == 2)

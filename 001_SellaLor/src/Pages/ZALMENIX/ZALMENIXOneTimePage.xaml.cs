@@ -222,11 +222,11 @@ namespace SellaLor.Pages.ZALMENIX
                                         finalResult = ZALMENIXLoanRuleViewModel.findCurrentLoanResult;
                                         if (isZawGyi == "unicode")
                                         {
-                                            appliedMFIname = finalResult.zalmenix_name;
+                                            appliedMFIname = finalResult?.zalmenix_name;
                                         }
                                         else
                                         {
-                                            appliedMFIname = (Converter.Uni2ZG(finalResult.zalmenix_name));
+                                            appliedMFIname = (Converter.Uni2ZG(finalResult?.zalmenix_name));
                                         }
                                     }
                                     else
