@@ -220,7 +220,6 @@ namespace SellaLor.ViewModels.Pages
                     if (result?.ToString() == "3")
                     {
                         ShowNotMatchPasscodeAlert = true;
-                        ShowNoPasscodeAlert = false;
                         NotMatchPasscodeAlertMsg = notMatchPasscodeAlertMessage;
                         result = null;
                     }
